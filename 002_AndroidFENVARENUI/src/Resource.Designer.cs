@@ -20,6 +20,9 @@ namespace AndroidFENVAREN.UI
 			// aapt resource value: 0x7f050000
 			public const int OverdueCompletionOptions = 2131034112;
 
+			// aapt resource value: 0x7f050001
+			public const int overdue_task_options = 2131034113;
+
 			static Array()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -53,6 +56,9 @@ namespace AndroidFENVAREN.UI
 
 			// aapt resource value: 0x7f060002
 			public const int fenvaren_red = 2131099650;
+
+			// aapt resource value: 0x7f060003
+			public const int kColorRed = 2131099651;
 
 			static Color()
 			{
@@ -135,6 +141,27 @@ namespace AndroidFENVAREN.UI
 
 			// aapt resource value: 0x7f020016
 			public const int FENVARENNotifyIcon = 2130837526;
+
+			// aapt resource value: 0x7f020017
+			public const int Icon_Alert2 = 2130837527;
+
+			// aapt resource value: 0x7f020018
+			public const int Icon_Cal = 2130837528;
+
+			// aapt resource value: 0x7f020019
+			public const int Icon_Checkmark = 2130837529;
+
+			// aapt resource value: 0x7f02001a
+			public const int Icon_Exclamation = 2130837530;
+
+			// aapt resource value: 0x7f02001b
+			public const int Icon_Flame = 2130837531;
+
+			// aapt resource value: 0x7f02001c
+			public const int Icon_Lock = 2130837532;
+
+			// aapt resource value: 0x7f02001d
+			public const int Icon_RedCal = 2130837533;
 
 			static Drawable()
 			{
@@ -392,6 +419,240 @@ namespace AndroidFENVAREN.UI
 			// aapt resource value: 0x7f090011
 			public const int WorkOrderTitle = 2131296273;
 
+			// aapt resource value: 0x7f090051
+			public const int CancelWorkOrderMenuItem = 2131296337;
+
+			// aapt resource value: 0x7f090052
+			public const int DashboardDate = 2131296338;
+
+			// aapt resource value: 0x7f090053
+			public const int DashboardItems = 2131296339;
+
+			// aapt resource value: 0x7f090054
+			public const int DashboardMenuEdit = 2131296340;
+
+			// aapt resource value: 0x7f090055
+			public const int DashboardMenuLogout = 2131296341;
+
+			// aapt resource value: 0x7f090056
+			public const int DashboardMenuSupport = 2131296342;
+
+			// aapt resource value: 0x7f090057
+			public const int DashboardMenuSync = 2131296343;
+
+			// aapt resource value: 0x7f090058
+			public const int DashboardMenuWorkspace = 2131296344;
+
+			// aapt resource value: 0x7f090059
+			public const int DashboardTitle = 2131296345;
+
+			// aapt resource value: 0x7f09005a
+			public const int FacilityListView = 2131296346;
+
+			// aapt resource value: 0x7f09005b
+			public const int FinishWorkOrderMenuItem = 2131296347;
+
+			// aapt resource value: 0x7f09005c
+			public const int HelpMenuItem = 2131296348;
+
+			// aapt resource value: 0x7f09005d
+			public const int LogoutMenuItem = 2131296349;
+
+			// aapt resource value: 0x7f09005e
+			public const int PriorityChangeReasonDialog_LogbookLabel = 2131296350;
+
+			// aapt resource value: 0x7f09005f
+			public const int Priority_Change_Reason = 2131296351;
+
+			// aapt resource value: 0x7f090060
+			public const int SyncMenuItem = 2131296352;
+
+			// aapt resource value: 0x7f090061
+			public const int TaskInstanceFragmentContainer = 2131296353;
+
+			// aapt resource value: 0x7f090062
+			public const int answer = 2131296354;
+
+			// aapt resource value: 0x7f090063
+			public const int answerInput = 2131296355;
+
+			// aapt resource value: 0x7f090064
+			public const int answerPrefix = 2131296356;
+
+			// aapt resource value: 0x7f090065
+			public const int asset_list_item_building = 2131296357;
+
+			// aapt resource value: 0x7f090066
+			public const int asset_list_item_description = 2131296358;
+
+			// aapt resource value: 0x7f090067
+			public const int asset_list_item_location = 2131296359;
+
+			// aapt resource value: 0x7f090068
+			public const int asset_list_item_secondary_description = 2131296360;
+
+			// aapt resource value: 0x7f090069
+			public const int content_frame = 2131296361;
+
+			// aapt resource value: 0x7f09006a
+			public const int createWorkOrderMenuItem = 2131296362;
+
+			// aapt resource value: 0x7f09006b
+			public const int dashboardMenuItem = 2131296363;
+
+			// aapt resource value: 0x7f09006c
+			public const int dashboard_list_item_count = 2131296364;
+
+			// aapt resource value: 0x7f09006d
+			public const int dashboard_list_item_icon = 2131296365;
+
+			// aapt resource value: 0x7f09006e
+			public const int dashboard_list_item_title = 2131296366;
+
+			// aapt resource value: 0x7f09006f
+			public const int datePicker = 2131296367;
+
+			// aapt resource value: 0x7f090070
+			public const int edit = 2131296368;
+
+			// aapt resource value: 0x7f090071
+			public const int fragment_container = 2131296369;
+
+			// aapt resource value: 0x7f090072
+			public const int helpMenuItem = 2131296370;
+
+			// aapt resource value: 0x7f090073
+			public const int inputUsername = 2131296371;
+
+			// aapt resource value: 0x7f090074
+			public const int listView = 2131296372;
+
+			// aapt resource value: 0x7f090075
+			public const int logMarker = 2131296373;
+
+			// aapt resource value: 0x7f090076
+			public const int logoutMenuItem = 2131296374;
+
+			// aapt resource value: 0x7f090077
+			public const int lstTaskList = 2131296375;
+
+			// aapt resource value: 0x7f090078
+			public const int mnuCompleteTask = 2131296376;
+
+			// aapt resource value: 0x7f090079
+			public const int mnuCompleteWO = 2131296377;
+
+			// aapt resource value: 0x7f09007a
+			public const int mnuDashboard = 2131296378;
+
+			// aapt resource value: 0x7f09007b
+			public const int mnuEditWO = 2131296379;
+
+			// aapt resource value: 0x7f09007c
+			public const int mnuLogout = 2131296380;
+
+			// aapt resource value: 0x7f09007d
+			public const int mnuSelectFacility = 2131296381;
+
+			// aapt resource value: 0x7f09007e
+			public const int mnuSupport = 2131296382;
+
+			// aapt resource value: 0x7f09007f
+			public const int mnuSync = 2131296383;
+
+			// aapt resource value: 0x7f090080
+			public const int mnuTaskInstructions = 2131296384;
+
+			// aapt resource value: 0x7f090081
+			public const int mnuTaskNotes = 2131296385;
+
+			// aapt resource value: 0x7f090082
+			public const int priorityMarker = 2131296386;
+
+			// aapt resource value: 0x7f090083
+			public const int questionLabel = 2131296387;
+
+			// aapt resource value: 0x7f090084
+			public const int remove = 2131296388;
+
+			// aapt resource value: 0x7f090085
+			public const int requirementMarker = 2131296389;
+
+			// aapt resource value: 0x7f090086
+			public const int resetPasswordButton = 2131296390;
+
+			// aapt resource value: 0x7f090087
+			public const int syncMenuItem = 2131296391;
+
+			// aapt resource value: 0x7f090088
+			public const int taskFilterGroupAnnualButton = 2131296392;
+
+			// aapt resource value: 0x7f090089
+			public const int taskFilterGroupWeeklyButton = 2131296393;
+
+			// aapt resource value: 0x7f09008a
+			public const int task_description = 2131296394;
+
+			// aapt resource value: 0x7f09008b
+			public const int task_detail_list_item_key = 2131296395;
+
+			// aapt resource value: 0x7f09008c
+			public const int task_detail_list_item_value = 2131296396;
+
+			// aapt resource value: 0x7f09008d
+			public const int task_due_date = 2131296397;
+
+			// aapt resource value: 0x7f09008e
+			public const int task_loss_prevention_image = 2131296398;
+
+			// aapt resource value: 0x7f09008f
+			public const int task_reg_req_image = 2131296399;
+
+			// aapt resource value: 0x7f090090
+			public const int task_wo_reference_image = 2131296400;
+
+			// aapt resource value: 0x7f090091
+			public const int txtTaskDescription = 2131296401;
+
+			// aapt resource value: 0x7f090092
+			public const int txtTaskDueDate = 2131296402;
+
+			// aapt resource value: 0x7f090093
+			public const int txtTitle = 2131296403;
+
+			// aapt resource value: 0x7f090094
+			public const int viewWorkOrderListView = 2131296404;
+
+			// aapt resource value: 0x7f090095
+			public const int woDetailsLayout = 2131296405;
+
+			// aapt resource value: 0x7f090096
+			public const int workorder_edit_list_item_title = 2131296406;
+
+			// aapt resource value: 0x7f090097
+			public const int workorder_edit_list_item_value = 2131296407;
+
+			// aapt resource value: 0x7f090098
+			public const int workorder_edit_list_item_value_checkbox = 2131296408;
+
+			// aapt resource value: 0x7f090099
+			public const int workorder_level_label = 2131296409;
+
+			// aapt resource value: 0x7f09009a
+			public const int workorder_logbook_answer = 2131296410;
+
+			// aapt resource value: 0x7f09009b
+			public const int workorder_logbook_question = 2131296411;
+
+			// aapt resource value: 0x7f09009c
+			public const int workorder_status = 2131296412;
+
+			// aapt resource value: 0x7f09009d
+			public const int workorder_title = 2131296413;
+
+			// aapt resource value: 0x7f09009e
+			public const int wvInstructions = 2131296414;
+
 			static Id()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -489,6 +750,57 @@ namespace AndroidFENVAREN.UI
 			// aapt resource value: 0x7f03001b
 			public const int WorkOrderListItem = 2130903067;
 
+			// aapt resource value: 0x7f03001c
+			public const int AlertDialog_Multiple_Choice = 2130903068;
+
+			// aapt resource value: 0x7f03001d
+			public const int AlertDialog_Text_Input = 2130903069;
+
+			// aapt resource value: 0x7f03001e
+			public const int DatePickerDialogFragment = 2130903070;
+
+			// aapt resource value: 0x7f03001f
+			public const int EditWorkOrderContainer = 2130903071;
+
+			// aapt resource value: 0x7f030020
+			public const int ForgotPasswordLayout = 2130903072;
+
+			// aapt resource value: 0x7f030021
+			public const int PriorityChangeReasonDialog = 2130903073;
+
+			// aapt resource value: 0x7f030022
+			public const int StringEditDialogFragment = 2130903074;
+
+			// aapt resource value: 0x7f030023
+			public const int adapter_header_list_item = 2130903075;
+
+			// aapt resource value: 0x7f030024
+			public const int asset_list_item = 2130903076;
+
+			// aapt resource value: 0x7f030025
+			public const int dashboard_list_item = 2130903077;
+
+			// aapt resource value: 0x7f030026
+			public const int edit_workorder_item = 2130903078;
+
+			// aapt resource value: 0x7f030027
+			public const int procedure_list_item = 2130903079;
+
+			// aapt resource value: 0x7f030028
+			public const int task_detail_list_item = 2130903080;
+
+			// aapt resource value: 0x7f030029
+			public const int task_list_item = 2130903081;
+
+			// aapt resource value: 0x7f03002a
+			public const int workorder_list_item = 2130903082;
+
+			// aapt resource value: 0x7f03002b
+			public const int workorder_logbook_item = 2130903083;
+
+			// aapt resource value: 0x7f03002c
+			public const int workorder_logbook_item_part = 2130903084;
+
 			static Layout()
 			{
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -519,6 +831,27 @@ namespace AndroidFENVAREN.UI
 
 			// aapt resource value: 0x7f080005
 			public const int WorkOrder = 2131230725;
+
+			// aapt resource value: 0x7f080006
+			public const int DashboardMenu = 2131230726;
+
+			// aapt resource value: 0x7f080007
+			public const int EditRemove = 2131230727;
+
+			// aapt resource value: 0x7f080008
+			public const int EditWorkOrderOptionsMenu = 2131230728;
+
+			// aapt resource value: 0x7f080009
+			public const int ViewTaskMenu = 2131230729;
+
+			// aapt resource value: 0x7f08000a
+			public const int ViewTasksMenu = 2131230730;
+
+			// aapt resource value: 0x7f08000b
+			public const int ViewWorkOrderMenu = 2131230731;
+
+			// aapt resource value: 0x7f08000c
+			public const int options_menu = 2131230732;
 
 			static Menu()
 			{
@@ -964,6 +1297,327 @@ namespace AndroidFENVAREN.UI
 
 			// aapt resource value: 0x7f04008f
 			public const int Yes = 2130968719;
+
+			// aapt resource value: 0x7f040090
+			public const int Annual = 2130968720;
+
+			// aapt resource value: 0x7f040091
+			public const int Apply = 2130968721;
+
+			// aapt resource value: 0x7f040092
+			public const int CannotCompletePartialTaskMessage = 2130968722;
+
+			// aapt resource value: 0x7f040093
+			public const int CannotCompleteTaskMessage = 2130968723;
+
+			// aapt resource value: 0x7f040094
+			public const int Company = 2130968724;
+
+			// aapt resource value: 0x7f040095
+			public const int CompositionErrorMessage = 2130968725;
+
+			// aapt resource value: 0x7f040096
+			public const int Confirm = 2130968726;
+
+			// aapt resource value: 0x7f040097
+			public const int ConfirmCancelEditWorkOrderText = 2130968727;
+
+			// aapt resource value: 0x7f040098
+			public const int ContextUpdateDetected = 2130968728;
+
+			// aapt resource value: 0x7f040099
+			public const int CreateWorkOrder_Offline_Text = 2130968729;
+
+			// aapt resource value: 0x7f04009a
+			public const int CreateWorkOrder_Offline_Title = 2130968730;
+
+			// aapt resource value: 0x7f04009b
+			public const int DashboardTitle = 2130968731;
+
+			// aapt resource value: 0x7f04009c
+			public const int DependentInstancesIncompleteText = 2130968732;
+
+			// aapt resource value: 0x7f04009d
+			public const int DiscardText = 2130968733;
+
+			// aapt resource value: 0x7f04009e
+			public const int DueLabelText = 2130968734;
+
+			// aapt resource value: 0x7f04009f
+			public const int ErrorLoadingTaskText = 2130968735;
+
+			// aapt resource value: 0x7f0400a0
+			public const int ErrorSelectFacilityNoConnectionMessage = 2130968736;
+
+			// aapt resource value: 0x7f0400a1
+			public const int ErrorSelectFacilityNoConnectionTitle = 2130968737;
+
+			// aapt resource value: 0x7f0400a2
+			public const int ErrorSettingValueText = 2130968738;
+
+			// aapt resource value: 0x7f0400a3
+			public const int ErrorSettingValueTitle = 2130968739;
+
+			// aapt resource value: 0x7f0400a4
+			public const int Facility_cache_updated = 2130968740;
+
+			// aapt resource value: 0x7f0400a5
+			public const int GeneralErrorTitle = 2130968741;
+
+			// aapt resource value: 0x7f0400a6
+			public const int HoursPersonOtherQuestion = 2130968742;
+
+			// aapt resource value: 0x7f0400a7
+			public const int IncompleteFormTitle = 2130968743;
+
+			// aapt resource value: 0x7f0400a8
+			public const int LocationsLoadError = 2130968744;
+
+			// aapt resource value: 0x7f0400a9
+			public const int MakeSureYouAreParsingCorrectServerUri = 2130968745;
+
+			// aapt resource value: 0x7f0400aa
+			public const int MessageInformationUpdatedFromServer = 2130968746;
+
+			// aapt resource value: 0x7f0400ab
+			public const int New_Work_Order = 2130968747;
+
+			// aapt resource value: 0x7f0400ac
+			public const int Offline_access = 2130968748;
+
+			// aapt resource value: 0x7f0400ad
+			public const int OverdueLabelText = 2130968749;
+
+			// aapt resource value: 0x7f0400ae
+			public const int Please_wait = 2130968750;
+
+			// aapt resource value: 0x7f0400af
+			public const int Reason = 2130968751;
+
+			// aapt resource value: 0x7f0400b0
+			public const int ReasonNotFilledInText = 2130968752;
+
+			// aapt resource value: 0x7f0400b1
+			public const int Regulatory_requirements = 2130968753;
+
+			// aapt resource value: 0x7f0400b2
+			public const int ResetPassword = 2130968754;
+
+			// aapt resource value: 0x7f0400b3
+			public const int RoomAreaNotFilledInText = 2130968755;
+
+			// aapt resource value: 0x7f0400b4
+			public const int SelectLocationHeadingWithLevel = 2130968756;
+
+			// aapt resource value: 0x7f0400b5
+			public const int Session_Timeout = 2130968757;
+
+			// aapt resource value: 0x7f0400b6
+			public const int SyncTitle = 2130968758;
+
+			// aapt resource value: 0x7f0400b7
+			public const int TaskInstanceNoteRequiredForSkipAlertMessage = 2130968759;
+
+			// aapt resource value: 0x7f0400b8
+			public const int TaskNotFilledInText = 2130968760;
+
+			// aapt resource value: 0x7f0400b9
+			public const int The_activityies_associated = 2130968761;
+
+			// aapt resource value: 0x7f0400ba
+			public const int Today = 2130968762;
+
+			// aapt resource value: 0x7f0400bb
+			public const int Today_s_date = 2130968763;
+
+			// aapt resource value: 0x7f0400bc
+			public const int Unable_to_load_location_instance = 2130968764;
+
+			// aapt resource value: 0x7f0400bd
+			public const int Unable_to_switch_workspace = 2130968765;
+
+			// aapt resource value: 0x7f0400be
+			public const int ViewWorkOrders_PageTitle = 2130968766;
+
+			// aapt resource value: 0x7f0400bf
+			public const int WhoProblemAssignedOtherQuestion = 2130968767;
+
+			// aapt resource value: 0x7f0400c0
+			public const int WorkOrderAssignedMessageFormat = 2130968768;
+
+			// aapt resource value: 0x7f0400c1
+			public const int WorkOrderAssignedTitle = 2130968769;
+
+			// aapt resource value: 0x7f0400c2
+			public const int WorkOrderDetailCategoryOtherQuestion = 2130968770;
+
+			// aapt resource value: 0x7f0400c3
+			public const int Work_Orders = 2130968771;
+
+			// aapt resource value: 0x7f0400c4
+			public const int You_must_have_a_network_connection = 2130968772;
+
+			// aapt resource value: 0x7f0400c5
+			public const int You_session_has_expired = 2130968773;
+
+			// aapt resource value: 0x7f0400c6
+			public const int apply = 2130968774;
+
+			// aapt resource value: 0x7f0400c7
+			public const int assetListAssetHeader = 2130968775;
+
+			// aapt resource value: 0x7f0400c8
+			public const int assetListProcedureHeader = 2130968776;
+
+			// aapt resource value: 0x7f0400c9
+			public const int cancel = 2130968777;
+
+			// aapt resource value: 0x7f0400ca
+			public const int completeWorkOrderMessage = 2130968778;
+
+			// aapt resource value: 0x7f0400cb
+			public const int completeWorkOrderTitle = 2130968779;
+
+			// aapt resource value: 0x7f0400cc
+			public const int confirmCompleteFailMessage = 2130968780;
+
+			// aapt resource value: 0x7f0400cd
+			public const int confirmCompleteFailTitle = 2130968781;
+
+			// aapt resource value: 0x7f0400ce
+			public const int confirmCompletionMessage = 2130968782;
+
+			// aapt resource value: 0x7f0400cf
+			public const int confirmCompletionTitle = 2130968783;
+
+			// aapt resource value: 0x7f0400d0
+			public const int confirmSyncMessage_deviceOffline = 2130968784;
+
+			// aapt resource value: 0x7f0400d1
+			public const int confirmSyncMessage_deviceOnline = 2130968785;
+
+			// aapt resource value: 0x7f0400d2
+			public const int confirmSyncMessage_lastSync = 2130968786;
+
+			// aapt resource value: 0x7f0400d3
+			public const int confirmSyncTitle = 2130968787;
+
+			// aapt resource value: 0x7f0400d4
+			public const int errorTitle = 2130968788;
+
+			// aapt resource value: 0x7f0400d5
+			public const int failed_to_load_instructions = 2130968789;
+
+			// aapt resource value: 0x7f0400d6
+			public const int forgotPasswordTitle = 2130968790;
+
+			// aapt resource value: 0x7f0400d7
+			public const int forgotPasswordUsernameInvalid = 2130968791;
+
+			// aapt resource value: 0x7f0400d8
+			public const int fragmentHeader_Assets = 2130968792;
+
+			// aapt resource value: 0x7f0400d9
+			public const int fragmentHeader_Logbook = 2130968793;
+
+			// aapt resource value: 0x7f0400da
+			public const int logout = 2130968794;
+
+			// aapt resource value: 0x7f0400db
+			public const int logoutNetworkConnectivityDialogMessage = 2130968795;
+
+			// aapt resource value: 0x7f0400dc
+			public const int logoutSynchronizationDialogMessage = 2130968796;
+
+			// aapt resource value: 0x7f0400dd
+			public const int menu_sync = 2130968797;
+
+			// aapt resource value: 0x7f0400de
+			public const int modifierDaySyncButton = 2130968798;
+
+			// aapt resource value: 0x7f0400df
+			public const int no = 2130968799;
+
+			// aapt resource value: 0x7f0400e0
+			public const int notCompleteProvideNarrative = 2130968800;
+
+			// aapt resource value: 0x7f0400e1
+			public const int ok = 2130968801;
+
+			// aapt resource value: 0x7f0400e2
+			public const int okay = 2130968802;
+
+			// aapt resource value: 0x7f0400e3
+			public const int save = 2130968803;
+
+			// aapt resource value: 0x7f0400e4
+			public const int selectADate = 2130968804;
+
+			// aapt resource value: 0x7f0400e5
+			public const int task = 2130968805;
+
+			// aapt resource value: 0x7f0400e6
+			public const int taskNotAssignedWarningMessage = 2130968806;
+
+			// aapt resource value: 0x7f0400e7
+			public const int taskNotAssignedWarningTitle = 2130968807;
+
+			// aapt resource value: 0x7f0400e8
+			public const int taskNotFoundOnList = 2130968808;
+
+			// aapt resource value: 0x7f0400e9
+			public const int taskNotFoundOnListTitle = 2130968809;
+
+			// aapt resource value: 0x7f0400ea
+			public const int task_due_label = 2130968810;
+
+			// aapt resource value: 0x7f0400eb
+			public const int task_overdue_label = 2130968811;
+
+			// aapt resource value: 0x7f0400ec
+			public const int text_alert = 2130968812;
+
+			// aapt resource value: 0x7f0400ed
+			public const int text_error = 2130968813;
+
+			// aapt resource value: 0x7f0400ee
+			public const int text_loading_ellipsis = 2130968814;
+
+			// aapt resource value: 0x7f0400ef
+			public const int text_loading_location_ellipsis = 2130968815;
+
+			// aapt resource value: 0x7f0400f0
+			public const int text_retrieve_location_details = 2130968816;
+
+			// aapt resource value: 0x7f0400f1
+			public const int time = 2130968817;
+
+			// aapt resource value: 0x7f0400f2
+			public const int unknownProvideNarrative = 2130968818;
+
+			// aapt resource value: 0x7f0400f3
+			public const int workOrderCompleteFailMessage = 2130968819;
+
+			// aapt resource value: 0x7f0400f4
+			public const int workOrderCompleteFailTitle = 2130968820;
+
+			// aapt resource value: 0x7f0400f5
+			public const int workOrderNotFoundOnList = 2130968821;
+
+			// aapt resource value: 0x7f0400f6
+			public const int workOrderNotFoundOnListTitle = 2130968822;
+
+			// aapt resource value: 0x7f0400f7
+			public const int workorder_hours_header = 2130968823;
+
+			// aapt resource value: 0x7f0400f8
+			public const int workorder_logbook_header = 2130968824;
+
+			// aapt resource value: 0x7f0400f9
+			public const int workorder_materials_header = 2130968825;
+
+			// aapt resource value: 0x7f0400fa
+			public const int yes = 2130968826;
 
 			static String()
 			{

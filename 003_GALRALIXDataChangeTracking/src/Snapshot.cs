@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Diagnostics.CodeAnalysis;
@@ -173,6 +174,53 @@ namespace GALRALIX.Data.ChangeTracking
 			// The transaction pair is carried over unchanged, and only the entity is replaced by
 			// the transformer's result. A null result throws in the constructor.
 			return new Snapshot<TNew>(original.CreatedTransaction, original.RetiredTransaction, transformer(original.Entity));
+		}
+
+		/// <summary>
+		/// Adds the versions of sub-entities to the versions of their parents. A parent version is
+		/// split, on a clone of its entity, at every transaction inside it that creates or retires a
+		/// child version, so that each resulting version holds exactly the child versions alive
+		/// from its start and the history shows the children's changes under their own transactions.
+		/// </summary>
+		/// <typeparam name="TParent">The type of the parent entity.</typeparam>
+		/// <typeparam name="TChild">The type of the child entity.</typeparam>
+		/// <param name="parents">The versions of the parent.</param>
+		/// <param name="children">The versions of the children.</param>
+		/// <param name="attach">Adds a child to a parent entity.</param>
+		/// <returns>The parent versions, split where needed, with their children attached.</returns>
+		[SuppressMessage("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures")]
+		public static IList<Snapshot<TParent>> Stitch<TParent, TChild>(IEnumerable<Snapshot<TParent>> parents, IEnumerable<Snapshot<TChild>> children, Action<TParent, TChild> attach)
+			where TParent : System.IEquatable<TParent>, ICloneable
+			where TChild : System.IEquatable<TChild>
+		{
+			if (parents == null)
+				throw new ArgumentNullException("parents");
+			if (children == null)
+				throw new ArgumentNullException("children");
+			if (attach == null)
+				throw new ArgumentNullException("attach");
+
+			var childList = children.ToList();
+			var result = new List<Snapshot<TParent>>();
+			foreach (var parent in parents)
+			{
+				var starts = new[] { parent.CreatedTransaction }.Concat(
+					childList.SelectMany(c => new[] { c.CreatedTransaction, c.RetiredTransaction })
+						.Where(t => t > parent.CreatedTransaction && t < parent.RetiredTransaction)
+						.Distinct()
+						.OrderBy(t => t))
+					.ToList();
+				// Clones are taken before any child is attached to the parent's own entity.
+				var entities = starts.Select((t, i) => i == 0 ? parent.Entity : (TParent)parent.Entity.Clone()).ToList();
+				for (int i = 0; i < starts.Count; ++i)
+				{
+					var start = starts[i];
+					foreach (var child in childList.Where(c => c.CreatedTransaction <= start && start < c.RetiredTransaction))
+						attach(entities[i], child.Entity);
+					result.Add(new Snapshot<TParent>(start, i + 1 < starts.Count ? starts[i + 1] : parent.RetiredTransaction, entities[i]));
+				}
+			}
+			return result;
 		}
 	}
 }

@@ -3,6 +3,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Diagnostics {
 	using System.Diagnostics.CodeAnalysis;
 	using System.IO;
 	using System.Net;
+	using System.Net.Http;
 	using System.Net.Sockets;
 
 	/// <summary>
@@ -58,6 +59,14 @@ namespace GALRALIX.LordaLin.SingleMalt.Diagnostics {
 			}
 			if (ex is WebException && ex.InnerException is SocketException) {
 				// "Unable to connect to the remote server"
+				return true;
+			}
+			if (ex is WebException && ex.InnerException is HttpRequestException && (ex.InnerException.InnerException is SocketException || ex.InnerException.InnerException is IOException)) {
+				// "Connection refused", "Name or service not known", "The response ended prematurely"
+				return true;
+			}
+			if (ex is WebException && ((WebException)ex).Status == WebExceptionStatus.Timeout) {
+				// "The operation has timed out."
 				return true;
 			}
 			if (ex is WebException && ex.Message.Contains("The request timed out")) {

@@ -1,6 +1,7 @@
 namespace GALRALIX.LordaLin.SingleMalt.Persistence {
 	using System;
 	using System.Collections.Generic;
+	using System.Linq;
 	using GALRALIX.LordaLin.SingleMalt.Containment;
 
 	[Serializable]
@@ -37,6 +38,18 @@ namespace GALRALIX.LordaLin.SingleMalt.Persistence {
 			// InvalidCastException.
 			this.Identifier = onlineID;
 			return true;
+		}
+
+		/// <summary>
+		/// Passes the identifier and every data item of type T through transformer, in place.
+		/// </summary>
+		internal void Transform<T>(Func<T, T> transformer) {
+			if (this.Identifier is T) {
+				this.Identifier = transformer((T)this.Identifier);
+			}
+			List<Object> data = this._data.Select(o => o is T ? transformer((T)o) : o).ToList();
+			this._data.Clear();
+			data.ForEach(this._data.Add);
 		}
 
 		internal ICollection<Object> Data {

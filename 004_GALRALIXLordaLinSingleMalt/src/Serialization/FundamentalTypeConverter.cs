@@ -178,7 +178,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
             if (enumerable != null)
             {
                 var items = enumerable.Cast<object>().Select(i => Blend(i, preFilter)).ToArray();
-                if (items.All(r => r is DictionaryEntry))
+                if (items.Length > 0 && items.All(r => r is DictionaryEntry))
                 {
                     // Means the array was a place-holder for a dictionary that
                     // was serialized indirectly to allow for dictionaries with

@@ -31,6 +31,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Validation
             _implementation = implementation;
             // A null array becomes empty, so only all-property notifications re-evaluate.
             _dependentProperties = dependentProperties ?? EmptyStringArray;
+            entity.PropertyChanged += Entity_PropertyChanged;
 
             // Runs the check once at construction, so the implementation must already be callable.
             // The field starts false, so a passing rule raises IsValid here, before any handler
@@ -56,7 +57,6 @@ namespace GALRALIX.LordaLin.SingleMalt.Validation
             IsValid = _implementation();
         }
 
-        [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode", Justification="FUTURE: Hook the entity event.")]
         private void Entity_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e == null)

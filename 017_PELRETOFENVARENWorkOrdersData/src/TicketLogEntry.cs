@@ -100,7 +100,7 @@ namespace PELRETO.FENVAREN.WorkOrders.Data
 			else
 			{
 				// Outside a cross-AppDomain copy, the stream records TimeLog as the type to
-				// construct. The reader therefore receives a TimeLog rather than this struct.
+				// construct; TimeLog forwards that name back to this struct for the reader.
 				if(context.State != StreamingContextStates.CrossAppDomain)
 					info.SetType(typeof(TimeLog));
 				info.AddValue("TimeLogID", _logEntryID);

@@ -101,7 +101,7 @@ namespace PELRETO.FENVAREN.WorkOrders.Data
 			else
 			{
 				// Outside a cross-AppDomain copy, the stream records MaterialCost as the type to
-				// construct. The reader therefore receives a MaterialCost rather than this struct.
+				// construct; MaterialCost forwards that name back to this struct for the reader.
 				if (context.State != StreamingContextStates.CrossAppDomain)
 					info.SetType(typeof(MaterialCost));
 				info.AddValue("MaterialCostID", _materialCostID);

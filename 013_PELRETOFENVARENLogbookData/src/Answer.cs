@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.XPath;
-using GALRALIX.LordaLin.SingleMalt.Xml;
 using GALRALIX.LordaLin.SingleMalt.Serialization;
 
 namespace PELRETO.FENVAREN.Logbook.Data

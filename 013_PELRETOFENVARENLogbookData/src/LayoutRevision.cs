@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.XPath;
 using GALRALIX.LordaLin.SingleMalt.Serialization;
-using GALRALIX.LordaLin.SingleMalt.Xml;
 
 namespace PELRETO.FENVAREN.Logbook.Data
 {

@@ -28,7 +28,6 @@ namespace Android.Content
     {
         public const string ConnectivityService = "connectivity";
         public const string NotificationService = "notification";
-        private static readonly Dictionary<string, SharedPreferences> preferences = new Dictionary<string, SharedPreferences>();
 
         public Context ApplicationContext => Phone.Current.Application;
 
@@ -78,12 +77,12 @@ namespace Android.Content
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode)
         {
+            var preferences = Phone.Current.Preferences;
             lock (preferences)
             {
-                var path = Path.Combine(Phone.Current.DataFolder, "shared_prefs", name + ".xml");
-                if (!preferences.TryGetValue(path, out var prefs))
+                if (!preferences.TryGetValue(name, out var prefs))
                 {
-                    preferences[path] = prefs = new SharedPreferences(path);
+                    preferences[name] = prefs = new SharedPreferences(Path.Combine(Phone.Current.DataFolder, "shared_prefs", name + ".xml"));
                 }
                 return prefs;
             }

@@ -31,6 +31,7 @@ namespace Android.Runtime
         internal readonly List<string> Toasts = new List<string>();
         internal readonly SortedDictionary<int, Notification> Notifications = new SortedDictionary<int, Notification>();
         internal readonly List<Exception> Crashes = new List<Exception>();
+        internal readonly Dictionary<string, SharedPreferences> Preferences = new Dictionary<string, SharedPreferences>();
         internal readonly Dictionary<string, List<Type>> Receivers = new Dictionary<string, List<Type>>();
         internal Menu ContextMenu;
         internal Application Application;

@@ -171,7 +171,7 @@ namespace Android.Widget
 
             public AdapterView Parent { get; }
 
-            public View View { get; }
+            internal View View { get; }
 
             public int Position { get; }
 
@@ -187,11 +187,11 @@ namespace Android.Widget
                 Id = id;
             }
 
-            public View TargetView { get; }
+            internal View TargetView { get; }
 
             public int Position { get; }
 
-            public long Id { get; }
+            internal long Id { get; }
         }
     }
 

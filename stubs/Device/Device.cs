@@ -23,13 +23,28 @@ namespace Device
         private int crashesShown;
         private bool optionsShown;
 
-        /// <summary>Boots the app (by default the AndroidFENVAREN.UI.dll beside this program) with its data in dataFolder.</summary>
+        /// <summary>
+        /// Boots the app (by default AndroidFENVAREN.UI, referenced or beside this program) with its data in dataFolder
+        /// (by default a folder in the user's local application data).
+        /// </summary>
         public Device(string dataFolder = null, Assembly app = null)
         {
-            app = app ?? Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, AppAssemblyFile));
+            app = app ?? LoadApp();
             dataFolder = dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "android-device");
             phone = Phone.Start(app, dataFolder);
             phone.WaitIdle(TimeSpan.FromSeconds(10), false);
+        }
+
+        private static Assembly LoadApp()
+        {
+            try
+            {
+                return Assembly.Load(Path.GetFileNameWithoutExtension(AppAssemblyFile));
+            }
+            catch (FileNotFoundException)
+            {
+                return Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, AppAssemblyFile));
+            }
         }
 
         /// <summary>The class name of the activity on top, or null when the app has left the screen.</summary>

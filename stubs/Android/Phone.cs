@@ -299,7 +299,7 @@ namespace Android.Runtime
                 Settle(null);
                 return;
             }
-            Top?.Pause();
+            Stack.ForEach(a => a.Pause());
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Intent = intent;
             activity.Caller = caller;

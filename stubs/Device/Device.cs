@@ -48,10 +48,26 @@ namespace Device
         }
 
         /// <summary>The class name of the activity on top, or null when the app has left the screen.</summary>
-        public string TopActivity => phone.Top?.GetType().Name;
+        public string TopActivity
+        {
+            get
+            {
+                string name = null;
+                phone.Run(() => name = phone.Top?.GetType().Name);
+                return name;
+            }
+        }
 
         /// <summary>Every exception that escaped the app's code so far.</summary>
-        public IReadOnlyList<Exception> Crashes => phone.Crashes;
+        public IReadOnlyList<Exception> Crashes
+        {
+            get
+            {
+                Exception[] crashes = null;
+                phone.Run(() => crashes = phone.Crashes.ToArray());
+                return crashes;
+            }
+        }
 
         public static int Main(string[] args)
         {
@@ -109,8 +125,7 @@ namespace Device
             string Arg(int i) => words.Length > i ? words[i] : throw new CommandException(verb + ": argument missing");
             if (verb == "wait")
             {
-                Wait();
-                return Screen();
+                return Wait() ? Screen() : Screen() + Environment.NewLine + "(still busy)";
             }
             CommandException error = null;
             var keepOptions = false;
@@ -162,6 +177,10 @@ namespace Device
         {
             var id = phone.Resources.Id("id", idName);
             var view = TopDialog?.View?.Find(id) ?? phone.Top?.ContentView?.Find(id);
+            for (var shown = view; shown != null; shown = shown.Parent)
+            {
+                view = shown.Visibility == ViewStates.Visible ? view : null;
+            }
             return view as T ?? throw new CommandException(string.Format("no {0} '{1}' on screen", typeof(T).Name, idName));
         }
 

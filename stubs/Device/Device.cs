@@ -13,7 +13,7 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 
-namespace Device
+namespace Host
 {
     public sealed class Device : IDisposable
     {
@@ -142,7 +142,12 @@ namespace Device
                         case "hold": Hold(Find<ListView>(Arg(1)), Row(Arg(2))); break;
                         case "menu": keepOptions = Menu(words.Length > 1 ? command.Trim().Substring(5).Trim() : null); break;
                         case "button": Button(Arg(1)); break;
-                        case "back": phone.Back(); break;
+                        case "back":
+                            if (!optionsShown)
+                            {
+                                phone.Back();
+                            }
+                            break;
                         case "network": phone.SetNetwork(Arg(1) == "on"); break;
                         case "broadcast": Broadcast(Arg(1), words.Length > 2 ? words[2] : string.Empty); break;
                         case "open": Open(Row(Arg(1))); break;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -20,6 +21,7 @@ namespace Android.Runtime
         private readonly Queue<Action> queue = new Queue<Action>();
         private readonly List<KeyValuePair<DateTime, Action>> delayed = new List<KeyValuePair<DateTime, Action>>();
         private readonly Thread thread;
+        private IWebProxy onlineProxy;
         private int operations;
         private bool busy;
         private bool stopped;
@@ -424,9 +426,19 @@ namespace Android.Runtime
             }
         }
 
+        /// <summary>Switches the network; while it is off, the app's web requests find no route (a proxy nobody answers).</summary>
         internal void SetNetwork(bool connected)
         {
+            if (connected == NetworkConnected)
+            {
+                return;
+            }
             NetworkConnected = connected;
+            if (!connected)
+            {
+                onlineProxy = WebRequest.DefaultWebProxy;
+            }
+            WebRequest.DefaultWebProxy = connected ? onlineProxy : new WebProxy("http://127.0.0.1:1");
             var intent = new Intent("android.net.conn.CONNECTIVITY_CHANGE");
             intent.Extras.Put("networkInfo", new Android.Net.NetworkInfo(connected));
             Broadcast(intent);

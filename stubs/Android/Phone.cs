@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -20,6 +21,7 @@ namespace Android.Runtime
         private readonly Queue<Action> queue = new Queue<Action>();
         private readonly List<KeyValuePair<DateTime, Action>> delayed = new List<KeyValuePair<DateTime, Action>>();
         private readonly Thread thread;
+        private IWebProxy onlineProxy;
         private int operations;
         private bool busy;
         private bool stopped;
@@ -31,6 +33,7 @@ namespace Android.Runtime
         internal readonly List<string> Toasts = new List<string>();
         internal readonly SortedDictionary<int, Notification> Notifications = new SortedDictionary<int, Notification>();
         internal readonly List<Exception> Crashes = new List<Exception>();
+        internal readonly Dictionary<string, SharedPreferences> Preferences = new Dictionary<string, SharedPreferences>();
         internal readonly Dictionary<string, List<Type>> Receivers = new Dictionary<string, List<Type>>();
         internal Menu ContextMenu;
         internal Application Application;
@@ -298,7 +301,7 @@ namespace Android.Runtime
                 Settle(null);
                 return;
             }
-            Top?.Pause();
+            Stack.ForEach(a => a.Pause());
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Intent = intent;
             activity.Caller = caller;
@@ -423,9 +426,19 @@ namespace Android.Runtime
             }
         }
 
+        /// <summary>Switches the network; while it is off, the app's web requests find no route (a proxy nobody answers).</summary>
         internal void SetNetwork(bool connected)
         {
+            if (connected == NetworkConnected)
+            {
+                return;
+            }
             NetworkConnected = connected;
+            if (!connected)
+            {
+                onlineProxy = WebRequest.DefaultWebProxy;
+            }
+            WebRequest.DefaultWebProxy = connected ? onlineProxy : new WebProxy("http://127.0.0.1:1");
             var intent = new Intent("android.net.conn.CONNECTIVITY_CHANGE");
             intent.Extras.Put("networkInfo", new Android.Net.NetworkInfo(connected));
             Broadcast(intent);

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using GALRALIX.LordaLin.SingleMalt.Containment;
 using GALRALIX.LordaLin.SingleMalt.Lifetime;
-using GALRALIX.LordaLin.SingleMalt.Patterns;
 using GALRALIX.Data.ChangeTracking;
 using PELRETO.FENVAREN.Customers;
 using PELRETO.FENVAREN.Equipment.Data;

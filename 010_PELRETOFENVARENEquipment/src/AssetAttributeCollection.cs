@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using GALRALIX.LordaLin.SingleMalt.Lifetime;
-using GALRALIX.LordaLin.SingleMalt.Patterns;
 using GALRALIX.Data.ChangeTracking;
 using PELRETO.FENVAREN.Equipment.Data;
 
@@ -56,6 +55,22 @@ namespace PELRETO.FENVAREN.Equipment
                                                            index.ToString(CultureInfo.InvariantCulture));
                     ++index;
                 }
+            }
+            set
+            {
+                if (value == null)
+                {
+                    foreach (IStateful attribute in this)
+                        attribute.State = null;
+                    return;
+                }
+
+                ILookup<string, FieldChange> changes;
+                if (!value.OfType<FieldChange>().GroupChildren().TryGetValue(ParentCollectionName, out changes))
+                    return;
+
+                foreach (var change in changes)
+                    ((IStateful) this[int.Parse(change.Key, CultureInfo.InvariantCulture)]).State = change;
             }
         }
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GALRALIX.LordaLin.SingleMalt.Containment;
-using GALRALIX.LordaLin.SingleMalt.FrameworkModel;
-using GALRALIX.LordaLin.SingleMalt.FrameworkModel.Cache;
 using GALRALIX.LordaLin.SingleMalt.Lifetime;
 using GALRALIX.LordaLin.SingleMalt.Persistence;
 using PELRETO.FENVAREN.Equipment.Data;

@@ -139,6 +139,11 @@ namespace PELRETO.FENVAREN.Scheduling
 			get { return (Type_Code) _fields.TaskType; }
 		}
 
+		public ScheduleGroupType_Code ScheduleGroupType
+		{
+			get { return (ScheduleGroupType_Code) _fields.ScheduleGroupType; }
+		}
+
 		public DateTime DueBy
 		{
 			get { return _fields.DueBy; }
@@ -156,7 +161,7 @@ namespace PELRETO.FENVAREN.Scheduling
 			{
 				// Done is refused while an attached log is incomplete; a task with no log can
 				// always be marked Done.
-				if (value == Status_Code.Done && Log != null && Log.GetLogStatus() != LogInstance.Status_Code.Completed)
+				if (value == Status_Code.Done && Log != null && Log.GetLogStatus() != LogInstance.Status_Code.TaskComplete)
 					throw new InvalidOperationException("Cannot set a task instance status to complete if the log is still incomplete.");
 
 				_fields.Status = (byte) value;

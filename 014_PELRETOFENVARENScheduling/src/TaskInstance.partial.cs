@@ -85,6 +85,18 @@ namespace PELRETO.FENVAREN.Scheduling
 			LossPrevention
 		}
 
+		/// <summary>
+		/// Provides data enumerated as activity types, cast from the stored ScheduleGroupType byte;
+		/// 0 is a service.
+		/// </summary>
+		public enum ScheduleGroupType_Code : byte
+		{
+			Meeting = 1,
+			Inspection,
+			Task,
+			Survey
+		}
+
 		#endregion
 
 		#region Construction

@@ -149,7 +149,7 @@ namespace PELRETO.FENVAREN.Customers
             // Need to sort by Past Due by, Activity Type(Service, Meeting, Inspection, Task, Survey), Activity, Schedule
             var sortedList = this.WorkSchedule
                 .OrderBy(ti => ti.DueBy < DateTime.Now ? "0" : "1")
-                .ThenBy(ti => { switch (ti.Type) { case TaskInstance.Type_Code.Inspection: return "2"; case TaskInstance.Type_Code.Meeting: return "3"; case TaskInstance.Type_Code.Survey: return "4"; case TaskInstance.Type_Code.Task: return "1"; default: return "0"; } })
+                .ThenBy(ti => { switch (ti.ScheduleGroupType) { case TaskInstance.ScheduleGroupType_Code.Inspection: return "2"; case TaskInstance.ScheduleGroupType_Code.Meeting: return "3"; case TaskInstance.ScheduleGroupType_Code.Survey: return "4"; case TaskInstance.ScheduleGroupType_Code.Task: return "1"; default: return "0"; } })
                 .ThenBy(ti => ti.ScheduleName)
                 .ThenBy(ti => ti.Title)
                 .ToList();

@@ -22,7 +22,7 @@ namespace PELRETO.FENVAREN.Customers
                     && ti.TaskID == value.TaskID
                     && ti.EffectiveBuilding == value.EffectiveBuilding
                     && ti.DueBy < value.DueBy
-                    && ti.Status == TaskInstance.Status_Code.Active);
+                    && ti.Status == TaskInstance.Status_Code.Open);
         }
     }
 }

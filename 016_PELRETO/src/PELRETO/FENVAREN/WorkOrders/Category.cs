@@ -120,7 +120,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 			return new Category(new Data.Category(0, description, true));
 		}
 
-		internal static Category Get(ref Ticket ticket)
+		internal static Category Get(ref Data.Ticket ticket)
 		{
 			if (ticket.CategoryID == null)
 			{
@@ -134,7 +134,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 			return Predefined.Lookup(ticket.CategoryID.Value);
 		}
 
-		internal void Set(ref Ticket ticket)
+		internal void Set(ref Data.Ticket ticket)
 		{
 			// Predefined writes its ID and a null custom name, custom writes a null ID and its
 			// text, and None writes both as null, which Get reverses.

@@ -46,7 +46,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 		private static readonly Object Lock = new Object();
 
 		private static Boolean _isLoaded;
-		private static IList<Category> _categories;
+		private static IList<Data.Category> _categories;
 		private static IDictionary<Byte, String> _statuses;
 		private static IDictionary<Byte, String> _priorities;
 
@@ -108,7 +108,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 				if (data == null)
 					throw new ArgumentNullException("data");
 
-				_categories = data.OfType<Category>().ToList();
+				_categories = data.OfType<Data.Category>().ToList();
 				// ToDictionary throws on a repeated PriorityID, so the server must send unique
 				// identifiers; the same applies to StatusID below.
 				_priorities = data.OfType<Priority>().ToDictionary(p => p.PriorityID, p => p.Name);
@@ -131,7 +131,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 		/// Gets the collection of categories.
 		/// </summary>
 		[Obsolete("FUTURE: Make this internal again if possible (needs to be public on Android).")]
-		public static IList<Category> Categories
+		public static IList<Data.Category> Categories
 		{
 			// Each getter loads on first use, then returns the shared cached collection itself,
 			// not a copy.

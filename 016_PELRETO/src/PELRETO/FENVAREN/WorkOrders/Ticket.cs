@@ -183,8 +183,8 @@ namespace PELRETO.FENVAREN.WorkOrders
                         _fields = _fields.ReplaceIdentifier(newTicketID: persistedIdentifier.TicketID);
 
                         // Transform all of the related entities to use the current identifier.
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceParentIdentifier(oldParentID: oldTicketID, newParentID: persistedIdentifier.TicketID));
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceParentIdentifier(oldParentID: oldTicketID, newParentID: persistedIdentifier.TicketID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceParentIdentifier(oldTicketID: oldTicketID, newTicketID: persistedIdentifier.TicketID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceParentIdentifier(oldTicketID: oldTicketID, newTicketID: persistedIdentifier.TicketID));
                     }
 
                     // The lambda reads this.Identifier each time it is called, so it always uses
@@ -269,11 +269,11 @@ namespace PELRETO.FENVAREN.WorkOrders
                     // below.
                     foreach (var timeLogID in Repository<ReplacementIdentifier<Data.TicketLogEntry>>.All())
                     {
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceIdentifier(oldParentID: oldTicketID, newParentID: _fields.TicketID, oldLogEntryID: timeLogID.OfflineID, newLogEntryID: timeLogID.OnlineID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceIdentifier(oldTicketID: oldTicketID, newTicketID: _fields.TicketID, oldLogEntryID: timeLogID.OfflineID, newLogEntryID: timeLogID.OnlineID));
                     }
                     foreach (var materialCostID in Repository<ReplacementIdentifier<Data.TicketMaterialCost>>.All())
                     {
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceIdentifier(oldParentID: oldTicketID, newParentID: _fields.TicketID, oldMaterialCostID: materialCostID.OfflineID, newMaterialCostID: materialCostID.OnlineID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceIdentifier(oldTicketID: oldTicketID, newTicketID: _fields.TicketID, oldMaterialCostID: materialCostID.OfflineID, newMaterialCostID: materialCostID.OnlineID));
                     }
                 }
 
@@ -513,12 +513,12 @@ namespace PELRETO.FENVAREN.WorkOrders
 
             // Each log entry and material cost is re-keyed to this ticket's facility and ID, which
             // may be an offline ID. This keeps the children attached when the ticket is saved.
-            foreach (var le in from e in timeLog select e.ReplaceIdentifiers(locationBusinessUnitID: locationBusinessUnitID, ticketID: ticketID))
+            foreach (var le in from e in timeLog select e.ReplaceIdentifiers(facilityID: locationBusinessUnitID, ticketID: ticketID))
             {
                 ticket.TimeLog.Add(le);
             }
 
-            foreach (var mc in from e in materialCosts select e.ReplaceIdentifiers(locationBusinessUnitID: locationBusinessUnitID, ticketID: ticketID))
+            foreach (var mc in from e in materialCosts select e.ReplaceIdentifiers(facilityID: locationBusinessUnitID, ticketID: ticketID))
             {
                 ticket.MaterialCosts.Add(mc);
             }

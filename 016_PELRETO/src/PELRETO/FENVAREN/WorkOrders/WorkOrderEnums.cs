@@ -1,9 +1,7 @@
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using GALRALIX;
-using PELRETO.FENVAREN.Customers.Data.Metadata;
 using PELRETO.FENVAREN.Equipment.Data;
-using PELRETO.FENVAREN.WorkOrders.Data.Metadata;
 
 namespace PELRETO.FENVAREN.WorkOrders
 {

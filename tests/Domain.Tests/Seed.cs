@@ -73,7 +73,7 @@ namespace Domain.Tests
 				Person, Now, Person, Now, null, null, "Ann", "Lee", "Ann", "Lee", false);
 		}
 
-		static IEnumerable<object> Data()
+		public static List<object> Data()
 		{
 			var when = new DateTime(2020, 5, 1, 0, 0, 0, DateTimeKind.Utc);
 			var objects = new List<object>

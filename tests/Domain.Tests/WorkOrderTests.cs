@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using GALRALIX.LordaLin.SingleMalt.Lifetime;
 using PELRETO.FENVAREN.WorkOrders;
 using PELRETO.FENVAREN.WorkOrders.Exceptions;
 using Xunit;
+using W = PELRETO.FENVAREN.WorkOrders.Data;
 
 namespace Domain.Tests
 {
@@ -56,6 +58,22 @@ namespace Domain.Tests
 			var latest = ticket.History.First();
 			Assert.Equal("Bob", latest.Transaction.WhoFirstName);
 			Assert.Contains("Changed Priority from \"Normal\" to \"High\".", latest.Changes.Select(c => c.ToString()));
+		}
+
+		[Fact]
+		public void ASaveResponseReplacesTheWorkOrderAndItsChildren()
+		{
+			var loaded = Seed.Context().WorkOrders.Single(t => t.TicketID == Seed.Ticket);
+			var created = Ticket.Create(Seed.Facility, Seed.Person);
+
+			((IStateful)loaded).State = Seed.Data();
+			((IStateful)created).State = new object[] { new W.Ticket.Identifier(Seed.Facility, 600), Seed.TicketRow(600, 3, 1) };
+
+			Assert.Single(loaded.TimeLog);
+			Assert.Single(loaded.Stakeholders);
+			Assert.Single(loaded.PriorityChangeReasons);
+			Assert.Equal(600, created.TicketID);
+			Assert.Equal("Normal", created.Priority_Desc);
 		}
 
 		[Fact]

@@ -234,6 +234,7 @@ namespace PELRETO.FENVAREN.WorkOrders
                     tempSnapshotList = ChangeTracking.Snapshot.Stitch(tempSnapshotList, stakeholders, (t, ts) => { t.Stakeholders.Add(ts); });
                     _history = ChangeTracking.ChangesetCollection.Create(tempSnapshotList);
                     // Load the priority change reasons from the snapshots.
+                    _priorityChangeReasons.Clear();
                     foreach (var snapshot in from th in snapshots where !string.IsNullOrEmpty(th.Entity.PriorityChangeReason) && th.Entity.PriorityID != CriticalPriority select th)
                     {
                         // The author is shown as "first last", and the time is changed from UTC to
@@ -250,6 +251,7 @@ namespace PELRETO.FENVAREN.WorkOrders
                                             select mc);
 
                     // Re-construct the stakeholders collection.
+                    _stakeholders.Clear();
                     foreach (int shID in from ts in Repository<Data.TicketStakeholder>.Where(x => x.WorkOrderID == _fields.TicketID) select ts.StakeholderID)
                     {
                         _stakeholders.Add(new Stakeholder(Repository<Data.Stakeholder>.Where(s => s.StakeholderID.Equals(shID)).First().EmailAddress));
@@ -2023,7 +2025,7 @@ namespace PELRETO.FENVAREN.WorkOrders
                 get { return WindowPosition / DefaultWindowSize + 1; }
                 set
                 {
-                    if (PageIndex <= 0) { throw new ArgumentException("The page index must be greater than zero."); }
+                    if (value <= 0) { throw new ArgumentException("The page index must be greater than zero."); }
                     // For example, page 3 gives 3 * 25 - 25 + 1 = 51, and the getter reads that
                     // back as 51 / 25 + 1 = 3.
                     WindowPosition =  (value * DefaultWindowSize) - DefaultWindowSize + 1;

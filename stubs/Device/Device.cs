@@ -177,16 +177,28 @@ namespace Host
 
         private AlertDialog TopDialog => phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top) as AlertDialog;
 
-        /// <summary>A view on screen by its id name: the open dialog's views first, then the activity's.</summary>
+        /// <summary>A view on screen by its id name (or type): in the open dialog if there is one (it takes the input), else in the activity.</summary>
         private T Find<T>(string idName) where T : View
         {
             var id = phone.Resources.Id("id", idName);
-            var view = TopDialog?.View?.Find(id) ?? phone.Top?.ContentView?.Find(id);
+            var dialog = phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top);
+            var root = dialog == null ? phone.Top?.ContentView : (dialog as AlertDialog)?.View;
+            var view = root?.Find(id) ?? OfType(root, idName);
             for (var shown = view; shown != null; shown = shown.Parent)
             {
                 view = shown.Visibility == ViewStates.Visible ? view : null;
             }
             return view as T ?? throw new CommandException(string.Format("no {0} '{1}' on screen", typeof(T).Name, idName));
+        }
+
+        /// <summary>A view without an id is named by its type (the first of that type).</summary>
+        private static View OfType(View view, string element)
+        {
+            if (view == null || string.Equals(view.Element, element, StringComparison.OrdinalIgnoreCase))
+            {
+                return view;
+            }
+            return (view as ViewGroup)?.Children.Select(c => OfType(c, element)).FirstOrDefault(v => v != null);
         }
 
         private static void TypeInto(View view, string text)
@@ -241,6 +253,10 @@ namespace Host
         private bool Menu(string item)
         {
             var context = phone.ContextMenu;
+            if (context == null && phone.Dialogs.Any(d => d.Owner == phone.Top))
+            {
+                throw new CommandException("a dialog is open");
+            }
             var menu = context ?? phone.Top?.ShowOptionsMenu() ?? throw new CommandException("no menu");
             if (item == null)
             {

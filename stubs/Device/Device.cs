@@ -177,28 +177,28 @@ namespace Host
 
         private AlertDialog TopDialog => phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top) as AlertDialog;
 
-        /// <summary>A view on screen by its id name (or type): in the open dialog if there is one (it takes the input), else in the activity.</summary>
+        /// <summary>
+        /// A shown view by its id name (the last drawn, as fragments reuse ids) or else its type: in the open dialog if
+        /// there is one (it takes the input), else in the activity.
+        /// </summary>
         private T Find<T>(string idName) where T : View
         {
             var id = phone.Resources.Id("id", idName);
             var dialog = phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top);
             var root = dialog == null ? phone.Top?.ContentView : (dialog as AlertDialog)?.View;
-            var view = root?.Find(id) ?? OfType(root, idName);
-            for (var shown = view; shown != null; shown = shown.Parent)
-            {
-                view = shown.Visibility == ViewStates.Visible ? view : null;
-            }
+            var view = Shown(root).LastOrDefault(v => v.Id == id) ?? Shown(root).FirstOrDefault(v => string.Equals(v.Element, idName, StringComparison.OrdinalIgnoreCase));
             return view as T ?? throw new CommandException(string.Format("no {0} '{1}' on screen", typeof(T).Name, idName));
         }
 
-        /// <summary>A view without an id is named by its type (the first of that type).</summary>
-        private static View OfType(View view, string element)
+        /// <summary>The shown views of a tree in drawing order.</summary>
+        private static IEnumerable<View> Shown(View view)
         {
-            if (view == null || string.Equals(view.Element, element, StringComparison.OrdinalIgnoreCase))
+            if (view == null || view.Visibility != ViewStates.Visible)
             {
-                return view;
+                return Enumerable.Empty<View>();
             }
-            return (view as ViewGroup)?.Children.Select(c => OfType(c, element)).FirstOrDefault(v => v != null);
+            var children = (view as ViewGroup)?.Children.ToList().SelectMany(Shown) ?? Enumerable.Empty<View>();
+            return new[] { view }.Concat(children);
         }
 
         private static void TypeInto(View view, string text)

@@ -195,11 +195,6 @@ namespace Android.App
             return false;
         }
 
-        internal virtual bool ContextItemSelected(IMenuItem item)
-        {
-            return false;
-        }
-
         internal void Create()
         {
             OnCreate(null);
@@ -252,7 +247,7 @@ namespace Android.App
         {
             if (OptionsMenu == null)
             {
-                var menu = new Menu(this);
+                var menu = new Menu();
                 if (!OnCreateOptionsMenu(menu))
                 {
                     return null;

@@ -9,16 +9,8 @@ namespace Java.Lang
 
     public sealed class Boolean : Object
     {
-        private readonly bool value;
-
         public Boolean(bool value)
         {
-            this.value = value;
-        }
-
-        public static explicit operator bool(Boolean b)
-        {
-            return b.value;
         }
     }
 
@@ -57,7 +49,6 @@ namespace Android.Runtime
 {
     public enum JniHandleOwnership
     {
-        DoNotTransfer = 0
     }
 
     public static class ResourceIdManager

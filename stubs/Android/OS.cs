@@ -48,8 +48,6 @@ namespace Android.OS
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        internal IEnumerable<KeyValuePair<string, object>> Values => values;
-
         internal void Put(string key, object value)
         {
             values[key] = value;
@@ -200,22 +198,18 @@ namespace Android.Graphics
 
     public enum TypefaceStyle
     {
-        Normal = 0,
         Bold = 1
     }
 
     public class Typeface : Java.Lang.Object
     {
-        private Typeface(TypefaceStyle style)
+        private Typeface()
         {
-            Style = style;
         }
 
-        internal TypefaceStyle Style { get; }
+        public static Typeface Default { get; } = new Typeface();
 
-        public static Typeface Default { get; } = new Typeface(TypefaceStyle.Normal);
-
-        public static Typeface DefaultBold { get; } = new Typeface(TypefaceStyle.Bold);
+        public static Typeface DefaultBold { get; } = new Typeface();
     }
 }
 

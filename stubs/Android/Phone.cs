@@ -26,7 +26,7 @@ namespace Android.Runtime
         private bool busy;
         private bool stopped;
 
-        internal static Phone Current { get; private set; }
+        internal static new Phone Current { get; private set; }
 
         internal readonly List<Activity> Stack = new List<Activity>();
         internal readonly List<Dialog> Dialogs = new List<Dialog>();

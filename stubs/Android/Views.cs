@@ -45,11 +45,8 @@ namespace Android.Views
 
         public View(Context context)
         {
-            Context = context;
             Element = GetType().Name;
         }
-
-        internal Context Context { get; }
 
         public ViewStates Visibility { get; set; }
 
@@ -245,14 +242,8 @@ namespace Android.Views
     internal sealed class Menu : Java.Lang.Object, IContextMenu
     {
         internal readonly List<MenuItem> Items = new List<MenuItem>();
-        internal readonly Context Context;
         internal Android.Support.V4.App.Fragment Owner;
         internal IContextMenuContextMenuInfo Info;
-
-        internal Menu(Context context)
-        {
-            Context = context;
-        }
 
         public IMenuItem FindItem(int id)
         {

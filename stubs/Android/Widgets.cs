@@ -14,7 +14,6 @@ namespace Android.Widget
     public class TextView : View
     {
         internal string Hint;
-        internal Typeface Typeface;
 
         public TextView(Context context) : base(context)
         {
@@ -28,7 +27,6 @@ namespace Android.Widget
 
         public void SetTypeface(Typeface tf, TypefaceStyle style)
         {
-            Typeface = tf;
         }
 
         public void SetTextAppearance(Context context, int resId)
@@ -180,18 +178,12 @@ namespace Android.Widget
 
         public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
         {
-            internal AdapterContextMenuInfo(View targetView, int position, long id)
+            internal AdapterContextMenuInfo(int position)
             {
-                TargetView = targetView;
                 Position = position;
-                Id = id;
             }
 
-            internal View TargetView { get; }
-
             public int Position { get; }
-
-            internal long Id { get; }
         }
     }
 
@@ -303,8 +295,6 @@ namespace Android.Widget
 
     public class TimePicker : FrameLayout
     {
-        internal bool Is24Hour;
-
         public TimePicker(Context context) : base(context)
         {
             CurrentHour = new Java.Lang.Integer(DateTime.Now.Hour);
@@ -317,14 +307,12 @@ namespace Android.Widget
 
         public void SetIs24HourView(Java.Lang.Boolean is24HourView)
         {
-            Is24Hour = (bool)is24HourView;
         }
     }
 
     public enum ToastLength
     {
-        Short = 0,
-        Long = 1
+        Short = 0
     }
 
     public class Toast : Java.Lang.Object

@@ -243,8 +243,8 @@ namespace Host
             {
                 return;
             }
-            var info = new AdapterView.AdapterContextMenuInfo(list.Row(row), row, list.Rows.GetItemId(row));
-            var menu = new Menu(phone.Top) { Owner = list.ContextMenuOwner, Info = info };
+            var info = new AdapterView.AdapterContextMenuInfo(row);
+            var menu = new Menu { Owner = list.ContextMenuOwner, Info = info };
             list.ContextMenuOwner.OnCreateContextMenu(menu, list, info);
             phone.ContextMenu = menu.Items.Count > 0 ? menu : null;
         }

@@ -77,8 +77,7 @@ namespace Android.App
         internal Activity Caller;
         internal int RequestCode = -1;
         internal Result ResultCode = Result.Canceled;
-        internal Intent ResultData;
-        internal readonly List<Tuple<int, Result, Intent>> PendingResults = new List<Tuple<int, Result, Intent>>();
+        internal readonly List<Tuple<int, Result>> PendingResults = new List<Tuple<int, Result>>();
 
         public Intent Intent { get; set; }
 
@@ -215,7 +214,7 @@ namespace Android.App
             foreach (var result in PendingResults.ToList())
             {
                 PendingResults.Remove(result);
-                OnActivityResult(result.Item1, result.Item2, result.Item3);
+                OnActivityResult(result.Item1, result.Item2, null);
             }
             if (!Resumed && !Finishing)
             {

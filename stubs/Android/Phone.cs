@@ -337,7 +337,7 @@ namespace Android.Runtime
                     Dialogs.RemoveAll(d => d.Owner == gone);
                     if (gone.Caller != null && gone.RequestCode >= 0)
                     {
-                        gone.Caller.PendingResults.Add(Tuple.Create(gone.RequestCode, gone.ResultCode, gone.ResultData));
+                        gone.Caller.PendingResults.Add(Tuple.Create(gone.RequestCode, gone.ResultCode));
                     }
                 }
                 var top = Stack.LastOrDefault();

@@ -177,16 +177,28 @@ namespace Host
 
         private AlertDialog TopDialog => phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top) as AlertDialog;
 
-        /// <summary>A view on screen by its id name: the open dialog's views first, then the activity's.</summary>
+        /// <summary>
+        /// A shown view by its id name (the last drawn, as fragments reuse ids) or else its type: in the open dialog if
+        /// there is one (it takes the input), else in the activity.
+        /// </summary>
         private T Find<T>(string idName) where T : View
         {
             var id = phone.Resources.Id("id", idName);
-            var view = TopDialog?.View?.Find(id) ?? phone.Top?.ContentView?.Find(id);
-            for (var shown = view; shown != null; shown = shown.Parent)
-            {
-                view = shown.Visibility == ViewStates.Visible ? view : null;
-            }
+            var dialog = phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top);
+            var root = dialog == null ? phone.Top?.ContentView : (dialog as AlertDialog)?.View;
+            var view = Shown(root).LastOrDefault(v => v.Id == id) ?? Shown(root).FirstOrDefault(v => string.Equals(v.Element, idName, StringComparison.OrdinalIgnoreCase));
             return view as T ?? throw new CommandException(string.Format("no {0} '{1}' on screen", typeof(T).Name, idName));
+        }
+
+        /// <summary>The shown views of a tree in drawing order.</summary>
+        private static IEnumerable<View> Shown(View view)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+            {
+                return Enumerable.Empty<View>();
+            }
+            var children = (view as ViewGroup)?.Children.ToList().SelectMany(Shown) ?? Enumerable.Empty<View>();
+            return new[] { view }.Concat(children);
         }
 
         private static void TypeInto(View view, string text)
@@ -231,8 +243,8 @@ namespace Host
             {
                 return;
             }
-            var info = new AdapterView.AdapterContextMenuInfo(list.Row(row), row, list.Rows.GetItemId(row));
-            var menu = new Menu(phone.Top) { Owner = list.ContextMenuOwner, Info = info };
+            var info = new AdapterView.AdapterContextMenuInfo(row);
+            var menu = new Menu { Owner = list.ContextMenuOwner, Info = info };
             list.ContextMenuOwner.OnCreateContextMenu(menu, list, info);
             phone.ContextMenu = menu.Items.Count > 0 ? menu : null;
         }
@@ -241,6 +253,10 @@ namespace Host
         private bool Menu(string item)
         {
             var context = phone.ContextMenu;
+            if (context == null && phone.Dialogs.Any(d => d.Owner == phone.Top))
+            {
+                throw new CommandException("a dialog is open");
+            }
             var menu = context ?? phone.Top?.ShowOptionsMenu() ?? throw new CommandException("no menu");
             if (item == null)
             {

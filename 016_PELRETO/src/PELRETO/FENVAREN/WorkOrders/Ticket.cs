@@ -183,8 +183,8 @@ namespace PELRETO.FENVAREN.WorkOrders
                         _fields = _fields.ReplaceIdentifier(newTicketID: persistedIdentifier.TicketID);
 
                         // Transform all of the related entities to use the current identifier.
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceParentIdentifier(oldParentID: oldTicketID, newParentID: persistedIdentifier.TicketID));
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceParentIdentifier(oldParentID: oldTicketID, newParentID: persistedIdentifier.TicketID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceParentIdentifier(oldTicketID: oldTicketID, newTicketID: persistedIdentifier.TicketID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceParentIdentifier(oldTicketID: oldTicketID, newTicketID: persistedIdentifier.TicketID));
                     }
 
                     // The lambda reads this.Identifier each time it is called, so it always uses
@@ -234,6 +234,7 @@ namespace PELRETO.FENVAREN.WorkOrders
                     tempSnapshotList = ChangeTracking.Snapshot.Stitch(tempSnapshotList, stakeholders, (t, ts) => { t.Stakeholders.Add(ts); });
                     _history = ChangeTracking.ChangesetCollection.Create(tempSnapshotList);
                     // Load the priority change reasons from the snapshots.
+                    _priorityChangeReasons.Clear();
                     foreach (var snapshot in from th in snapshots where !string.IsNullOrEmpty(th.Entity.PriorityChangeReason) && th.Entity.PriorityID != CriticalPriority select th)
                     {
                         // The author is shown as "first last", and the time is changed from UTC to
@@ -250,6 +251,7 @@ namespace PELRETO.FENVAREN.WorkOrders
                                             select mc);
 
                     // Re-construct the stakeholders collection.
+                    _stakeholders.Clear();
                     foreach (int shID in from ts in Repository<Data.TicketStakeholder>.Where(x => x.WorkOrderID == _fields.TicketID) select ts.StakeholderID)
                     {
                         _stakeholders.Add(new Stakeholder(Repository<Data.Stakeholder>.Where(s => s.StakeholderID.Equals(shID)).First().EmailAddress));
@@ -269,11 +271,11 @@ namespace PELRETO.FENVAREN.WorkOrders
                     // below.
                     foreach (var timeLogID in Repository<ReplacementIdentifier<Data.TicketLogEntry>>.All())
                     {
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceIdentifier(oldParentID: oldTicketID, newParentID: _fields.TicketID, oldLogEntryID: timeLogID.OfflineID, newLogEntryID: timeLogID.OnlineID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketLogEntry>(tl => tl.ReplaceIdentifier(oldTicketID: oldTicketID, newTicketID: _fields.TicketID, oldLogEntryID: timeLogID.OfflineID, newLogEntryID: timeLogID.OnlineID));
                     }
                     foreach (var materialCostID in Repository<ReplacementIdentifier<Data.TicketMaterialCost>>.All())
                     {
-                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceIdentifier(oldParentID: oldTicketID, newParentID: _fields.TicketID, oldMaterialCostID: materialCostID.OfflineID, newMaterialCostID: materialCostID.OnlineID));
+                        SynchronizationManager.TransformPendingSaveOperations<Data.TicketMaterialCost>(mc => mc.ReplaceIdentifier(oldTicketID: oldTicketID, newTicketID: _fields.TicketID, oldMaterialCostID: materialCostID.OfflineID, newMaterialCostID: materialCostID.OnlineID));
                     }
                 }
 
@@ -513,12 +515,12 @@ namespace PELRETO.FENVAREN.WorkOrders
 
             // Each log entry and material cost is re-keyed to this ticket's facility and ID, which
             // may be an offline ID. This keeps the children attached when the ticket is saved.
-            foreach (var le in from e in timeLog select e.ReplaceIdentifiers(locationBusinessUnitID: locationBusinessUnitID, ticketID: ticketID))
+            foreach (var le in from e in timeLog select e.ReplaceIdentifiers(facilityID: locationBusinessUnitID, ticketID: ticketID))
             {
                 ticket.TimeLog.Add(le);
             }
 
-            foreach (var mc in from e in materialCosts select e.ReplaceIdentifiers(locationBusinessUnitID: locationBusinessUnitID, ticketID: ticketID))
+            foreach (var mc in from e in materialCosts select e.ReplaceIdentifiers(facilityID: locationBusinessUnitID, ticketID: ticketID))
             {
                 ticket.MaterialCosts.Add(mc);
             }
@@ -2023,7 +2025,7 @@ namespace PELRETO.FENVAREN.WorkOrders
                 get { return WindowPosition / DefaultWindowSize + 1; }
                 set
                 {
-                    if (PageIndex <= 0) { throw new ArgumentException("The page index must be greater than zero."); }
+                    if (value <= 0) { throw new ArgumentException("The page index must be greater than zero."); }
                     // For example, page 3 gives 3 * 25 - 25 + 1 = 51, and the getter reads that
                     // back as 51 / 25 + 1 = 3.
                     WindowPosition =  (value * DefaultWindowSize) - DefaultWindowSize + 1;

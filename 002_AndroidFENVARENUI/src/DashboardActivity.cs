@@ -231,9 +231,9 @@ namespace AndroidFENVAREN.UI
             switch ((DashboardFilterType)e.Id)
             {
                 // Open the task list for the selected filter type
-                case DashboardFilterType.TodayTasks:
+                case DashboardFilterType.ScheduledTasks:
                 case DashboardFilterType.OverdueTasks:
-                case DashboardFilterType.RegReqTasks:
+                case DashboardFilterType.RegulatoryRequirementTasks:
                 case DashboardFilterType.CompletedTasks:
                     filteredListIntent = new Intent(this, typeof(ViewTasksActivity));
                     filteredListIntent.PutExtra("TaskFilter", e.Id);
@@ -241,7 +241,7 @@ namespace AndroidFENVAREN.UI
                     break;
 
                 // Open the work order list for the selected filter type
-                case DashboardFilterType.TodayWorkOrders:
+                case DashboardFilterType.WorkOrders:
                 case DashboardFilterType.OverdueWorkOrders:
                 case DashboardFilterType.CriticalWorkOrders:
                 case DashboardFilterType.CompletedWorkOrders:
@@ -251,7 +251,7 @@ namespace AndroidFENVAREN.UI
                     break;
 
                 // Open the work order creation form
-                case (DashboardFilterType.CreatingWorkOrders):
+                case (DashboardFilterType.AddNewWorkOrder):
                     filteredListIntent = new Intent(this, typeof(EditWorkOrderActivity));
                     // -1 asks the edit screen for a new work order rather than an existing one.
                     filteredListIntent.PutExtra("WorkOrderID", -1);
@@ -422,7 +422,7 @@ namespace AndroidFENVAREN.UI
 
                 // Add the scheduled work items
                 var scheduledTaskItems = context.WorkSchedule.Count(DashboardFilters.ScheduledTasks);
-                taskListItems.Add(new DashboardListItem(DashboardFilterType.TodayTasks,
+                taskListItems.Add(new DashboardListItem(DashboardFilterType.ScheduledTasks,
                     GetString(Resource.String.Today), scheduledTaskItems, Resource.Drawable.Icon_Cal));
 
                 // Add the overdue task items
@@ -432,7 +432,7 @@ namespace AndroidFENVAREN.UI
 
                 // Add the regulatory requirement task items
                 var regulatoryRequirementTaskItems = context.WorkSchedule.Count(DashboardFilters.RegulatoryRequirementTasks);
-                taskListItems.Add(new DashboardListItem(DashboardFilterType.RegReqTasks,
+                taskListItems.Add(new DashboardListItem(DashboardFilterType.RegulatoryRequirementTasks,
                     GetString(Resource.String.Regulatory_requirements), regulatoryRequirementTaskItems, Resource.Drawable.Icon_Lock));
 
                 // Add the completed task items
@@ -448,14 +448,14 @@ namespace AndroidFENVAREN.UI
             }
 
             // Process work order item counts
-            if (context != null && context.WorkOrders != null && ApplicationState.Current.WorkOrderAccessLevel >= WorkOrderTouchpointAccessLevel.Work)
+            if (context != null && context.WorkOrders != null && ApplicationState.Current.WorkOrderAccessLevel >= WorkOrderAccess.ReadOnly)
             {
                 // Build the list items for the list box
                 var workOrderListItems = new List<DashboardListItem>();
 
                 // Add the scheduled work items
                 var scheduledWorkOrderItems = context.WorkOrders.Count(DashboardFilters.WorkOrders);
-                workOrderListItems.Add(new DashboardListItem(DashboardFilterType.TodayWorkOrders,
+                workOrderListItems.Add(new DashboardListItem(DashboardFilterType.WorkOrders,
                     GetString(Resource.String.Work_Orders), scheduledWorkOrderItems, Resource.Drawable.Icon_Exclamation));
 
                 // Add the overdue task items
@@ -478,10 +478,10 @@ namespace AndroidFENVAREN.UI
                     GetString(Resource.String.Completed), completedScheduledWorkOrderItems, Resource.Drawable.Icon_Checkmark));
 
                 // Add new work order invocation if allowed
-                if (ApplicationState.Current.WorkOrderAccessLevel >= WorkOrderTouchpointAccessLevel.Create)
+                if (ApplicationState.Current.WorkOrderAccessLevel >= WorkOrderAccess.ReadWriteEdit)
                 {
                     // Add the create work order item
-                    workOrderListItems.Add(new DashboardListItem(DashboardFilterType.CreatingWorkOrders,
+                    workOrderListItems.Add(new DashboardListItem(DashboardFilterType.AddNewWorkOrder,
                         GetString(Resource.String.New_Work_Order), -1, Resource.Drawable.Icon_Alert2));
                 }
 

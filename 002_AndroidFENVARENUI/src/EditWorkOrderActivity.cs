@@ -20,11 +20,11 @@ using AndroidFENVAREN.UI.Fragments;
 using AndroidFENVAREN.UI.Model;
 using AndroidFENVAREN.UI.Utility;
 using PELRETO.FENVAREN.Customers;
-using PELRETO.FENVAREN.Equipment.Assets;
 using PELRETO.FENVAREN.WorkOrders;
 using PELRETO.FENVAREN.WorkOrders.Data;
 using GALRALIX.LordaLin.SingleMalt;
 using Category = PELRETO.FENVAREN.WorkOrders.Category;
+using Ticket = PELRETO.FENVAREN.WorkOrders.Ticket;
 
 #endregion
 
@@ -149,7 +149,7 @@ namespace AndroidFENVAREN.UI
                     // shows in order.
                     var saveManager = new SaveManager();
                     saveManager.AddSave(this, WorkOrder);
-                    LocationHelper.SetLastOfflineID(this, Lifetime.OfflineIdentifier.Next());
+                    LocationHelper.SetLastOfflineID(this, GALRALIX.LordaLin.SingleMalt.Lifetime.OfflineIdentifier.Next());
                     LocationContext.Current.SortWorkOrders();
                     SetResult(Result.Ok);
                     Finish();
@@ -317,7 +317,7 @@ namespace AndroidFENVAREN.UI
                         {
                             var otherBundle = new Bundle();
                             otherBundle.PutString("QuestionText", GetString(Resource.String.WhoProblemAssignedOtherQuestion));
-                            otherBundle.PutInt("TypeCode", (int)LogbookEntryDataTypeCodes.Text);
+                            otherBundle.PutInt("TypeCode", (int)PELRETO.FENVAREN.Logbook.Question.Type_Code.TextSingleLine);
                             otherBundle.PutString("Answer", WorkOrder.AssignedToOther);
                             otherBundle.PutInt("FragmentId", fragmentId);
                             otherBundle.PutLong("ListItemID", (int)WorkOrderDetailItemIds.AssignedToOther);
@@ -370,7 +370,7 @@ namespace AndroidFENVAREN.UI
                             string currentCategoryValue = WorkOrder.Category.IsCustom ? WorkOrder.Category.Description : string.Empty;
                             var categoryOtherBundle = new Bundle();
                             categoryOtherBundle.PutString("QuestionText", GetString(Resource.String.WorkOrderDetailCategoryOtherQuestion));
-                            categoryOtherBundle.PutInt("TypeCode", (int)LogbookEntryDataTypeCodes.Text);
+                            categoryOtherBundle.PutInt("TypeCode", (int)PELRETO.FENVAREN.Logbook.Question.Type_Code.TextSingleLine);
                             categoryOtherBundle.PutString("Answer", currentCategoryValue);
                             categoryOtherBundle.PutInt("FragmentId", fragmentId);
                             categoryOtherBundle.PutLong("ListItemID", (int)WorkOrderDetailItemIds.CategoryOther);
@@ -421,7 +421,7 @@ namespace AndroidFENVAREN.UI
                         {
                             var personOtherBundle = new Bundle();
                             personOtherBundle.PutString("QuestionText", GetString(Resource.String.HoursPersonOtherQuestion));
-                            personOtherBundle.PutInt("TypeCode", (int)LogbookEntryDataTypeCodes.Text);
+                            personOtherBundle.PutInt("TypeCode", (int)PELRETO.FENVAREN.Logbook.Question.Type_Code.TextSingleLine);
                             personOtherBundle.PutString("Answer", timeLogEntryWho.Who);
                             personOtherBundle.PutInt("FragmentId", fragmentId);
                             personOtherBundle.PutLong("ListItemID", (int)WorkOrderDetailItemIds.HoursPersonOther);

@@ -8,8 +8,6 @@ using Android.Widget;
 
 using AndroidFENVAREN.Services;
 
-using LordaLin = GALRALIX.LordaLin.SingleMalt.LordaLin;
-using IOC = GALRALIX.LordaLin.SingleMalt.IOC;
 
 namespace AndroidFENVAREN.UI
 {

@@ -133,9 +133,9 @@ namespace AndroidFENVAREN.UI
             var adapter = facilityList.Adapter as SelectFacilityAdapter;
             var brd = adapter[e.Position];
 
-            // A unit that is not a corporate account opens another instance of this screen one
-            // level down. A corporate account opens its dashboard.
-            if (brd.Type != BusinessUnit.Type_Code.CorporateAccount)
+            // A unit that is not a location opens another instance of this screen one
+            // level down. A location opens its dashboard.
+            if (brd.Type != BusinessUnit.Type_Code.Location)
             {
                 var nextLevelIntent = new Intent(this, typeof(FacilitySelectActivity));
                 nextLevelIntent.PutExtra("BusinessUnitID", brd.BusinessUnitID);

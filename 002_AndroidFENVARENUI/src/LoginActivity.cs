@@ -238,7 +238,7 @@ namespace AndroidFENVAREN.UI
 				// logoff call.
 				SynchronizationManager.Shutdown();
 
-				LocationContext.Reset();
+				SynchronizedSingleton<LocationContext>.Reset();
 
                 AuthenticationClient.LogOff(new Uri(ApplicationState.Current.AuthenticationEndpoint), VersionHelper.Version(this), RemotingManager.CookieContainer);
 			};

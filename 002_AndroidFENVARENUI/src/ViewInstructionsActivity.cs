@@ -11,7 +11,6 @@ using Android.Widget;
 using AndroidFENVAREN.Services.Utility;
 using AndroidFENVAREN.UI.Fragments;
 using AndroidFENVAREN.UI.Utility;
-using AndroidFENVAREN.UI.ViewModel;
 using PELRETO.FENVAREN.Customers;
 
 namespace AndroidFENVAREN.UI

@@ -63,7 +63,7 @@ namespace AndroidFENVAREN.UI
             #region Determine available menu items
             // A completed task keeps the Complete item visible but disabled. Other statuses leave
             // the inflated menu as it is.
-            if (_taskInstance.Status == TaskInstance.Status_Code.Complete)
+            if (_taskInstance.Status == TaskInstance.Status_Code.Done)
             {
                 IMenuItem completeMenuItem = menu.FindItem(Resource.Id.mnuCompleteTask);
                 completeMenuItem.SetEnabled(false);
@@ -102,7 +102,7 @@ namespace AndroidFENVAREN.UI
                     Bundle args = new Bundle();
                     // The notes editor reuses the single-text question arguments, so it gets a
                     // question type, short text, text and the current note as its answer.
-                    args.PutInt("TypeCode", (int)Question.QuestionType.SingleText);
+                    args.PutInt("TypeCode", (int)Question.Type_Code.TextSingleLine);
                     args.PutString("QuestionShortText", "Notes");
                     args.PutString("QuestionText", "Notes");
                     args.PutString("Answer", _taskInstance.Note);
@@ -150,7 +150,7 @@ namespace AndroidFENVAREN.UI
 
             // When the cached data is not loaded, this finishes the activity and returns before
             // the layout or the task is touched.
-            if (!TombstoneHelper.VerifyDataLoaded(this, finishIfFalse: true))
+            if (!TombstoneHelper.VerifyDataLoaded(this, checkLocation: true))
                 return;
 
             SetContentView(Resource.Layout.ViewTask);
@@ -167,7 +167,7 @@ namespace AndroidFENVAREN.UI
                 // The error is shown but the activity stays open with an empty layout. The menu
                 // callbacks that read _taskInstance run without a null check.
                 SimpleAlertDialogFragment.Show(
-                    fm: SupportFragmentManager, 
+                    manager: SupportFragmentManager, 
                     message: GetString(Resource.String.CompositionErrorMessage),
                     title: GetString(Resource.String.GeneralErrorTitle)
                     );
@@ -284,7 +284,7 @@ namespace AndroidFENVAREN.UI
             if (_taskInstance.HasDependentInstances())
             {
                 SimpleAlertDialogFragment.Show(
-                    fm: SupportFragmentManager,
+                    manager: SupportFragmentManager,
                     message: GetString(Resource.String.CannotCompleteTaskMessage),
                     title: GetString(Resource.String.DependentInstancesIncompleteText)
                     );
@@ -295,10 +295,10 @@ namespace AndroidFENVAREN.UI
             if (_taskInstance.Log != null)
             {
                 // A task without a log skips this check and goes straight to confirmation.
-                if (_taskInstance.Log.GetLogStatus() != LogInstance.Status_Code.Complete)
+                if (_taskInstance.Log.GetLogStatus() != LogInstance.Status_Code.TaskComplete)
                 {
                     SimpleAlertDialogFragment.Show(
-                        fm: SupportFragmentManager,
+                        manager: SupportFragmentManager,
                         message: GetString(Resource.String.CannotCompletePartialTaskMessage),
                         title: GetString(Resource.String.DependentInstancesIncompleteText)
                         );
@@ -347,10 +347,10 @@ namespace AndroidFENVAREN.UI
         public void OnNotesSet(string answer, TaskInstance.TaskInstanceCompletionStatus completionStatus)
         {
             //If the Task is skipped we require a reason, but it's ok to skip without completing
-            if (string.IsNullOrWhiteSpace(answer) && completionStatus != TaskInstance.TaskInstanceCompletionStatus.CompletedNeedsCorrection)
+            if (string.IsNullOrWhiteSpace(answer) && completionStatus != TaskInstance.TaskInstanceCompletionStatus.DoneLate)
             {
                 SimpleAlertDialogFragment.Show(
-                    fm: SupportFragmentManager,
+                    manager: SupportFragmentManager,
                     message: GetString(Resource.String.TaskInstanceNoteRequiredForSkipAlertMessage),
                     title: GetString(Resource.String.DependentInstancesIncompleteText)
                     );

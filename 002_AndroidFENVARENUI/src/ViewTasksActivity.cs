@@ -94,7 +94,7 @@ namespace AndroidFENVAREN.UI
                     else
                     {
                         SimpleAlertDialogFragment.Show(
-                            fm: SupportFragmentManager,
+                            manager: SupportFragmentManager,
                             message: GetString(Resource.String.ErrorSelectFacilityNoConnectionMessage),
                             title: GetString(Resource.String.ErrorSelectFacilityNoConnectionTitle)
                             );
@@ -155,7 +155,7 @@ namespace AndroidFENVAREN.UI
         {
             base.OnCreate(savedInstanceState);
 
-            if (!TombstoneHelper.VerifyDataLoaded(this, finishIfFalse: true))
+            if (!TombstoneHelper.VerifyDataLoaded(this, checkLocation: true))
                 return;
             SetContentView(Resource.Layout.ViewTasks);
             
@@ -274,7 +274,7 @@ namespace AndroidFENVAREN.UI
             }
 
             // Getting the task filter.
-            DashboardFilterType taskFilter = (DashboardFilterType)Intent.GetLongExtra("TaskFilter", (int)DashboardFilterType.Today);
+            DashboardFilterType taskFilter = (DashboardFilterType)Intent.GetLongExtra("TaskFilter", (int)DashboardFilterType.ScheduledTasks);
 
             //NOTE: ListAdapter will not responed to a RedFlag change 
             // -> sequence: create "machine" run (RedFlag set) -> Archive "machine" (both view tasks and task detail open) -> close/reload task detail (occasionally) -> stays with old date

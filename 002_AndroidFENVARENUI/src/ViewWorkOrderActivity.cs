@@ -59,7 +59,7 @@ namespace AndroidFENVAREN.UI
 
             // Editing is enabled only for the Full access level. Every other level disables the
             // item.
-            if (ApplicationState.Current.WorkOrderAccessLevel != WorkOrderAccess.Full)
+            if (ApplicationState.Current.WorkOrderAccessLevel != WorkOrderAccess.ReadWriteEdit)
             {
                 IMenuItem editMenuItem = menu.FindItem(Resource.Id.mnuEditWO);
                 editMenuItem.SetEnabled(false);
@@ -128,7 +128,7 @@ namespace AndroidFENVAREN.UI
         {
             base.OnCreate(bundle);
 
-            if (!TombstoneHelper.VerifyDataLoaded(this, finishIfFalse: true))
+            if (!TombstoneHelper.VerifyDataLoaded(this, checkLocation: true))
                 return;
 
             SetContentView(Resource.Layout.ViewWorkOrder);
@@ -143,7 +143,7 @@ namespace AndroidFENVAREN.UI
             if (workOrder == null)
             {
                 SimpleAlertDialogFragment.Show(
-                    fm: SupportFragmentManager,
+                    manager: SupportFragmentManager,
                     message: GetString(Resource.String.CompositionErrorMessage),
                     title: GetString(Resource.String.GeneralErrorTitle)
                     );

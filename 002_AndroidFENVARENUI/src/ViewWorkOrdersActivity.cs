@@ -196,9 +196,9 @@ namespace AndroidFENVAREN.UI
 			Log.Debug("PopulateWorkOrders", "Start");
             // The filter comes from the starting intent; when none was passed, the Toal filter is
             // used.
-            var filterValue = (DashboardFilterType)Intent.GetLongExtra("WorkOrderFilter", (int)DashboardFilterType.Toal);
+            var filterValue = (DashboardFilterType)Intent.GetLongExtra("WorkOrderFilter", (int)DashboardFilterType.None);
             Log.Debug("PopulateWorkOrders", "Get Filter");
-            var filter = filterValue.GetWorkOrderFilterForType();
+            var filter = DashboardFilters.GetWorkOrderFilterForType(filterValue);
             Log.Debug("PopulateWorkOrders", "Apply Filter");
             var filteredWorkOrders = LocationContext.Current.WorkOrders.Where(filter).ToList();
 

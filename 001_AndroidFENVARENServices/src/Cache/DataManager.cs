@@ -14,6 +14,7 @@ using PELRETO.FENVAREN.Scheduling.Data;
 using PELRETO.FENVAREN.WorkOrders;
 using PELRETO.FENVAREN.WorkOrders.Data;
 using Android.Content;
+using Context = Android.Content.Context;
 using Android.Util;
 
 namespace AndroidFENVAREN.Services.Cache
@@ -163,7 +164,7 @@ namespace AndroidFENVAREN.Services.Cache
 			{
                 // Task saves are applied only to existing tasks. A save whose task is absent is
                 // dropped.
-                var taskInstance = locationContext.WorkSchedule.Cast<IStateful<TaskInstance.Identifier>>().SingleOrDefault(wo => wo.Identifier == new TaskInstance.Identifier((int)ts.Identifier));
+                var taskInstance = locationContext.WorkSchedule.Cast<IStateful<PELRETO.FENVAREN.Scheduling.Data.TaskInstance.Identifier>>().SingleOrDefault(wo => wo.Identifier == new PELRETO.FENVAREN.Scheduling.Data.TaskInstance.Identifier((int)ts.Identifier));
 				if (taskInstance != null)
 				{
 		            taskInstance.State = ts.Data;

@@ -20,7 +20,7 @@ namespace AndroidFENVAREN.Services.Cache
 		{
 			// Private mode replaces the whole file on each save.
 			var stream = context.OpenFileOutput (DataFile, FileCreationMode.Private);
-			var formatter = FormatterBase.Create (SerializationFormat.Binary, false);
+			var formatter = FormatterBase.Create (SerializationFormat.Json, false);
 			
 			try
 			{
@@ -53,7 +53,7 @@ namespace AndroidFENVAREN.Services.Cache
 			    return null;
 
             var stream = context.OpenFileInput(DataFile);
-			var formatter = FormatterBase.Create (SerializationFormat.Binary, false);
+			var formatter = FormatterBase.Create (SerializationFormat.Json, false);
 
 			try
 			{

@@ -19,7 +19,7 @@ namespace AndroidFENVAREN.Services.Cache
         public void SerializeData (Context context, string filename, SaveCache saveCache)
         {
             Stream fileOut = context.OpenFileOutput (filename, FileCreationMode.Private);
-            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.JsonNet);
+            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
 
             try {
                 // A failed write is logged and swallowed, and the caller cannot tell that the
@@ -55,7 +55,7 @@ namespace AndroidFENVAREN.Services.Cache
             //Load data from file
             Stream fileIn = context.OpenFileInput (filename);
             Log.Debug ("SaveCacheSerializer", "File {0} opened", filename);
-            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.JsonNet);
+            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
 
             try {
                 StreamReader sr = new StreamReader (fileIn);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Android.Content;
+using Context = Android.Content.Context;
 using Android.Util;
 
 using GALRALIX.LordaLin.SingleMalt.Containment;

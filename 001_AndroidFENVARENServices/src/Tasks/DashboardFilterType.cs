@@ -1,4 +1,3 @@
-using PELRETO.LordaLin.SingleMalt;
 
 namespace AndroidFENVAREN.Services.Tasks
 {

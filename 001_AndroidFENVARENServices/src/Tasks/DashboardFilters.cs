@@ -13,7 +13,7 @@ namespace AndroidFENVAREN.Services.Tasks
     {
         public static Func<TaskInstance, bool> ScheduledTasks {
             get {
-                return ti => ti.Status == TaskInstance.Status_Code.Scheduled;
+                return ti => ti.Status == TaskInstance.Status_Code.Open;
             }
         }
 
@@ -21,19 +21,19 @@ namespace AndroidFENVAREN.Services.Tasks
             get {
                 // Only scheduled tasks count as overdue, so a completed task never appears here
                 // even if it is past due.
-                return ti => ti.IsOverdue && ti.Status == TaskInstance.Status_Code.Scheduled;
+                return ti => ti.IsOverdue && ti.Status == TaskInstance.Status_Code.Open;
             }
         }
 
         public static Func<TaskInstance, bool> RegulatoryRequirementTasks {
             get {
-                return ti => ti.IsRegulatoryRequirement && ti.Status == TaskInstance.Status_Code.Scheduled;
+                return ti => ti.IsRegulatoryRequirement && ti.Status == TaskInstance.Status_Code.Open;
             }
         }
 
         public static Func<TaskInstance, bool> CompletedTasks {
             get {
-                return ti => ti.Status == TaskInstance.Status_Code.Complete;
+                return ti => ti.Status == TaskInstance.Status_Code.Done;
             }
         }
 

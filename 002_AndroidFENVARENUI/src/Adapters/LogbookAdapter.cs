@@ -66,7 +66,7 @@ namespace AndroidFENVAREN.UI.Adapters
 			
 			// Radio button questions show the question text with a checkbox, checked only when an
 			// answer exists and its text is exactly "True".
-			if (item.Question.Type == Question.Type_Code.RADIO_BUTTON)
+			if (item.Question.Type == Question.Type_Code.CheckOff)
 			{
 				currentValueLabel.Text = item.Question.Text;
 				currentValueLabel.Visibility = ViewStates.Visible;

@@ -64,7 +64,7 @@ namespace AndroidFENVAREN.UI.Fragments
                         // put them back.
                         var oldStatus = taskInstance.Status;
                         var oldWasOnTime = taskInstance.WasOnTime;
-                        taskInstance.CompletionStatus = TaskInstance.TaskInstanceCompletionStatus.Complete;
+                        taskInstance.CompletionStatus = TaskInstance.TaskInstanceCompletionStatus.DoneOnTime;
                         try
                         {
                             var saveManager = new SaveManager();

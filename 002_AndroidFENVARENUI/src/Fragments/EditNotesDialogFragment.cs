@@ -106,10 +106,10 @@ namespace AndroidFENVAREN.UI.Fragments
 
             switch (completionStatus)
             {
-                case TaskInstance.TaskInstanceCompletionStatus.NotComplete:
+                case TaskInstance.TaskInstanceCompletionStatus.Skipped:
                     prependText = GetString(Resource.String.notCompleteProvideNarrative);
                     break;
-                case TaskInstance.TaskInstanceCompletionStatus.UnknownOutcome:
+                case TaskInstance.TaskInstanceCompletionStatus.NoActionRecorded:
                     prependText = GetString(Resource.String.unknownProvideNarrative);
                     break;
             }

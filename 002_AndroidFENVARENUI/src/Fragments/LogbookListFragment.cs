@@ -111,14 +111,14 @@ namespace AndroidFENVAREN.UI.Fragments
 
             switch (entry.Question.Type)
             {
-                case Question.Type_Code.Int:
-                case Question.Type_Code.Text:
-                case Question.Type_Code.Memo:
-                case Question.Type_Code.Worker:
+                case Question.Type_Code.Temperature:
+                case Question.Type_Code.TextSingleLine:
+                case Question.Type_Code.TextMultiLine:
+                case Question.Type_Code.UserName:
                 case Question.Type_Code.Numeric:
                 {
                     // An empty Worker answer is pre-filled with the logged-in user's full name.
-                    if (entry.Question.Type == Question.Type_Code.Worker && string.IsNullOrEmpty(entry.Answer.Text))
+                    if (entry.Question.Type == Question.Type_Code.UserName && string.IsNullOrEmpty(entry.Answer.Text))
                     {
                         arguments.PutString("Answer", LocationContext.Current.AccountInfo.FullName);
                     }
@@ -128,7 +128,7 @@ namespace AndroidFENVAREN.UI.Fragments
                     break;
                 }
 
-                case Question.Type_Code.Instructions:
+                case Question.Type_Code.Instruction:
                 {
                     arguments.PutString("Title", entry.Question.ShortText);
                     arguments.PutString("Message", entry.Question.Text);
@@ -138,7 +138,7 @@ namespace AndroidFENVAREN.UI.Fragments
                     break;
                 }
 
-                case Question.Type_Code.MultipleChoice:
+                case Question.Type_Code.Choice:
                 {
                     arguments.PutStringArray(
                         "AnswerOptions",
@@ -149,7 +149,7 @@ namespace AndroidFENVAREN.UI.Fragments
                     break;
                 }
 
-                case Question.Type_Code.Ok:
+                case Question.Type_Code.CheckOff:
                 {
                     // Ok questions toggle in place with no dialog: an empty answer becomes "True",
                     // and any other value is cleared.
@@ -196,7 +196,7 @@ namespace AndroidFENVAREN.UI.Fragments
 
                 // A Grid opens a nested table screen on the back stack, so Back returns to this
                 // list.
-                case Question.Type_Code.Grid:
+                case Question.Type_Code.Table:
                 {
                     var logbookTableFragment = new LogbookTableFragment();
 

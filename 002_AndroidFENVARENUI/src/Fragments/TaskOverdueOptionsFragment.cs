@@ -28,19 +28,19 @@ namespace AndroidFENVAREN.UI.Fragments
                 {
                     case 0:
                     {
-                        completionStatus = TaskInstance.TaskInstanceCompletionStatus.Complete;
+                        completionStatus = TaskInstance.TaskInstanceCompletionStatus.DoneLate;
                         break;
                     }
                     // Cancelled
                     case 1:
                     {
-                        completionStatus = TaskInstance.TaskInstanceCompletionStatus.Cancelled;
+                        completionStatus = TaskInstance.TaskInstanceCompletionStatus.Skipped;
                         break;
                     }
                     // Not Able
                     case 2:
                     {
-                        completionStatus = TaskInstance.TaskInstanceCompletionStatus.NotAble;
+                        completionStatus = TaskInstance.TaskInstanceCompletionStatus.NoActionRecorded;
                         break;
                     }
                     // Any index outside the three known options does nothing.
@@ -62,7 +62,7 @@ namespace AndroidFENVAREN.UI.Fragments
 
                 Bundle arguments = new Bundle();
 
-                arguments.PutInt("TypeCode", (int)Question.Type_Code.Memo);
+                arguments.PutInt("TypeCode", (int)Question.Type_Code.TextMultiLine);
                 arguments.PutString("QuestionShortText", "Notes");
                 arguments.PutString("QuestionText", "Notes");
                 arguments.PutString("Answer", taskInstance.Note);

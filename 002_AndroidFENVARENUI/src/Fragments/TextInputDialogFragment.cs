@@ -38,13 +38,13 @@ namespace AndroidFENVAREN.UI.Fragments
             answerInput.Text = answer;
             switch (questionTypeCode)
             {
-                case Question.Type_Code.Text:
+                case Question.Type_Code.TextSingleLine:
                 {
                     answerInput.InputType = InputTypes.ClassText;
                     break;
                 }
 
-                case Question.Type_Code.Memo:
+                case Question.Type_Code.TextMultiLine:
                 {
                     // Memo fields are multi-line and show 5 lines.
                     answerInput.InputType = InputTypes.ClassText | InputTypes.TextFlagMultiLine;
@@ -52,7 +52,7 @@ namespace AndroidFENVAREN.UI.Fragments
                     break;
                 }
 
-                case Question.Type_Code.Int:
+                case Question.Type_Code.Temperature:
                 case Question.Type_Code.Numeric:
                 {
                     // Numeric fields allow a sign and a decimal point, including for Int
@@ -61,12 +61,12 @@ namespace AndroidFENVAREN.UI.Fragments
                     break;
                 }
 
-                case Question.Type_Code.MultipleChoice:
+                case Question.Type_Code.Choice:
                 {
                     break;
                 }
 
-                case Question.Type_Code.Worker:
+                case Question.Type_Code.UserName:
                 {
                     break;
                 }

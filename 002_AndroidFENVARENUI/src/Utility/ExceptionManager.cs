@@ -9,6 +9,7 @@ using Android.Content;
 using Android.OS;
 using Android.Util;
 using AndroidFENVAREN.Services.Utility;
+using GALRALIX.LordaLin.SingleMalt;
 using GALRALIX.LordaLin.SingleMalt.Persistence;
 using GALRALIX.LordaLin.SingleMalt.Serialization;
 using Newtonsoft.Json.Linq;

@@ -136,9 +136,9 @@ namespace AndroidFENVAREN.UI.Utility
             RemotingManager.RegisterTypeMapping("Logbook", typeof(PELRETO.FENVAREN.Logbook.Data.Answer).Assembly);
             RemotingManager.RegisterTypeMapping("Scheduling", typeof(PELRETO.FENVAREN.Scheduling.Data.TaskInstance).Assembly);
             RemotingManager.RegisterTypeMapping("WorkOrders", typeof(PELRETO.FENVAREN.WorkOrders.Data.Ticket).Assembly);
-            RemotingManager.Enable(new Uri(endpoints.Data), endpoints.UserAgent, SerializationFormat.Binary);
+            RemotingManager.Enable(new Uri(endpoints.Data), endpoints.UserAgent, SerializationFormat.Json);
 
-            SynchronizationManager.SavePolicy = SynchronizationManager.SaveStrategy.UserStorage;
+            SynchronizationManager.SavePolicy = SynchronizationManager.SaveStrategy.Asynchronous;
 
             // Test if LocationContext exists (see Customers.LocationContext.Initialize())
             var currentTimestamp = PELRETO.FENVAREN.Customers.LocationContext.CurrentTimestamp;

@@ -25,6 +25,7 @@ using PELRETO.FENVAREN.WorkOrders.Data;
 using GALRALIX.LordaLin.SingleMalt;
 using Category = PELRETO.FENVAREN.WorkOrders.Category;
 using Ticket = PELRETO.FENVAREN.WorkOrders.Ticket;
+using Codes = PELRETO.FENVAREN.WorkOrders.Codes;
 
 #endregion
 

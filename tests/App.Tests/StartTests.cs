@@ -15,7 +15,7 @@ namespace App.Tests
 			var data = Path.Combine(Path.GetTempPath(), "app-tests-" + Guid.NewGuid().ToString("N"));
 			try
 			{
-				using (var device = new Device.Device(data))
+				using (var device = new Host.Device(data))
 				{
 					Assert.Equal("SplashActivity", device.TopActivity);
 					Assert.Contains("VersionNumber TextView \"" + versionName + "\"", device.Screen());

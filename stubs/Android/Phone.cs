@@ -26,7 +26,7 @@ namespace Android.Runtime
         private bool busy;
         private bool stopped;
 
-        internal static Phone Current { get; private set; }
+        internal static new Phone Current { get; private set; }
 
         internal readonly List<Activity> Stack = new List<Activity>();
         internal readonly List<Dialog> Dialogs = new List<Dialog>();
@@ -337,7 +337,7 @@ namespace Android.Runtime
                     Dialogs.RemoveAll(d => d.Owner == gone);
                     if (gone.Caller != null && gone.RequestCode >= 0)
                     {
-                        gone.Caller.PendingResults.Add(Tuple.Create(gone.RequestCode, gone.ResultCode, gone.ResultData));
+                        gone.Caller.PendingResults.Add(Tuple.Create(gone.RequestCode, gone.ResultCode));
                     }
                 }
                 var top = Stack.LastOrDefault();

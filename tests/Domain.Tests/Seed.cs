@@ -23,7 +23,9 @@ namespace Domain.Tests
 		public const int DueTask = 1000, LateTask = 1001, Procedure = 70, Asset = 30, Ticket = 500;
 		public static readonly DateTime Now = DateTime.UtcNow;
 
-		static Seed()
+		/// <summary>The work order codes and program features, as the device keeps them.</summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RegisterLoaders()
 		{
 			PersisterFactory<W.Codes.Identifier>.Loader = new Loader<W.Codes.Identifier>((c, o) => new object[]
 			{

@@ -51,6 +51,7 @@ namespace Server
 				}.ToJsonString(), "application/json");
 			});
 			Authentication.Map(app, store);
+			Data.Map(app, store);
 			Errors.Map(app, config["Errors"] ?? Path.Combine(Directory.GetCurrentDirectory(), "error-reports"));
 			return app;
 		}

@@ -1,6 +1,9 @@
-// Stands in for the company's server: its data, read from the seed file and kept in memory (users, sessions).
+// Stands in for the company's server: its data, read from the seed file and kept in memory (users, sessions,
+// and one table of rows per wire type).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -18,6 +21,41 @@ namespace Server
 		{
 			_seed = JsonNode.Parse(File.ReadAllText(seedFile), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip }).AsObject();
 			MinimumClientVersion = Version.Parse((string)_seed["MinimumClientVersion"]);
+			foreach (var table in _seed["Rows"].AsObject())
+				Tables[table.Key] = table.Value.AsArray().Select(r =>
+				{
+					var row = new JsonObject { ["__type"] = table.Key };
+					foreach (var member in r.AsObject())
+						row[member.Key] = Date(member.Value);
+					return Wire.Normalize(row);
+				}).ToList();
+		}
+
+		/// <summary>The online identifier given to each row sent with an offline one ("Type/OfflineID").</summary>
+		public readonly Dictionary<string, int> Replacements = new Dictionary<string, int>();
+
+		/// <summary>The rows of each wire type; lock the store while reading or changing them.</summary>
+		public readonly Dictionary<string, List<JsonObject>> Tables = new Dictionary<string, List<JsonObject>>();
+
+		public List<JsonObject> Table(string type)
+		{
+			List<JsonObject> rows;
+			if (!Tables.TryGetValue(type, out rows))
+				Tables[type] = rows = new List<JsonObject>();
+			return rows;
+		}
+
+		/// <summary>"@N" or "@NTHH:MM": N days from today (UTC), as the wire writes dates.</summary>
+		private static JsonNode Date(JsonNode value)
+		{
+			var text = value != null && value.GetValueKind() == JsonValueKind.String ? (string)value : null;
+			if (text == null || !text.StartsWith("@"))
+				return value == null ? null : value.DeepClone();
+			var parts = text.Substring(1).Split('T');
+			var when = DateTime.UtcNow.Date.AddDays(int.Parse(parts[0], CultureInfo.InvariantCulture));
+			if (parts.Length > 1)
+				when += TimeSpan.Parse(parts[1], CultureInfo.InvariantCulture);
+			return Wire.Date(when);
 		}
 
 		/// <summary>The message of a 503 while the service is switched off; null while it runs.</summary>

@@ -2,31 +2,12 @@ using System;
 using System.Linq;
 using System.Net;
 using GALRALIX.Web.Security;
-using Microsoft.AspNetCore.Builder;
+using GALRALIX.LordaLin.SingleMalt.Persistence;
+using PELRETO.FENVAREN.Customers.Data;
 using Xunit;
 
 namespace Server.Tests
 {
-	/// <summary>The server stand-in, started once on a free loopback port for all tests.</summary>
-	public sealed class ServerFixture : IDisposable
-	{
-		public const string UserAgent = "FENVAREN.Android/2.0 Android/10 test/test";
-		public readonly WebApplication App = StandIn.Start("http://127.0.0.1:0", "--Errors", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "server-tests-errors"));
-
-		public Uri Root { get { return new Uri(App.Urls.First() + "/"); } }
-		public Uri Authentication { get { return new Uri(Root, "Authentication/"); } }
-
-		public void Dispose()
-		{
-			App.StopAsync().GetAwaiter().GetResult();
-		}
-	}
-
-	[CollectionDefinition("server")]
-	public sealed class ServerCollection : ICollectionFixture<ServerFixture>
-	{
-	}
-
 	[Collection("server")]
 	public class AuthenticationTests
 	{
@@ -51,6 +32,17 @@ namespace Server.Tests
 			Assert.Equal(expected == HttpStatusCode.OK, result);
 			// The session cookie must reach the data and error endpoints.
 			Assert.Equal(result ? 1 : 0, cookies.GetCookies(new Uri(_server.Root, "Data/Customers/x")).Count);
+		}
+
+		[Fact]
+		public void LogOffEndsTheSession()
+		{
+			_server.SignIn("bob", "bob-pass");
+			var criteria = new LocationContext.Identifier(1001);
+			Assert.NotEmpty(PersistenceManager.LoadData(criteria, new PersistenceOptions { { "IncludeEverything", false } }));
+			AuthenticationClient.LogOff(_server.Authentication, ServerFixture.UserAgent, RemotingManager.CookieContainer);
+			var refused = Assert.Throws<WebException>(() => PersistenceManager.LoadData(criteria, new PersistenceOptions()));
+			Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);
 		}
 
 		[Theory]

@@ -1,0 +1,191 @@
+// Stands in for the company's server: the saves of its data endpoint (work orders, tasks with their logbook
+// answers, assets, e-mail preferences), which update the store and answer with the rows as now stored.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace Server
+{
+	public sealed partial class Data
+	{
+		private static readonly Dictionary<string, string> AssetMembers = new Dictionary<string, string>
+		{
+			{ "MasterItemID", "ProductID" }, { "BuildingID", "BuildingID" }, { "Status", "StatusID" }, { "OwnershipStatus", "OwnershipStatusID" },
+			{ "Description", "Description" }, { "SerialNumber", "SerialNumber" }, { "PurchasedFrom", "VendorName" },
+			{ "PurchasedMonth", "PurchasedMonth" }, { "PurchasedDay", "PurchasedDay" }, { "PurchasedYear", "PurchasedYear" },
+			{ "WarrantyDetails", "WarrantyDetails" }, { "WhereLocated", "WhereLocated" }, { "Notes", "Notes" },
+			{ "IDTagNum", "TagNumber" }, { "LOTOInstructions", "LOTOInstructions" }, { "AssetTagID", "TagID" }
+		};
+
+		private static readonly string[] AnswerKey =
+			{ "TaskInstanceLogDetailID", "TaskInstanceID", "ItemID", "ProcedureID", "LogTemplateRevisionQuestionID", "LogGridDimensionID", "LogGridSequenceID" };
+
+		private bool Save(string type, List<JsonObject> body)
+		{
+			switch (type)
+			{
+				case "WorkOrders:Ticket.Identifier":
+					SaveTicket(body);
+					return true;
+				case "Scheduling:TaskInstance.Identifier":
+					SaveTask(body);
+					return true;
+				case "Equipment:Asset.Identifier":
+					SaveAsset(body);
+					return true;
+				case "WorkOrders:Preferences.Identifier":
+					var sent = body.First(r => (string)r["__type"] == "WorkOrders:Preferences");
+					var stored = Preferences(Criteria("PersonID"), Criteria("FacilityID").Value);
+					foreach (var member in sent.Where(m => m.Key.StartsWith("Wants")).ToList())
+						stored[member.Key] = member.Value.DeepClone();
+					Add(new[] { stored });
+					Add(body.Where(r => (string)r["__type"] == "WorkOrders:Stakeholder"));
+					return true;
+			}
+			return false;
+		}
+
+		private static IEnumerable<JsonObject> OfType(IEnumerable<JsonObject> rows, string type)
+		{
+			return rows.Where(r => (string)r["__type"] == type);
+		}
+
+		/// <summary>Puts a row in place of the stored one (or adds it) and returns it.</summary>
+		private JsonObject Store(string type, JsonObject old, JsonObject row)
+		{
+			var table = _store.Table(type);
+			var index = table.IndexOf(old);
+			if (index < 0)
+				table.Add(row);
+			else
+				table[index] = row;
+			return row;
+		}
+
+		/// <summary>Records that a row made offline has its online identifier now.</summary>
+		private void Replaced(string type, int offline, int online)
+		{
+			if (offline != online && offline != 0)
+				Add(new[] { Row("Common:ReplacementIdentifier`1 WorkOrders:" + type, "OfflineID", offline, "OnlineID", online) });
+		}
+
+		private void SaveTicket(List<JsonObject> body)
+		{
+			int facility = Criteria("FacilityID").Value, sent = Criteria("TicketID").Value, online;
+			var tickets = _store.Table("WorkOrders:Ticket");
+			var key = "WorkOrders:Ticket/" + sent;
+			if (!_store.Replacements.TryGetValue(key, out online))
+				online = sent;
+			var old = tickets.FirstOrDefault(t => Int(t["FacilityID"]) == facility && Int(t["TicketID"]) == online);
+			if (old == null && true.Equals(Option("IsNew")))
+				_store.Replacements[key] = online = Next(tickets, "TicketID");
+			else if (old == null)
+				throw new InvalidOperationException("There is no work order " + sent + " at facility " + facility + ".");
+			var now = Wire.Date(DateTime.UtcNow);
+			var row = OfType(body, "WorkOrders:Ticket").First().DeepClone().AsObject();
+			row["FacilityID"] = facility;
+			row["TicketID"] = online;
+			foreach (var member in new[] { "CreatedByPersonID", "CreatedByFirstName", "CreatedByLastName", "CreatedTimestampUTC", "WasEverClosed", "ClosedByPersonID", "ClosedTimestampUTC" })
+				row[member] = old == null ? null : old[member] == null ? null : old[member].DeepClone();
+			if (old == null)
+				Stamp(row, "Created", now);
+			Stamp(row, "LastUpdated", now);
+			var closed = Int(row["StatusID"]) == 3;
+			if (closed && (old == null || !(bool)old["IsClosed"]))
+			{
+				row["ClosedByPersonID"] = Person;
+				row["ClosedTimestampUTC"] = now.DeepClone();
+			}
+			row["IsNew"] = false;
+			row["IsClosed"] = closed;
+			row["WasEverClosed"] = closed || (bool)(row["WasEverClosed"] ?? false);
+			var assignee = Rows("Customers.SessionState:FacilityContact", "PersonID", row["AssignedToPersonID"]).Select(c => ((string)c["PersonName"]).Split(' ', 2)).FirstOrDefault();
+			row["AssignedToFirstName"] = assignee == null ? null : assignee[0];
+			row["AssignedToLastName"] = assignee == null || assignee.Length < 2 ? null : assignee[1];
+			Add(new[] { Store("WorkOrders:Ticket", old, Wire.Normalize(row)), Row("WorkOrders:Ticket.Identifier", "FacilityID", facility, "TicketID", online) });
+			Replaced("Ticket", sent, online);
+
+			SaveChildren(body, "WorkOrders:TimeLog", "TimeLogID", "TicketLogEntry", facility, online);
+			SaveChildren(body, "WorkOrders:MaterialCost", "MaterialCostID", "TicketMaterialCost", facility, online);
+			var stakeholders = _store.Table("WorkOrders:Stakeholder");
+			_store.Table("WorkOrders:TicketStakeholder").RemoveAll(l => Int(l["TicketID"]) == online);
+			foreach (var email in OfType(body, "WorkOrders:Stakeholder").Select(s => (string)s["EmailAddress"]).Distinct(StringComparer.OrdinalIgnoreCase))
+			{
+				var stakeholder = stakeholders.FirstOrDefault(s => string.Equals((string)s["EmailAddress"], email, StringComparison.OrdinalIgnoreCase));
+				if (stakeholder == null)
+					stakeholders.Add(stakeholder = Wire.Normalize(Row("WorkOrders:Stakeholder", "StakeholderID", Next(stakeholders, "StakeholderID"), "EmailAddress", email)));
+				_store.Table("WorkOrders:TicketStakeholder").Add(Wire.Normalize(Row("WorkOrders:TicketStakeholder", "FacilityID", facility, "TicketID", online, "StakeholderID", Int(stakeholder["StakeholderID"]))));
+			}
+			Follow(WorkOrders);
+		}
+
+		private void Stamp(JsonObject row, string what, JsonNode now)
+		{
+			row[what + "ByPersonID"] = Person;
+			row[what + "ByFirstName"] = _user["Account"]["FirstName"].DeepClone();
+			row[what + "ByLastName"] = _user["Account"]["LastName"].DeepClone();
+			row[what + "TimestampUTC"] = now.DeepClone();
+		}
+
+		/// <summary>The sent rows of a work order's child table become its stored ones; new rows get online identifiers.</summary>
+		private void SaveChildren(List<JsonObject> body, string type, string id, string replacementType, int facility, int ticket)
+		{
+			var table = _store.Table(type);
+			var kept = new List<JsonObject>();
+			foreach (var sent in OfType(body, type))
+			{
+				var row = sent.DeepClone().AsObject();
+				var old = table.FirstOrDefault(r => Int(r["TicketID"]) == ticket && Int(r[id]) == Int(sent[id]));
+				row[id] = old == null ? Next(table.Concat(kept), id) : Int(sent[id]);
+				row["FacilityID"] = facility;
+				row["TicketID"] = ticket;
+				Replaced(replacementType, Int(sent[id]).Value, Int(row[id]).Value);
+				kept.Add(Wire.Normalize(row));
+			}
+			table.RemoveAll(r => Int(r["TicketID"]) == ticket);
+			table.AddRange(kept);
+		}
+
+		private void SaveTask(List<JsonObject> body)
+		{
+			var id = Criteria("TaskInstanceID");
+			var old = Rows("Scheduling:TaskInstance", "TaskInstanceID", id).Single();
+			var row = OfType(body, "Scheduling:TaskInstance").Single().DeepClone().AsObject();
+			if (Int(row["StatusID"]) != Int(old["StatusID"]) && row["Who"] == null)
+			{
+				row["Who"] = Person;
+				row["WhenStatus"] = Wire.Date(DateTime.UtcNow);
+			}
+			Add(new[] { Store("Scheduling:TaskInstance", old, Wire.Normalize(row)) });
+
+			var answers = _store.Table("Logbook:Answer");
+			var stored = answers.Where(a => Int(a["TaskInstanceID"]) == id).ToList();
+			var kept = new List<JsonObject>();
+			foreach (var sent in OfType(body, "Logbook:Answer"))
+			{
+				var answer = sent.DeepClone().AsObject();
+				var match = stored.FirstOrDefault(a => AnswerKey.All(k => Text(a[k]) == Text(sent[k])));
+				answer["LogAnswerID"] = match == null ? Next(answers.Concat(kept), "LogAnswerID") : Int(match["LogAnswerID"]);
+				kept.Add(Wire.Normalize(answer));
+			}
+			answers.RemoveAll(a => Int(a["TaskInstanceID"]) == id);
+			answers.AddRange(kept);
+			Add(kept);
+		}
+
+		private void SaveAsset(List<JsonObject> body)
+		{
+			var assets = _store.Table("Equipment:Asset");
+			var id = Criteria("AssetID");
+			var old = assets.FirstOrDefault(a => Int(a["AssetID"]) == id);
+			var row = old == null ? Row("Equipment:Asset", "AssetID", Next(assets, "AssetID")) : old.DeepClone().AsObject();
+			var changes = OfType(body, "ChangeTracking:FieldChange").Where(c => !((string)c["Name"]).Contains('$')).ToList();
+			foreach (var change in changes)
+				row[AssetMembers[(string)change["Name"]]] = change["NewValue"] == null ? null : change["NewValue"].DeepClone();
+			row = Store("Equipment:Asset", old, Wire.Normalize(row));
+			Add(new[] { Row("Equipment:Asset.Identifier", "AssetID", Int(row["AssetID"])) });
+			Add(changes.Where(c => old == null || !new[] { "MasterItemID", "BuildingID" }.Contains((string)c["Name"])));
+		}
+	}
+}

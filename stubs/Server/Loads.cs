@@ -90,10 +90,11 @@ namespace Server
 					return true;
 				case "Customers:BusinessUnit.FromNameSearchCriteria":
 				case "Customers:Facility.SearchIdentifier":
-					var query = _criteria.Values.First() ?? "";
+					// Facility.SearchIdentifier writes no members, so a location search arrives without its text and finds nothing.
+					var query = _criteria.Values.FirstOrDefault();
 					var facilitiesOnly = type.StartsWith("Customers:Facility");
 					foreach (var unit in Rows("Customers:BusinessUnit", u => (!facilitiesOnly || Int(u["BusinessUnitTypeID"]) == 11) && Visible(Int(u["BusinessUnitID"]).Value)
-						&& ((string)u["Name"]).Contains(query.Trim(), StringComparison.OrdinalIgnoreCase)).ToList())
+						&& query != null && ((string)u["Name"]).Contains(query.Trim(), StringComparison.OrdinalIgnoreCase)).ToList())
 						UnitWithAncestry(Int(unit["BusinessUnitID"]).Value);
 					return true;
 				case "Customers:BuildingName.FromBusinessUnitCriteria":
@@ -147,10 +148,12 @@ namespace Server
 					Follow(Equipment);
 					return true;
 				case "Equipment:Product.SearchCriteria":
-					Add(Rows("Equipment:Category", "ChainBusinessUnitID", Criteria("ChainID")));
+					Add(Rows("Equipment:Category", c => Int(c["ChainBusinessUnitID"]) == Criteria("ChainID") && Matches(c["Name"], "CategoryName")));
 					Follow("Equipment:MasterCatToChainCat.CategoryID<-Equipment:Category.CategoryID");
 					var categories = Replied("Equipment:MasterCatToChainCat").Select(c => Text(c["MasterCategoryID"])).ToList();
-					Window(Rows("Equipment:Product", p => categories.Contains(Text(p["MasterCategoryID"])) && Matches(p["ModelNumber"], "ModelNumber")), "ProductID", "Equipment:Product.SortOrder");
+					var makers = Rows("Equipment:Manufacturer", m => Matches(m["Name"], "ManufacturerName")).Select(m => Text(m["ManufacturerID"])).ToList();
+					Window(Rows("Equipment:Product", p => categories.Contains(Text(p["MasterCategoryID"])) && makers.Contains(Text(p["ManufacturerID"])) && Matches(p["ModelNumber"], "ModelNumber")),
+						"ProductID", "Equipment:Product.SortOrder");
 					Follow("Equipment:Manufacturer.ManufacturerID<-Equipment:Product.ManufacturerID",
 						"Equipment:MasterCategory.MasterCategoryID<-Equipment:Product.MasterCategoryID");
 					return true;
@@ -191,9 +194,9 @@ namespace Server
 				&& (statusFilter == null || (statusFilter == 0 ? Int(t["StatusID"]) != 3 : statusFilter == 255 ? (bool)t["WasEverClosed"] && Int(t["StatusID"]) != 3 : Int(t["StatusID"]) == statusFilter))
 				&& Matches(t["RoomOrArea"], "ApartmentOrRoomNumberFilter") && Matches(t["Title"], "TitleFilter")
 				&& InRange(t["DueDate"], "DueDate") && InRange(t["ClosedTimestampUTC"], "ClosedWhenUTC") && InRange(t["CreatedTimestampUTC"], "CreatedWhenUTC")).ToList();
-			var sort = _criteria.GetValueOrDefault("SortField");
-			IEnumerable<JsonObject> sorted = tickets.OrderBy(t => sort != null && t.ContainsKey(sort) ? Text(t[sort]) : null).ThenBy(t => Int(t["TicketID"]));
-			if ("DESC".Equals(_criteria.GetValueOrDefault("SortDirection"), StringComparison.OrdinalIgnoreCase))
+			// The numbering of SortField is not known here: the window is in work order order, turned round when not ascending.
+			IEnumerable<JsonObject> sorted = tickets.OrderBy(t => Int(t["TicketID"]));
+			if (_criteria.GetValueOrDefault("SortDirection") == "False")
 				sorted = sorted.Reverse();
 			var size = Criteria("WindowSize") ?? 0;
 			Add(sorted.Skip(Math.Max(0, (Criteria("WindowPosition") ?? 0) - 1)).Take(size == 0 ? int.MaxValue : size));

@@ -10,6 +10,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Http.Features;
 
 namespace Server
 {
@@ -29,7 +30,7 @@ namespace Server
 
 		public static void Map(WebApplication app, Store store)
 		{
-			app.Map("/Data/{**criteria}", async (HttpContext context, string criteria) =>
+			app.Map("/Data/{**criteria}", async (HttpContext context) =>
 			{
 				if (store.Unavailable != null)
 					return Results.Text(store.Unavailable, "text/plain", null, 503);
@@ -37,7 +38,9 @@ namespace Server
 				if (user == null)
 					return Results.Text("The session has ended; please sign in.", "text/plain", null, 401);
 				var call = new Data(store, user);
-				var segments = criteria.Split('/');
+				// Read from the raw target, since values may hold an escaped "/".
+				var target = context.Features.Get<IHttpRequestFeature>().RawTarget.Split('?')[0];
+				var segments = target.Substring(target.IndexOf("/Data/") + 6).Split('/').Select(Uri.UnescapeDataString).ToArray();
 				var type = segments[0] + ":" + segments[1];
 				foreach (var member in segments.Skip(2).Select(s => s.Split('=', 2)))
 					call._criteria[member[0]] = member.Length > 1 && member[1].Length > 0 ? member[1] : null;

@@ -105,15 +105,14 @@ namespace Server
 		public static string Reply(IDictionary<string, object> options, IEnumerable<JsonObject> rows)
 		{
 			var list = new List<object> { options };
-			list.AddRange(rows.Select(r => r.ContainsKey("__type") ? Formatter.Deserialize(Text(r)) : (object)(string)r["Value"]));
+			list.AddRange(rows.Select(r => Formatter.Deserialize(Text(r))));
 			return Formatter.Serialize(list);
 		}
 
 		/// <summary>The rows of a save's body, each written again by its data type.</summary>
 		public static List<JsonObject> Rows(string body)
 		{
-			return ((IEnumerable<object>)Formatter.Deserialize(body))
-				.Select(o => o is string ? new JsonObject { ["Value"] = (string)o } : Parse(Formatter.Serialize(o)).AsObject()).ToList();
+			return ((IEnumerable<object>)Formatter.Deserialize(body)).Select(o => Parse(Formatter.Serialize(o)).AsObject()).ToList();
 		}
 	}
 }

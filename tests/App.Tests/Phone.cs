@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace App.Tests
+{
+	/// <summary>The server stand-in on a free loopback port and a device with the app started on it.</summary>
+	public sealed class Phone : IDisposable
+	{
+		public readonly string Data = Path.Combine(Path.GetTempPath(), "app-tests-" + Guid.NewGuid().ToString("N"));
+		public readonly WebApplication Server;
+		public Host.Device Device { get; private set; }
+
+		public Phone(params string[] settings)
+		{
+			Server = global::Server.StandIn.Start("http://127.0.0.1:0", settings.Concat(new[] { "--Errors", Path.Combine(Data, "errors") }).ToArray());
+			Restart();
+		}
+
+		public string Url { get { return Server.Urls.First() + "/"; } }
+
+		/// <summary>Runs the commands in turn and returns the screen after the last.</summary>
+		public string Do(params string[] commands)
+		{
+			var screen = Device.Screen();
+			foreach (var command in commands)
+				screen = Device.Do(command);
+			return screen;
+		}
+
+		/// <summary>Signs in from the login form, revealing the server field as LoginActivity does.</summary>
+		public string SignIn(string user, string password, bool remember = false)
+		{
+			Do("type Password uuddlrlrba", "tap LoginButton", "type Server " + Url, "type Username " + user, "type Password " + password);
+			if (remember)
+				Do("tap RememberMe");
+			return Do("tap LoginButton", "wait");
+		}
+
+		/// <summary>Starts the device anew on the same data folder, as after switching the phone off and on.</summary>
+		public void Restart()
+		{
+			if (Device != null)
+				Device.Dispose();
+			Device = new Host.Device(Path.Combine(Data, "device"));
+			Device.Wait();
+		}
+
+		public void Dispose()
+		{
+			Device.Dispose();
+			Server.StopAsync().GetAwaiter().GetResult();
+			Directory.Delete(Data, true);
+		}
+	}
+}

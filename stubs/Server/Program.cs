@@ -8,6 +8,7 @@ using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 
 namespace Server
@@ -36,10 +37,11 @@ namespace Server
 			if (quiet)
 				builder.Logging.ClearProviders();
 			builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
-			var app = builder.Build();
-			var config = app.Configuration;
+			var config = builder.Configuration;
 			var store = new Store(config["Seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
 			store.Unavailable = config["Unavailable"];
+			builder.Services.AddSingleton(store);
+			var app = builder.Build();
 			app.MapGet("/", (HttpRequest request) =>
 			{
 				var root = request.Scheme + "://" + request.Host + "/";

@@ -83,6 +83,14 @@ namespace Server
 				_sessions.TryRemove(token, out user);
 		}
 
+		/// <summary>Ends every session of the user, as an administrator does when signing a user out everywhere.</summary>
+		public void EndSessions(string userName)
+		{
+			JsonObject user;
+			foreach (var session in _sessions.Where(s => string.Equals((string)s.Value["UserName"], userName, StringComparison.OrdinalIgnoreCase)))
+				_sessions.TryRemove(session.Key, out user);
+		}
+
 		/// <summary>The user of a live session, or null.</summary>
 		public JsonObject SessionUser(string token)
 		{

@@ -1,0 +1,209 @@
+using System;
+using System.IO;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>Log in, forgot password, facility select, dashboard, sync, support, log out and the boot dialogs.</summary>
+	public class SessionJobsTests
+	{
+		private static Server.Store Store(Phone phone)
+		{
+			return phone.Server.Services.GetRequiredService<Server.Store>();
+		}
+
+		private static void Dashboard(string screen, string title)
+		{
+			Assert.Contains("(DashboardActivity) ==", screen);
+			Assert.Contains("DashboardTitle TextView \"" + title + "\"", screen);
+		}
+
+		[Fact]
+		public void LogInRefusesEmptyFieldsWrongPasswordAndNoNetworkThenRemembersTheUser()
+		{
+			using (var phone = new Phone())
+			{
+				Assert.Contains("Please enter a username.", phone.Do("tap LoginButton"));
+				Assert.Contains("Please enter a password.", phone.Do("button positive", "type Username ann", "tap LoginButton"));
+				var screen = phone.Do("button positive", "type Username ", "type Password uuddlrlrba", "tap LoginButton");
+				Assert.Contains("Server EditText \"\"", screen);
+				Assert.Contains("-- dialog: Invalid Sign In --", phone.SignIn("ann", "wrong"));
+				Assert.Contains("A network connection is required to log in.", phone.Do("button positive", "network off", "type Password ann-pass", "tap LoginButton"));
+				screen = phone.Do("button positive", "network on", "tap RememberMe", "tap LoginButton", "wait");
+				Assert.Contains("== Select Chain (FacilitySelectActivity) ==", screen);
+
+				phone.Restart();
+				Assert.Contains("== Select Chain (FacilitySelectActivity) ==", phone.Do("wait"));
+				Assert.Empty(phone.Device.Crashes);
+			}
+		}
+
+		[Theory]
+		[InlineData("--Unavailable", "Closed for maintenance.", "FENVAREN Currently Unavailable", "Closed for maintenance.")]
+		[InlineData("--Seed", "9.0", "Unsupported Version", "Please update the app to version 9.0 or later.")]
+		public void LogInShowsTheServersRefusal(string setting, string value, string title, string message)
+		{
+			var seed = Path.GetTempFileName();
+			try
+			{
+				var seedText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+				File.WriteAllText(seed, seedText.Replace("\"MinimumClientVersion\": \"1.0\"", "\"MinimumClientVersion\": \"" + value + "\""));
+				using (var phone = new Phone(setting, setting == "--Seed" ? seed : value))
+				{
+					var screen = phone.SignIn("bob", "bob-pass");
+					Assert.Contains("-- dialog: " + title + " --\n  " + message + "\n", screen.Replace("\r", ""));
+					Assert.Equal("LoginActivity", phone.Device.TopActivity);
+				}
+			}
+			finally
+			{
+				File.Delete(seed);
+			}
+		}
+
+		[Fact]
+		public void ForgotPasswordResetsAKnownUserAndNamesAnUnknownOne()
+		{
+			// A new process holds no endpoints; those of an earlier test's server would be reused.
+			AndroidFENVAREN.Services.Utility.ApplicationState.Current.AuthenticationEndpoint = null;
+			using (var phone = new Phone())
+			{
+				var screen = phone.Do("type Password uuddlrlrba", "tap LoginButton", "type Server " + phone.Url, "tap ForgotPasswordButton",
+					"type inputUsername nobody", "tap resetPasswordButton", "wait");
+				Assert.Contains("The user you specified does not exist.", screen);
+				screen = phone.Do("button positive", "type inputUsername cara", "tap resetPasswordButton", "wait");
+				Assert.Contains("(LoginActivity) ==", screen);
+				Assert.Contains("-- dialog: Password Reset --", screen);
+			}
+		}
+
+		[Fact]
+		public void FacilitySelectDrillsDownAndKeepsTheChoice()
+		{
+			using (var phone = new Phone())
+			{
+				Assert.Contains("== Select Chain (FacilitySelectActivity) ==", phone.SignIn("ann", "ann-pass"));
+				Assert.Contains("== Select District (FacilitySelectActivity) ==", phone.Do("pick FacilityListView 0", "wait"));
+				Assert.Contains("== Select Region (FacilitySelectActivity) ==", phone.Do("pick FacilityListView 0", "wait"));
+				var screen = phone.Do("pick FacilityListView 0", "wait");
+				Assert.Contains("== Select Location (FacilitySelectActivity) ==", screen);
+				Assert.Contains("1: \"Riverside Market\"", screen);
+				Dashboard(phone.Do("pick FacilityListView 1", "wait"), "Riverside Market");
+
+				phone.Restart();
+				Dashboard(phone.Do("wait"), "Riverside Market");
+				Assert.Empty(phone.Device.Crashes);
+			}
+		}
+
+		[Theory]
+		[InlineData("bob", "Portside Market", "\"Today\" | \"3\"|\"Overdue\" | \"1\"|\"Regulatory requirements\" | \"2\"|\"Completed\" | \"1\"|\"Work Orders\" | \"3\"|\"Overdue\" | \"1\"|\"Critical\" | \"1\"|\"New Work Order\"")]
+		[InlineData("cara", "Riverside Market", "0: \"Work Orders\"|\"Work Orders\" | \"1\"|\"Critical\" | \"0\"|\"Completed\" | \"0\"|\"New Work Order\"")]
+		public void DashboardShowsTheFacilityAndItsCounts(string user, string facility, string rows)
+		{
+			using (var phone = new Phone())
+			{
+				var screen = phone.SignIn(user, user + "-pass");
+				Dashboard(screen, facility);
+				Assert.Contains("DashboardDate TextView \"Today is " + DateTime.Today.ToLongDateString() + "\"", screen);
+				var at = 0;
+				foreach (var row in rows.Split('|'))
+				{
+					at = screen.IndexOf(row, at, StringComparison.Ordinal);
+					Assert.True(at >= 0, row + " in\n" + screen);
+				}
+				Assert.Equal(user == "cara", !screen.Contains("Regulatory requirements"));
+				Assert.Contains("DashboardMenuSync \"Sync\" ", phone.Do("menu"));
+			}
+		}
+
+		[Theory]
+		[InlineData(14.9, null)]
+		[InlineData(15, "15m")]
+		[InlineData(150, "3h")]
+		[InlineData(3000, "2d")]
+		public void SyncAgeIsShownFromFifteenMinutesInTheLargestUnit(double minutes, string text)
+		{
+			Assert.Equal(text, AndroidFENVAREN.Services.Utility.TimeSpanUtils.GetShortText(TimeSpan.FromMinutes(minutes)));
+		}
+
+		[Fact]
+		public void SyncReloadsFromTheServer()
+		{
+			using (var phone = new Phone())
+			{
+				Assert.Contains("\"Work Orders\" | \"3\"", phone.SignIn("bob", "bob-pass"));
+				var store = Store(phone);
+				lock (store)
+					store.Table("WorkOrders:Ticket").RemoveAll(t => (int)t["TicketID"] == 8003);
+				Assert.Contains("-- dialog: Sync --", phone.Do("menu Sync"));
+				var screen = phone.Do("button positive", "wait");
+				Dashboard(screen, "Portside Market");
+				Assert.Contains("\"Work Orders\" | \"2\"", screen);
+			}
+		}
+
+		[Theory]
+		[InlineData("bob", "Rita Shore", "PH: (207) 555-0199", "rita.shore@support.example")]
+		[InlineData("cara", "FENVAREN Support", "PH: (800) 555-0100", "support@support.example")]
+		public void SupportShowsTheRepOrTheDefaults(string user, string name, string phoneNumber, string email)
+		{
+			using (var phone = new Phone())
+			{
+				phone.SignIn(user, user + "-pass");
+				var screen = phone.Do("menu Support");
+				Assert.Contains("SupportName TextView \"" + name + "\"", screen);
+				Assert.Contains("SupportPhone TextView \"" + phoneNumber + "\"", screen);
+				Assert.Contains("SupportEmail TextView \"" + email + "\"", screen);
+			}
+		}
+
+		[Fact]
+		public void LogOutOnlineOnlyOkOfflineAndBackAsksToLogOut()
+		{
+			using (var phone = new Phone())
+			{
+				phone.SignIn("bob", "bob-pass", true);
+				var screen = phone.Do("network off", "menu Logout");
+				Assert.Contains("buttons: positive \"OK\"", screen);
+				Dashboard(phone.Do("button positive", "network on"), "Portside Market");
+				Assert.Contains("-- dialog: Logout --", phone.Do("back"));
+				screen = phone.Do("button positive", "wait");
+				Assert.Equal("LoginActivity", phone.Device.TopActivity);
+				Assert.DoesNotContain("-- dialog", screen);
+
+				phone.Restart();
+				Assert.Equal("LoginActivity", phone.Device.TopActivity);
+				Assert.Contains("== Select Chain (FacilitySelectActivity) ==", phone.SignIn("ann", "ann-pass"));
+			}
+		}
+
+		[Fact]
+		public void AUserWithoutMobileAccessIsBooted()
+		{
+			using (var phone = new Phone())
+			{
+				var screen = phone.SignIn("dan", "dan-pass");
+				Assert.Contains("-- dialog: Access to FENVAREN Mobile Removed --", screen);
+				phone.Do("button neutral", "wait");
+				Assert.Empty(phone.Device.Crashes);
+			}
+		}
+
+		[Fact]
+		public void ASessionTheServerEndedIsReportedOnTheNextLoad()
+		{
+			using (var phone = new Phone())
+			{
+				Dashboard(phone.SignIn("bob", "bob-pass"), "Portside Market");
+				Store(phone).EndSessions("bob");
+				var screen = phone.Do("menu Sync", "button positive", "wait");
+				Assert.Contains("-- dialog: Session Timeout --", screen);
+				phone.Do("button neutral", "wait");
+				Assert.Equal("LoginActivity", phone.Device.TopActivity);
+				Assert.Empty(phone.Device.Crashes);
+			}
+		}
+	}
+}

@@ -39,6 +39,18 @@ namespace App.Tests
 			}
 		}
 
+		[Fact]
+		public void WithoutRememberMeTheNextStartShowsTheLoginForm()
+		{
+			using (var phone = new Phone())
+			{
+				Assert.Contains("== Select Chain (FacilitySelectActivity) ==", phone.SignIn("ann", "ann-pass"));
+				phone.Restart();
+				Assert.Equal("LoginActivity", phone.Device.TopActivity);
+				Assert.DoesNotContain("-- dialog", phone.Do("wait"));
+			}
+		}
+
 		[Theory]
 		[InlineData("--Unavailable", "Closed for maintenance.", "FENVAREN Currently Unavailable", "Closed for maintenance.")]
 		[InlineData("--Seed", "9.0", "Unsupported Version", "Please update the app to version 9.0 or later.")]

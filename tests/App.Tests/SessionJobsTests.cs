@@ -191,15 +191,32 @@ namespace App.Tests
 			}
 		}
 
-		[Fact]
-		public void AUserWithoutMobileAccessIsBooted()
+		[Theory]
+		[InlineData("dan", null, "Access to FENVAREN Mobile Removed", "FacilitySelectActivity")]
+		[InlineData("bob", "IsFenvarenUser", "Access to FENVAREN Removed", "LoginActivity")]
+		public void AUserWhoseAccessWasRemovedIsBooted(string user, string removed, string title, string target)
 		{
 			using (var phone = new Phone())
 			{
-				var screen = phone.SignIn("dan", "dan-pass");
-				Assert.Contains("-- dialog: Access to FENVAREN Mobile Removed --", screen);
-				phone.Do("button neutral", "wait");
+				if (removed != null)
+					Store(phone).FindUser(user)["Account"][removed] = false;
+				Assert.Contains("-- dialog: " + title + " --", phone.SignIn(user, user + "-pass"));
+				phone.Do("button neutral");
+				Assert.Equal(target, phone.Device.TopActivity);
+				phone.Do("wait");
 				Assert.Empty(phone.Device.Crashes);
+			}
+		}
+
+		[Fact]
+		public void NewWorkOrderIsOfferedOnlyWithWorkOrderAccess()
+		{
+			using (var phone = new Phone())
+			{
+				Store(phone).FindUser("bob")["Account"]["HasWOAccess"] = false;
+				var screen = phone.SignIn("bob", "bob-pass");
+				Assert.Contains("\"Work Orders\" | \"3\"", screen);
+				Assert.DoesNotContain("New Work Order", screen);
 			}
 		}
 

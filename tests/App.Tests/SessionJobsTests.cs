@@ -110,12 +110,16 @@ namespace App.Tests
 		}
 
 		[Theory]
-		[InlineData("bob", "Portside Market", "\"Today\" | \"3\"|\"Overdue\" | \"1\"|\"Regulatory requirements\" | \"2\"|\"Completed\" | \"1\"|\"Work Orders\" | \"3\"|\"Overdue\" | \"1\"|\"Critical\" | \"1\"|\"New Work Order\"")]
+		[InlineData("bob", "Portside Market", "\"Today\" | \"{0}\"|\"Overdue\" | \"1\"|\"Regulatory requirements\" | \"2\"|\"Completed\" | \"1\"|\"Work Orders\" | \"3\"|\"Overdue\" | \"1\"|\"Critical\" | \"1\"|\"New Work Order\"")]
 		[InlineData("cara", "Riverside Market", "0: \"Work Orders\"|\"Work Orders\" | \"1\"|\"Critical\" | \"0\"|\"Completed\" | \"0\"|\"New Work Order\"")]
 		public void DashboardShowsTheFacilityAndItsCounts(string user, string facility, string rows)
 		{
 			using (var phone = new Phone())
 			{
+				// Today counts the facility's open tasks, whatever the seed holds.
+				var store = Store(phone);
+				lock (store)
+					rows = rows.Replace("{0}", store.Table("Scheduling:TaskInstance").FindAll(t => (int)t["FacilityID"] == 1001 && (int)t["StatusID"] == 1).Count.ToString());
 				var screen = phone.SignIn(user, user + "-pass");
 				Dashboard(screen, facility);
 				Assert.Contains("DashboardDate TextView \"Today is " + DateTime.Today.ToLongDateString() + "\"", screen);

@@ -82,7 +82,9 @@ namespace App.Tests
 			using (var phone = new Phone())
 			{
 				var screen = phone.Do("type Password uuddlrlrba", "tap LoginButton", "type Server " + phone.Url, "tap ForgotPasswordButton",
-					"type inputUsername nobody", "tap resetPasswordButton", "wait");
+					"tap resetPasswordButton");
+				Assert.Contains("Please enter your username.", screen);
+				screen = phone.Do("button positive", "type inputUsername nobody", "tap resetPasswordButton", "wait");
 				Assert.Contains("The user you specified does not exist.", screen);
 				screen = phone.Do("button positive", "type inputUsername cara", "tap resetPasswordButton", "wait");
 				Assert.Contains("(LoginActivity) ==", screen);

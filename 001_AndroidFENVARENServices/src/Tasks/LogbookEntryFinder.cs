@@ -19,11 +19,11 @@ namespace AndroidFENVAREN.Services.Tasks
 
 			List<Entry> entries = taskInstance.Log.ToList();
             if (location.AssetId > 0) {
-                entries = entries.Where (l => l.Answer != null && l.Answer.ItemID == location.AssetId).ToList();
+                entries = entries.Where (l => (l.Answer != null ? l.Answer.ItemID : (l as GridEntry)?.ItemID) == location.AssetId).ToList();
             }
 
             if (location.ProcedureId > 0) {
-                entries = entries.Where (l => l.Answer != null && l.Answer.ProcedureID == location.ProcedureId).ToList();
+                entries = entries.Where (l => (l.Answer != null ? l.Answer.ProcedureID : (l as GridEntry)?.ProcedureID) == location.ProcedureId).ToList();
             }
 
             //Sort to be safe

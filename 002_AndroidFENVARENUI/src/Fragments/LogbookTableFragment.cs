@@ -143,6 +143,8 @@ namespace AndroidFENVAREN.UI.Fragments
             arguments.PutInt("TaskInstanceID", Arguments.GetInt("TaskInstanceID"));
             arguments.PutInt("OriginalPosition", Arguments.GetInt("Position"));
             arguments.PutInt("SubPosition", position);
+            arguments.PutInt("AssetID", Arguments.GetInt("AssetID"));
+            arguments.PutInt("ProcedureID", Arguments.GetInt("ProcedureID"));
 
             logbookFragment.Arguments = arguments;
             var transaction = FragmentManager.BeginTransaction();

@@ -54,7 +54,10 @@ namespace App.Tests
 		{
 			Device.Dispose();
 			Server.StopAsync().GetAwaiter().GetResult();
-			Directory.Delete(Data, true);
+			// The app's background saves may still be writing its files for a moment.
+			for (var i = 0; ; i++)
+				try { Directory.Delete(Data, true); break; }
+				catch (IOException) when (i < 10) { System.Threading.Thread.Sleep(200); }
 		}
 	}
 }

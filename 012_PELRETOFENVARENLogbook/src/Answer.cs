@@ -199,7 +199,7 @@ namespace PELRETO.FENVAREN.Logbook
 					a.TaskInstanceID == taskInstanceID &&
 					a.ItemID == itemID &&
 					a.ProcedureID == procedureID &&
-					a.LogQuestionID == question.LogQuestionID &&
+					question.SubQuestions.Any(q => q.LogQuestionID == a.LogQuestionID) &&
 					a.LogTemplateRevisionQuestionID == question.LogTemplateRevisionQuestionID &&
 					(int?)a.LogGridDimensionID != null &&
 					(int?)a.LogGridSequenceID != null)

@@ -165,9 +165,6 @@ namespace Server
 			foreach (var sent in OfType(body, "Logbook:Answer"))
 			{
 				var answer = sent.DeepClone().AsObject();
-				// A table's cells are kept under the table's question (the cell's column is its dimension), as the log reads them.
-				if (answer["LogGridDimensionID"] != null)
-					answer["LogQuestionID"] = Rows("Logbook:TemplateRevisionQuestion", "LogTemplateRevisionQuestionID", answer["LogTemplateRevisionQuestionID"]).First()["LogQuestionID"].DeepClone();
 				var match = stored.FirstOrDefault(a => AnswerKey.All(k => Text(a[k]) == Text(sent[k])));
 				answer["LogAnswerID"] = match == null ? Next(answers.Concat(kept), "LogAnswerID") : Int(match["LogAnswerID"]);
 				kept.Add(Wire.Normalize(answer));

@@ -54,7 +54,10 @@ namespace App.Tests
 		{
 			Device.Dispose();
 			Server.StopAsync().GetAwaiter().GetResult();
-			Directory.Delete(Data, true);
+			// The app's own BackgroundWorker may still be writing its cache file after a sync.
+			for (var i = 0; ; i++)
+				try { Directory.Delete(Data, true); break; }
+				catch (IOException) when (i < 20) { System.Threading.Thread.Sleep(100); }
 		}
 	}
 }

@@ -92,7 +92,7 @@ namespace AndroidFENVAREN.UI.Fragments
                         Item(WorkOrderDetailItemIds.AssignedTo, "Assigned To", ContactHelper.AssignedToUserName(workOrder)),
                         Item(WorkOrderDetailItemIds.Status, "Status", workOrder.Status_Desc),
                         Item(WorkOrderDetailItemIds.OpenDate, "Opened", workOrder.CreatedWhen.ToShortDateString()),
-                        Item(WorkOrderDetailItemIds.InitiatedBy, "Initiated By", workOrder.CreatedWhoName),
+                        Item(WorkOrderDetailItemIds.InitiatedBy, "Initiated By", ContactHelper.GetContactName(workOrder.CreatedWho)),
                         Item(WorkOrderDetailItemIds.Description, "Description", workOrder.Description),
                         Item(WorkOrderDetailItemIds.Location, "Location", workOrder.WhereLocated),
                         Item(WorkOrderDetailItemIds.Category, "Category", workOrder.Category.Description),

@@ -94,6 +94,8 @@ namespace App.Tests
 				Assert.Contains("Please fill in the title.", phone.Do("menu FinishWorkOrderMenuItem"));
 				phone.Do("button positive");
 				Answer(phone, 0, "Broken shelf");
+				Assert.Contains("Please fill in the room/area.", phone.Do("menu FinishWorkOrderMenuItem"));
+				phone.Do("button positive");
 				Answer(phone, 1, "Aisle 7");
 				phone.Do("pick list 2", "type datePicker 2030-01-20", "button positive");
 				// Leaving critical asks for a reason, and a blank one is asked again.
@@ -155,12 +157,20 @@ namespace App.Tests
 			{
 				phone.SignIn("bob", "bob-pass");
 				Edit(phone, "1");
+				// A blank title is refused with an alert; hours from 214748 on and minutes that reach it are ignored.
+				Assert.Contains("The value could not be set.", phone.Do("pick list 0", "type answer", "button positive"));
+				phone.Do("button positive");
 				Answer(phone, 13, "Compressor checked");
 				phone.Do("pick list 14", "pick list 0");
+				Answer(phone, 0, "214748");
+				Answer(phone, 0, "214747");
+				Answer(phone, 1, "60");
+				Assert.Contains("1: \"Minutes\" | \"0\"", phone.Do("screen"));
 				Answer(phone, 0, "2");
 				phone.Do("pick list 2", "pick listView 2", "back", "back");
 				Sync(phone);
 				var screen = Edit(phone, "1");
+				Assert.Contains("0: \"Title\" | \"Cooler not holding temperature\"", screen);
 				Assert.Contains("13: \"Comments\" | \"Compressor checked\"", screen);
 				Assert.Contains("14: \"Hours\" | \"2\"", screen);
 				Assert.Contains("1: \"Bob Stone\" | \"2:00\"", phone.Do("pick list 14"));

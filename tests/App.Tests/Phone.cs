@@ -54,10 +54,10 @@ namespace App.Tests
 		{
 			Device.Dispose();
 			Server.StopAsync().GetAwaiter().GetResult();
-			// The app's own BackgroundWorker may still be writing its cache file after a sync.
+			// The app's background saves may still be writing its files for a moment.
 			for (var i = 0; ; i++)
 				try { Directory.Delete(Data, true); break; }
-				catch (IOException) when (i < 20) { System.Threading.Thread.Sleep(100); }
+				catch (IOException) when (i < 10) { System.Threading.Thread.Sleep(200); }
 		}
 	}
 }

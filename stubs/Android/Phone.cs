@@ -82,6 +82,10 @@ namespace Android.Runtime
 
         internal void Stop()
         {
+            if (!NetworkConnected)
+            {
+                WebRequest.DefaultWebProxy = onlineProxy;
+            }
             lock (gate)
             {
                 stopped = true;

@@ -1,5 +1,5 @@
 // Stands in for the company's server: its error endpoint, which keeps every report the app sends as a file
-// (indented JSON) in one folder and names it on the console.
+// (indented JSON, after the sender and the user of the session cookie) in one folder and names it on the console.
 using System;
 using System.IO;
 using System.Text.Json;
@@ -14,7 +14,7 @@ namespace Server
 	{
 		private static int _count;
 
-		public static void Map(WebApplication app, string folder)
+		public static void Map(WebApplication app, string folder, Store store)
 		{
 			app.MapPost("/Error/", async (HttpContext context) =>
 			{
@@ -28,7 +28,9 @@ namespace Server
 				}
 				Directory.CreateDirectory(folder);
 				var file = Path.Combine(folder, string.Format("{0:yyyyMMdd-HHmmss}-{1}.txt", DateTime.UtcNow, Interlocked.Increment(ref _count)));
-				await File.WriteAllTextAsync(file, "User-Agent: " + context.Request.Headers.UserAgent + Environment.NewLine + report);
+				var user = store.SessionUser(context.Request.Cookies[Authentication.CookieName]);
+				await File.WriteAllTextAsync(file, "User-Agent: " + context.Request.Headers.UserAgent + Environment.NewLine +
+					"User: " + (user == null ? null : (string)user["UserName"]) + Environment.NewLine + report);
 				Console.WriteLine("Error report kept in {0}", file);
 				return Results.Text("");
 			});

@@ -52,7 +52,7 @@ namespace Server
 			});
 			Authentication.Map(app, store);
 			Data.Map(app, store);
-			Errors.Map(app, config["Errors"] ?? Path.Combine(Directory.GetCurrentDirectory(), "error-reports"));
+			Errors.Map(app, config["Errors"] ?? Path.Combine(Directory.GetCurrentDirectory(), "error-reports"), store);
 			return app;
 		}
 	}

@@ -85,7 +85,7 @@ public static class SynchronizedSingleton<T>
         {
             SynchronizationManager.Current.LoadTasks -= Reload;
             SynchronizationManager.Current.SaveQueued -= InvalidateUpdates;
-            GALRALIX.LordaLin.SingleMalt.Containment.Repository<Temporal<T>>.Clear();
+            Repository.Clear();
         }
     }
 

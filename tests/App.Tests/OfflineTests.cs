@@ -1,0 +1,63 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using GALRALIX.LordaLin.SingleMalt.Containment;
+using PELRETO.FENVAREN.Customers;
+using Xunit;
+
+namespace App.Tests
+{
+	public class OfflineTests
+	{
+		/// <summary>
+		/// The facility data leaves memory with the app's process when the phone is switched off (the tests share
+		/// one process, so the session state the app rebuilds on start stays).
+		/// </summary>
+		internal static void EndProcess()
+		{
+			SynchronizationManager.Shutdown();
+			SynchronizedSingleton<LocationContext>.Reset();
+		}
+
+		/// <summary>Waits until the pass that tried the saves offline has collected its connection failure.</summary>
+		private static void AwaitOfflinePass()
+		{
+			for (var i = 0; i < 1000 && !SynchronizationManager.RemoveExceptions().Any(); i++)
+				Thread.Sleep(10);
+		}
+
+		[Fact]
+		public void OfflineTheCacheServesTheListsAndSavesWaitForTheNextSync()
+		{
+			using (var phone = new Phone())
+			{
+				phone.SignIn("bob", "bob-pass", true);
+				EndProcess();
+				phone.Device.Dispose();
+				using (var device = new Host.Device(Path.Combine(phone.Data, "device")))
+				{
+					var files = Path.Combine(phone.Data, "device", "files");
+					device.Do("network off");
+					device.Wait();
+					Assert.Equal("DashboardActivity", device.TopActivity);
+					Assert.Contains("Walk-in cooler log", device.Do("pick DashboardItems 1"));
+					device.Do("back");
+					Assert.Contains("Cooler not holding temperature", device.Do("pick DashboardItems 6"));
+					foreach (var command in new[] { "pick viewWorkOrderListView 1", "menu mnuEditWO", "pick list 1", "type answer Mezzanine", "button positive", "back" })
+						device.Do(command);
+					Assert.Contains("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
+					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
+					Assert.Contains("A network connection is required to log out.", device.Do("menu mnuLogout"));
+					AwaitOfflinePass();
+
+					foreach (var command in new[] { "button positive", "network on", "menu mnuSync", "button positive", "wait" })
+						device.Do(command);
+					Assert.Equal("DashboardActivity", device.TopActivity);
+					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
+					Assert.Contains("Mezzanine", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
+					Assert.Empty(device.Crashes);
+				}
+			}
+		}
+	}
+}

@@ -59,5 +59,16 @@ namespace App.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void OfflineLoggingInIsRefused()
+		{
+			using (var phone = new Phone())
+			{
+				phone.Do("network off");
+				Assert.Contains("A network connection is required to log in.", phone.SignIn("bob", "bob-pass"));
+				Assert.Equal("LoginActivity", phone.Device.TopActivity);
+			}
+		}
 	}
 }

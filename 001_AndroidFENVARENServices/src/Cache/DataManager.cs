@@ -227,15 +227,19 @@ namespace AndroidFENVAREN.Services.Cache
 	
 	            Log.Debug("DataManager", "Store cookies");
 	            var cookies = RemotingManager.CookieContainer.GetCookies(new Uri(ApplicationState.Current.DataEndpoint));
+	            localDataContext.Cookies.Clear();
 	            foreach (System.Net.Cookie c in cookies)
 	            {
 	                localDataContext.Cookies.Add(c);
 	            }
 	
 	            Log.Debug("DataManager", "Store codes");
+	            // The file still holds the codes and features of the previous load (the surrogate
+	            // rewrites only Data), so they are replaced.
+	            localDataContext.WorkOrderCategories.Clear();
+	            localDataContext.WorkOrderStatuses.Clear();
+	            localDataContext.WorkOrderPriorities.Clear();
 	            localDataContext.WorkOrderCategories.AddRange(PELRETO.FENVAREN.WorkOrders.Codes.Categories);
-	            // Dictionary.Add throws on a duplicate key. The retrieved file is expected to hold
-	            // no codes yet, because the surrogate keeps them only when rewriting Data.
 	            foreach (var kvp in PELRETO.FENVAREN.WorkOrders.Codes.Statuses)
 	            {
 	                localDataContext.WorkOrderStatuses.Add(kvp.Key, kvp.Value);
@@ -246,6 +250,7 @@ namespace AndroidFENVAREN.Services.Cache
 	            }
 	
 	            Log.Debug("DataManager", "Store features");
+	            localDataContext.ProgramFeatures.Clear();
 	            foreach (var pf in PELRETO.FENVAREN.Scheduling.Codes.ProgramFeatures)
 	            {
 	                localDataContext.ProgramFeatures.Add(pf.Key, pf.Value);

@@ -8,6 +8,8 @@ namespace Server
 {
 	public sealed partial class Data
 	{
+		private const string LocationStakeholder = "Server:LocationStakeholder";
+
 		private static readonly string[] Equipment =
 		{
 			"Equipment:Product.ProductID<-Equipment:Asset.ProductID",
@@ -90,9 +92,9 @@ namespace Server
 					return true;
 				case "Customers:BusinessUnit.FromNameSearchCriteria":
 				case "Customers:Facility.SearchIdentifier":
-					// Facility.SearchIdentifier writes no members, so a location search arrives without its text and finds nothing.
-					var query = _criteria.Values.FirstOrDefault();
+					// Facility.SearchIdentifier has no members: its text arrives as the only segment.
 					var facilitiesOnly = type.StartsWith("Customers:Facility");
+					var query = facilitiesOnly ? _criteria.Keys.SingleOrDefault() : _criteria["Query"];
 					foreach (var unit in Rows("Customers:BusinessUnit", u => (!facilitiesOnly || Int(u["BusinessUnitTypeID"]) == 11) && Visible(Int(u["BusinessUnitID"]).Value)
 						&& query != null && ((string)u["Name"]).Contains(query.Trim(), StringComparison.OrdinalIgnoreCase)).ToList())
 						UnitWithAncestry(Int(unit["BusinessUnitID"]).Value);
@@ -119,6 +121,7 @@ namespace Server
 				case "WorkOrders:Ticket.Identifier":
 					Add(Rows("WorkOrders:Ticket", t => Int(t["FacilityID"]) == Criteria("FacilityID") && Int(t["TicketID"]) == Criteria("TicketID")));
 					Follow(WorkOrders);
+					Versions();
 					return true;
 				case "WorkOrders:Ticket.FromFacilityCriteria":
 					var tickets = Rows("WorkOrders:Ticket", "FacilityID", Criteria("FacilityID")).ToList();
@@ -133,6 +136,7 @@ namespace Server
 					return true;
 				case "WorkOrders:Preferences.Identifier":
 					Add(new[] { Preferences(Criteria("PersonID"), Criteria("FacilityID").Value) });
+					Add(LocationStakeholders(Criteria("FacilityID").Value));
 					return true;
 				case "Equipment:Category.FromChainCriteria":
 					Add(Rows("Equipment:Category", "ChainBusinessUnitID", Criteria("ChainID")));
@@ -192,7 +196,10 @@ namespace Server
 				&& (Criteria("PriorityIDFilter") == null || Int(t["PriorityID"]) == Criteria("PriorityIDFilter"))
 				&& (Criteria("AssetID") == null || Int(t["AssetID"]) == Criteria("AssetID"))
 				&& (statusFilter == null || (statusFilter == 0 ? Int(t["StatusID"]) != 3 : statusFilter == 255 ? (bool)t["WasEverClosed"] && Int(t["StatusID"]) != 3 : Int(t["StatusID"]) == statusFilter))
+				&& (Criteria("CreatedWhoFilter") == null || Int(t["CreatedByPersonID"]) == Criteria("CreatedWhoFilter"))
 				&& Matches(t["RoomOrArea"], "ApartmentOrRoomNumberFilter") && Matches(t["Title"], "TitleFilter")
+				&& Matches(t["CustomCategoryName"] ?? Rows("WorkOrders:Category", "CategoryID", t["CategoryID"]).Select(c => c["Name"]).FirstOrDefault(), "CategoryDescriptionFilter")
+				&& Matches(t["CustomAssignedToName"] ?? (JsonNode)((string)t["AssignedToFirstName"] + " " + (string)t["AssignedToLastName"]), "AssignedToFilter")
 				&& InRange(t["DueDate"], "DueDate") && InRange(t["ClosedTimestampUTC"], "ClosedWhenUTC") && InRange(t["CreatedTimestampUTC"], "CreatedWhenUTC")).ToList();
 			// The numbering of SortField is not known here: the window is in work order order, turned round when not ascending.
 			IEnumerable<JsonObject> sorted = tickets.OrderBy(t => Int(t["TicketID"]));
@@ -201,7 +208,10 @@ namespace Server
 			var size = Criteria("WindowSize") ?? 0;
 			Add(sorted.Skip(Math.Max(0, (Criteria("WindowPosition") ?? 0) - 1)).Take(size == 0 ? int.MaxValue : size));
 			if (_criteria.GetValueOrDefault("IncludeDetailsAndHistory") == "True")
+			{
 				Follow(WorkOrders);
+				Versions();
+			}
 			_options["TotalCount"] = tickets.Count;
 		}
 
@@ -212,6 +222,13 @@ namespace Server
 			var hasBegin = DateTime.TryParse(_criteria.GetValueOrDefault(filter + "BeginFilter"), null, System.Globalization.DateTimeStyles.AdjustToUniversal, out begin);
 			var hasEnd = DateTime.TryParse(_criteria.GetValueOrDefault(filter + "EndFilter"), null, System.Globalization.DateTimeStyles.AdjustToUniversal, out end);
 			return (!hasBegin || when >= begin) && (!hasEnd || when <= end);
+		}
+
+		/// <summary>The stakeholders of a facility, kept as links (never sent) to stored stakeholders.</summary>
+		private IEnumerable<JsonObject> LocationStakeholders(int facility)
+		{
+			var ids = Rows(LocationStakeholder, "FacilityID", facility).Select(l => Text(l["StakeholderID"])).ToList();
+			return Rows("WorkOrders:Stakeholder", s => ids.Contains(Text(s["StakeholderID"])));
 		}
 
 		/// <summary>A person's e-mail preferences at a facility (person 0: the signed-in user), made on first use.</summary>

@@ -18,6 +18,8 @@ namespace Server
 			{ "IDTagNum", "TagNumber" }, { "LOTOInstructions", "LOTOInstructions" }, { "AssetTagID", "TagID" }
 		};
 
+		private const string TicketVersion = "ChangeTracking:Snapshot`1 WorkOrders:Ticket";
+
 		private static readonly string[] AnswerKey =
 			{ "TaskInstanceLogDetailID", "TaskInstanceID", "ItemID", "ProcedureID", "LogTemplateRevisionQuestionID", "LogGridDimensionID", "LogGridSequenceID" };
 
@@ -40,7 +42,11 @@ namespace Server
 					foreach (var member in sent.Where(m => m.Key.StartsWith("Wants")).ToList())
 						stored[member.Key] = member.Value.DeepClone();
 					Add(new[] { stored });
-					Add(body.Where(r => (string)r["__type"] == "WorkOrders:Stakeholder"));
+					// The addresses are the facility's, kept as links of the facility to stored stakeholders.
+					var links = _store.Table(LocationStakeholder);
+					links.RemoveAll(l => Int(l["FacilityID"]) == Int(stored["FacilityID"]));
+					links.AddRange(Stakeholders(body).Select(h => new JsonObject { ["__type"] = LocationStakeholder, ["FacilityID"] = Int(stored["FacilityID"]), ["StakeholderID"] = Int(h["StakeholderID"]) }));
+					Add(LocationStakeholders(Int(stored["FacilityID"]).Value));
 					return true;
 			}
 			return false;
@@ -104,20 +110,73 @@ namespace Server
 			row["AssignedToFirstName"] = assignee == null ? null : assignee[0];
 			row["AssignedToLastName"] = assignee == null || assignee.Length < 2 ? null : assignee[1];
 			Add(new[] { Store("WorkOrders:Ticket", old, Wire.Normalize(row)), Row("WorkOrders:Ticket.Identifier", "FacilityID", facility, "TicketID", online) });
+			Version(old, Replied("WorkOrders:Ticket").First());
 			Replaced("Ticket", sent, online);
 
 			SaveChildren(body, "WorkOrders:TimeLog", "TimeLogID", "TicketLogEntry", facility, online);
 			SaveChildren(body, "WorkOrders:MaterialCost", "MaterialCostID", "TicketMaterialCost", facility, online);
-			var stakeholders = _store.Table("WorkOrders:Stakeholder");
 			_store.Table("WorkOrders:TicketStakeholder").RemoveAll(l => Int(l["TicketID"]) == online);
+			foreach (var stakeholder in Stakeholders(body))
+				_store.Table("WorkOrders:TicketStakeholder").Add(Wire.Normalize(Row("WorkOrders:TicketStakeholder", "FacilityID", facility, "TicketID", online, "StakeholderID", Int(stakeholder["StakeholderID"]))));
+			Follow(WorkOrders);
+			Versions();
+		}
+
+		/// <summary>
+		/// Retires the open version of a work order and records its new one, made by the signed-in user now; a work
+		/// order saved for the first time since the seed gets its seed row as a version first, made by its creator.
+		/// </summary>
+		private void Version(JsonObject old, JsonObject row)
+		{
+			var versions = _store.Table(TicketVersion);
+			var mine = versions.Where(v => Int(v["Entity"]["FacilityID"]) == Int(row["FacilityID"]) && Int(v["Entity"]["TicketID"]) == Int(row["TicketID"])).ToList();
+			var id = versions.Select(v => (long)v["CreatedTransaction"]["TransactionID"]).DefaultIfEmpty(0).Max();
+			if (old != null && mine.Count == 0)
+				mine.Add(Record(Transaction(++id, Wire.Date(old["CreatedTimestampUTC"]).Value, old, "CreatedBy"), old));
+			var now = Transaction(++id, DateTime.UtcNow, _user["Account"], null);
+			foreach (var open in mine.Where(v => (long)v["RetiredTransaction"]["TransactionID"] == 0))
+				open["RetiredTransaction"] = now.DeepClone();
+			Record(now, row);
+		}
+
+		/// <summary>Adds the versions of the work orders in the reply.</summary>
+		private void Versions()
+		{
+			var tickets = Replied("WorkOrders:Ticket").Select(t => Text(t["FacilityID"]) + "/" + Text(t["TicketID"])).ToList();
+			Add(Rows(TicketVersion, v => tickets.Contains(Text(v["Entity"]["FacilityID"]) + "/" + Text(v["Entity"]["TicketID"]))));
+		}
+
+		private JsonObject Record(JsonObject created, JsonObject row)
+		{
+			var version = new JsonObject { ["__type"] = TicketVersion, ["CreatedTransaction"] = created, ["RetiredTransaction"] = Transaction(0, new DateTime(9999, 12, 31), null, null), ["Entity"] = row.DeepClone() };
+			_store.Table(TicketVersion).Add(version);
+			return version;
+		}
+
+		/// <summary>A transaction as the wire writes it; who: a row with the person's ID and names under the prefix.</summary>
+		private static JsonObject Transaction(long id, DateTime utc, JsonNode who, string prefix)
+		{
+			return new JsonObject
+			{
+				["__type"] = "ChangeTracking:Transaction", ["TransactionID"] = id, ["WhenUtc"] = utc.Ticks,
+				["WhoID"] = who == null ? 0 : Int(who[prefix == null ? "PersonId" : prefix + "PersonID"]), ["WhoFirstName"] = who == null ? null : who[prefix + "FirstName"]?.DeepClone(),
+				["WhoLastName"] = who == null ? null : who[prefix + "LastName"]?.DeepClone()
+			};
+		}
+
+		/// <summary>The stored stakeholder of each address sent, added where there is none.</summary>
+		private List<JsonObject> Stakeholders(List<JsonObject> body)
+		{
+			var stakeholders = _store.Table("WorkOrders:Stakeholder");
+			var found = new List<JsonObject>();
 			foreach (var email in OfType(body, "WorkOrders:Stakeholder").Select(s => (string)s["EmailAddress"]).Distinct(StringComparer.OrdinalIgnoreCase))
 			{
 				var stakeholder = stakeholders.FirstOrDefault(s => string.Equals((string)s["EmailAddress"], email, StringComparison.OrdinalIgnoreCase));
 				if (stakeholder == null)
 					stakeholders.Add(stakeholder = Wire.Normalize(Row("WorkOrders:Stakeholder", "StakeholderID", Next(stakeholders, "StakeholderID"), "EmailAddress", email)));
-				_store.Table("WorkOrders:TicketStakeholder").Add(Wire.Normalize(Row("WorkOrders:TicketStakeholder", "FacilityID", facility, "TicketID", online, "StakeholderID", Int(stakeholder["StakeholderID"]))));
+				found.Add(stakeholder);
 			}
-			Follow(WorkOrders);
+			return found;
 		}
 
 		private void Stamp(JsonObject row, string what, JsonNode now)

@@ -394,7 +394,7 @@ namespace PELRETO.FENVAREN.Customers.Data
                 return ! lhs.Equals(rhs);
             }
 
-            public String ToString()
+            public override String ToString()
             {
                 return Search;
             }

@@ -22,12 +22,16 @@ namespace PELRETO.FENVAREN.Equipment
 
 		/// <summary>
 		/// Builds the master categories of the load context and keeps them for the current
-		/// operation context, replacing the previous set.
+		/// operation context, with those of earlier loads that it does not hold (the chain
+		/// categories cached from earlier loads refer to them).
 		/// </summary>
 		internal static void Assemble()
 		{
 			var customAttributes = CustomAttribute.Assemble().ToList();
 			var all = Repository<Data.MasterCategory>.Select(f => new MasterCategory(f, customAttributes)).ToList();
+			var earlier = OperationContext<List<MasterCategory>>.Item;
+			if (earlier != null)
+				all.AddRange(earlier.Where(e => all.All(m => m.ID != e.ID)));
 
 			OperationContext<List<MasterCategory>>.Item = all;
 			CustomAttribute.RebuildCache(all);

@@ -147,7 +147,8 @@ namespace Server
 					id = Criteria("FacilityID");
 					var assets = Rows("Equipment:Asset", a => Rows("Customers:Building", "FacilityID", id).Any(b => Text(b["BuildingID"]) == Text(a["BuildingID"]))
 						&& (Criteria("BuildingID") == null || Int(a["BuildingID"]) == Criteria("BuildingID"))
-						&& new[] { "Description", "WhereLocated", "SerialNumber", "TagNumber" }.All(k => Matches(a[k], k)));
+						&& new[] { "Description", "WhereLocated", "SerialNumber", "TagNumber" }.All(k => Matches(a[k], k))
+						&& (_criteria.GetValueOrDefault("IncludeRetired") == "True" || Int(a["StatusID"]) != 2) && OfProduct(a));
 					Window(assets, "AssetID", "Equipment:Asset.SortOrder");
 					Follow(Equipment);
 					return true;
@@ -176,6 +177,16 @@ namespace Server
 		{
 			string text;
 			return !_criteria.TryGetValue(criteria, out text) || text == null || (Text(value) ?? "").Contains(text, StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>Whether an asset's product has the make and model and a chain category the criteria ask for.</summary>
+		private bool OfProduct(JsonObject asset)
+		{
+			var product = Rows("Equipment:Product", "ProductID", asset["ProductID"]).First();
+			var maker = Rows("Equipment:Manufacturer", "ManufacturerID", product["ManufacturerID"]).First();
+			var categories = Rows("Equipment:MasterCatToChainCat", "MasterCategoryID", product["MasterCategoryID"]).SelectMany(m => Rows("Equipment:Category", "CategoryID", m["CategoryID"]));
+			return Matches((string)maker["Name"] + ": " + (string)(product["WebModelNumber"] ?? product["ModelNumber"]), "MakeAndModel")
+				&& (_criteria.GetValueOrDefault("CategoryName") == null || categories.Any(c => Matches(c["Name"], "CategoryName")));
 		}
 
 		/// <summary>The first WindowSize rows with a sort order row each.</summary>

@@ -81,9 +81,13 @@ namespace Server.Tests
 		public void AssetsAndProductsAreSearchedCreatedAndTagged()
 		{
 			_server.SignIn("ann", "ann-pass");
+			// Assets are built on the buildings of loaded facilities.
+			Location.Load(1001);
+			Location.Load(1002);
 			Assert.Equal(new[] { "Coolers and Freezers", "Fire Extinguishers" }, PELRETO.FENVAREN.Equipment.Category.FromChain(100).Select(c => c.Name).OrderBy(n => n));
 			Assert.Equal(new[] { 6001, 6002 }, Asset.Search(1001, 100).Select(a => a.ItemID).OrderBy(i => i));
 			Assert.Single(Asset.Search(1001, 100, windowSize: 1));
+			Assert.Equal(6002, Asset.Search(1001, 100, categoryName: "extinguish", makeAndModel: "safeguard").Single().ItemID);
 			var product = Product.Search(100, categoryName: "cooler", includeCustomAttributes: true).Single();
 			Assert.Equal(5301, product.ID);
 
@@ -95,6 +99,10 @@ namespace Server.Tests
 			var saved = Asset.Search(1002, 100, description: "deli").Single();
 			Assert.Equal(asset.ItemID, saved.ItemID);
 			Assert.Equal(new object[] { 2003, 5301, 77 }, new object[] { saved.Building.ID, saved.Product.ID, saved.TagID });
+			saved.Status = Asset.StatusCode.Retired;
+			saved.Save();
+			Assert.Empty(Asset.Search(1002, 100, description: "deli"));
+			Assert.Single(Asset.Search(1002, 100, description: "deli", includeRetired: true));
 		}
 
 		[Theory]

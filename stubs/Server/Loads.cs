@@ -10,7 +10,14 @@ namespace Server
 	{
 		private const string LocationStakeholder = "Server:LocationStakeholder";
 
-		private static readonly string[] Equipment =
+		/// <summary>The custom attributes that the master categories in a reply define, with their types.</summary>
+		private static readonly string[] Definitions =
+		{
+			"Equipment:CustomAttribute.MasterCategoryID<-Equipment:MasterCategory.MasterCategoryID",
+			"Equipment:CustomAttributeType.CustomAttributeTypeID<-Equipment:CustomAttribute.CustomAttributeTypeID"
+		};
+
+		private static readonly string[] Equipment = new[]
 		{
 			"Equipment:Product.ProductID<-Equipment:Asset.ProductID",
 			"Equipment:Manufacturer.ManufacturerID<-Equipment:Product.ManufacturerID",
@@ -19,7 +26,7 @@ namespace Server
 			"Equipment:Category.CategoryID<-Equipment:MasterCatToChainCat.CategoryID",
 			"Equipment:Repair.AssetID<-Equipment:Asset.AssetID",
 			"Customers:Building.BuildingID<-Equipment:Asset.BuildingID"
-		};
+		}.Concat(Definitions).ToArray();
 
 		private static readonly string[] Schedule =
 		{
@@ -142,6 +149,7 @@ namespace Server
 					Add(Rows("Equipment:Category", "ChainBusinessUnitID", Criteria("ChainID")));
 					Follow("Equipment:MasterCatToChainCat.CategoryID<-Equipment:Category.CategoryID",
 						"Equipment:MasterCategory.MasterCategoryID<-Equipment:MasterCatToChainCat.MasterCategoryID");
+					Follow(Definitions);
 					return true;
 				case "Equipment:Asset.FacilitySearchCriteria":
 					id = Criteria("FacilityID");
@@ -151,6 +159,8 @@ namespace Server
 						&& (_criteria.GetValueOrDefault("IncludeRetired") == "True" || Int(a["StatusID"]) != 2) && OfProduct(a));
 					Window(assets, "AssetID", "Equipment:Asset.SortOrder");
 					Follow(Equipment);
+					if (_criteria.GetValueOrDefault("IncludeCustomAttributes") == "True")
+						AttributeValues("IncludeCustomAttributes");
 					return true;
 				case "Equipment:Product.SearchCriteria":
 					Add(Rows("Equipment:Category", c => Int(c["ChainBusinessUnitID"]) == Criteria("ChainID") && Matches(c["Name"], "CategoryName")));
@@ -161,6 +171,9 @@ namespace Server
 						"ProductID", "Equipment:Product.SortOrder");
 					Follow("Equipment:Manufacturer.ManufacturerID<-Equipment:Product.ManufacturerID",
 						"Equipment:MasterCategory.MasterCategoryID<-Equipment:Product.MasterCategoryID");
+					Follow(Definitions);
+					if (true.Equals(Option("IncludeCustomAttributes")))
+						AttributeValues(null);
 					return true;
 			}
 			return false;
@@ -187,6 +200,14 @@ namespace Server
 			var categories = Rows("Equipment:MasterCatToChainCat", "MasterCategoryID", product["MasterCategoryID"]).SelectMany(m => Rows("Equipment:Category", "CategoryID", m["CategoryID"]));
 			return Matches((string)maker["Name"] + ": " + (string)(product["WebModelNumber"] ?? product["ModelNumber"]), "MakeAndModel")
 				&& (_criteria.GetValueOrDefault("CategoryName") == null || categories.Any(c => Matches(c["Name"], "CategoryName")));
+		}
+
+		/// <summary>The attribute values of the products and assets in the reply, after the flag that asks the client to build them on assets.</summary>
+		private void AttributeValues(string flag)
+		{
+			if (flag != null)
+				Add(new[] { new JsonObject { ["__type"] = "String", ["Text"] = flag } });
+			Follow("Equipment:ProductAttribute.ProductID<-Equipment:Product.ProductID", "Equipment:AssetAttribute.AssetID<-Equipment:Asset.AssetID");
 		}
 
 		/// <summary>The first WindowSize rows with a sort order row each.</summary>

@@ -69,6 +69,11 @@ namespace Server
 			return row;
 		}
 
+		private static JsonObject AssetAttribute(JsonObject asset, JsonNode attribute, JsonNode value)
+		{
+			return Wire.Normalize(Row("Equipment:AssetAttribute", "AssetID", Int(asset["AssetID"]), "CustomAttributeID", Int(attribute), "Value", Text(value)));
+		}
+
 		/// <summary>Records that a row made offline has its online identifier now.</summary>
 		private void Replaced(string type, int offline, int online)
 		{
@@ -247,6 +252,16 @@ namespace Server
 				row[AssetMembers[(string)change["Name"]]] = change["NewValue"] == null ? null : change["NewValue"].DeepClone();
 			row = Store("Equipment:Asset", old, Wire.Normalize(row));
 			Add(new[] { Row("Equipment:Asset.Identifier", "AssetID", Int(row["AssetID"])) });
+			// A new asset takes its product's attribute defaults; then each attribute sent ("Attributes$N$CustomSpecID", "$Value") is kept.
+			var values = _store.Table("Equipment:AssetAttribute");
+			if (old == null)
+				values.AddRange(Rows("Equipment:ProductAttribute", "ProductID", row["ProductID"]).Select(p => AssetAttribute(row, p["CustomAttributeID"], p["DefaultValue"])).ToList());
+			foreach (var sent in OfType(body, "ChangeTracking:FieldChange").Where(c => ((string)c["Name"]).StartsWith("Attributes$")).GroupBy(c => ((string)c["Name"]).Split('$')[1]))
+			{
+				var attribute = sent.First(c => ((string)c["Name"]).EndsWith("$CustomSpecID"))["NewValue"];
+				values.RemoveAll(v => Int(v["AssetID"]) == Int(row["AssetID"]) && Int(v["CustomAttributeID"]) == Int(attribute));
+				values.Add(AssetAttribute(row, attribute, sent.First(c => ((string)c["Name"]).EndsWith("$Value"))["NewValue"]));
+			}
 			Add(changes.Where(c => old == null || !new[] { "MasterItemID", "BuildingID" }.Contains((string)c["Name"])));
 		}
 	}

@@ -101,11 +101,14 @@ namespace Server
 			return match != null && match.Success ? DateTime.UnixEpoch.AddMilliseconds(long.Parse(match.Groups[1].Value)) : (DateTime?)null;
 		}
 
-		/// <summary>The reply: the options first, then each row revived as its data type, all written by the formatter.</summary>
+		/// <summary>
+		/// The reply: the options first, then each row revived as its data type ("String" rows as their text), all
+		/// written by the formatter.
+		/// </summary>
 		public static string Reply(IDictionary<string, object> options, IEnumerable<JsonObject> rows)
 		{
 			var list = new List<object> { options };
-			list.AddRange(rows.Select(r => Formatter.Deserialize(Text(r))));
+			list.AddRange(rows.Select(r => (string)r["__type"] == "String" ? (string)r["Text"] : Formatter.Deserialize(Text(r))));
 			return Formatter.Serialize(list);
 		}
 

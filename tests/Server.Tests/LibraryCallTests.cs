@@ -85,7 +85,7 @@ namespace Server.Tests
 			Location.Load(1001);
 			Location.Load(1002);
 			Assert.Equal(new[] { "Coolers and Freezers", "Fire Extinguishers" }, PELRETO.FENVAREN.Equipment.Category.FromChain(100).Select(c => c.Name).OrderBy(n => n));
-			Assert.Equal(new[] { 6001, 6002 }, Asset.Search(1001, 100).Select(a => a.ItemID).OrderBy(i => i));
+			Assert.Equal(new[] { "6001:Refrigerant=R-448A", "6002:" }, Asset.Search(1001, 100, includeCustomAttributes: true).Select(a => a.ItemID + ":" + string.Join(",", a.CustomAttributes.Select(c => c.Name + "=" + c.Value))).OrderBy(i => i));
 			Assert.Single(Asset.Search(1001, 100, windowSize: 1));
 			Assert.Equal(6002, Asset.Search(1001, 100, categoryName: "extinguish", makeAndModel: "safeguard").Single().ItemID);
 			var product = Product.Search(100, categoryName: "cooler", includeCustomAttributes: true).Single();
@@ -93,12 +93,14 @@ namespace Server.Tests
 
 			var asset = Asset.Create(product.Manufacturer, product, Asset.Search(1002, 100, whereLocated: "produce").Single().Building);
 			asset.Description = "Deli reach-in cooler";
+			Assert.Equal("R-404A", asset.CustomAttributes.Single().Value);
+			asset.CustomAttributes.Single().Value = "R-290";
 			asset.Save();
 			asset.Tag(77);
 			Repository<Asset>.Clear();
-			var saved = Asset.Search(1002, 100, description: "deli").Single();
+			var saved = Asset.Search(1002, 100, description: "deli", includeCustomAttributes: true).Single();
 			Assert.Equal(asset.ItemID, saved.ItemID);
-			Assert.Equal(new object[] { 2003, 5301, 77 }, new object[] { saved.Building.ID, saved.Product.ID, saved.TagID });
+			Assert.Equal(new object[] { 2003, 5301, 77, "Refrigerant=R-290" }, new object[] { saved.Building.ID, saved.Product.ID, saved.TagID, saved.CustomAttributes.Select(a => a.Name + "=" + a.Value).Single() });
 			saved.Status = Asset.StatusCode.Retired;
 			saved.Save();
 			Assert.Empty(Asset.Search(1002, 100, description: "deli"));

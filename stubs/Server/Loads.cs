@@ -8,7 +8,16 @@ namespace Server
 {
 	public sealed partial class Data
 	{
-		private static readonly string[] Equipment =
+		private const string LocationStakeholder = "Server:LocationStakeholder";
+
+		/// <summary>The custom attributes that the master categories in a reply define, with their types.</summary>
+		private static readonly string[] Definitions =
+		{
+			"Equipment:CustomAttribute.MasterCategoryID<-Equipment:MasterCategory.MasterCategoryID",
+			"Equipment:CustomAttributeType.CustomAttributeTypeID<-Equipment:CustomAttribute.CustomAttributeTypeID"
+		};
+
+		private static readonly string[] Equipment = new[]
 		{
 			"Equipment:Product.ProductID<-Equipment:Asset.ProductID",
 			"Equipment:Manufacturer.ManufacturerID<-Equipment:Product.ManufacturerID",
@@ -17,7 +26,7 @@ namespace Server
 			"Equipment:Category.CategoryID<-Equipment:MasterCatToChainCat.CategoryID",
 			"Equipment:Repair.AssetID<-Equipment:Asset.AssetID",
 			"Customers:Building.BuildingID<-Equipment:Asset.BuildingID"
-		};
+		}.Concat(Definitions).ToArray();
 
 		private static readonly string[] Schedule =
 		{
@@ -90,9 +99,9 @@ namespace Server
 					return true;
 				case "Customers:BusinessUnit.FromNameSearchCriteria":
 				case "Customers:Facility.SearchIdentifier":
-					// Facility.SearchIdentifier writes no members, so a location search arrives without its text and finds nothing.
-					var query = _criteria.Values.FirstOrDefault();
+					// Facility.SearchIdentifier has no members: its text arrives as the only segment.
 					var facilitiesOnly = type.StartsWith("Customers:Facility");
+					var query = facilitiesOnly ? _criteria.Keys.SingleOrDefault() : _criteria["Query"];
 					foreach (var unit in Rows("Customers:BusinessUnit", u => (!facilitiesOnly || Int(u["BusinessUnitTypeID"]) == 11) && Visible(Int(u["BusinessUnitID"]).Value)
 						&& query != null && ((string)u["Name"]).Contains(query.Trim(), StringComparison.OrdinalIgnoreCase)).ToList())
 						UnitWithAncestry(Int(unit["BusinessUnitID"]).Value);
@@ -119,6 +128,7 @@ namespace Server
 				case "WorkOrders:Ticket.Identifier":
 					Add(Rows("WorkOrders:Ticket", t => Int(t["FacilityID"]) == Criteria("FacilityID") && Int(t["TicketID"]) == Criteria("TicketID")));
 					Follow(WorkOrders);
+					Versions();
 					return true;
 				case "WorkOrders:Ticket.FromFacilityCriteria":
 					var tickets = Rows("WorkOrders:Ticket", "FacilityID", Criteria("FacilityID")).ToList();
@@ -133,19 +143,24 @@ namespace Server
 					return true;
 				case "WorkOrders:Preferences.Identifier":
 					Add(new[] { Preferences(Criteria("PersonID"), Criteria("FacilityID").Value) });
+					Add(LocationStakeholders(Criteria("FacilityID").Value));
 					return true;
 				case "Equipment:Category.FromChainCriteria":
 					Add(Rows("Equipment:Category", "ChainBusinessUnitID", Criteria("ChainID")));
 					Follow("Equipment:MasterCatToChainCat.CategoryID<-Equipment:Category.CategoryID",
 						"Equipment:MasterCategory.MasterCategoryID<-Equipment:MasterCatToChainCat.MasterCategoryID");
+					Follow(Definitions);
 					return true;
 				case "Equipment:Asset.FacilitySearchCriteria":
 					id = Criteria("FacilityID");
 					var assets = Rows("Equipment:Asset", a => Rows("Customers:Building", "FacilityID", id).Any(b => Text(b["BuildingID"]) == Text(a["BuildingID"]))
 						&& (Criteria("BuildingID") == null || Int(a["BuildingID"]) == Criteria("BuildingID"))
-						&& new[] { "Description", "WhereLocated", "SerialNumber", "TagNumber" }.All(k => Matches(a[k], k)));
+						&& new[] { "Description", "WhereLocated", "SerialNumber", "TagNumber" }.All(k => Matches(a[k], k))
+						&& (_criteria.GetValueOrDefault("IncludeRetired") == "True" || Int(a["StatusID"]) != 2) && OfProduct(a));
 					Window(assets, "AssetID", "Equipment:Asset.SortOrder");
 					Follow(Equipment);
+					if (_criteria.GetValueOrDefault("IncludeCustomAttributes") == "True")
+						AttributeValues("IncludeCustomAttributes");
 					return true;
 				case "Equipment:Product.SearchCriteria":
 					Add(Rows("Equipment:Category", c => Int(c["ChainBusinessUnitID"]) == Criteria("ChainID") && Matches(c["Name"], "CategoryName")));
@@ -156,6 +171,9 @@ namespace Server
 						"ProductID", "Equipment:Product.SortOrder");
 					Follow("Equipment:Manufacturer.ManufacturerID<-Equipment:Product.ManufacturerID",
 						"Equipment:MasterCategory.MasterCategoryID<-Equipment:Product.MasterCategoryID");
+					Follow(Definitions);
+					if (true.Equals(Option("IncludeCustomAttributes")))
+						AttributeValues(null);
 					return true;
 			}
 			return false;
@@ -172,6 +190,24 @@ namespace Server
 		{
 			string text;
 			return !_criteria.TryGetValue(criteria, out text) || text == null || (Text(value) ?? "").Contains(text, StringComparison.OrdinalIgnoreCase);
+		}
+
+		/// <summary>Whether an asset's product has the make and model and a chain category the criteria ask for.</summary>
+		private bool OfProduct(JsonObject asset)
+		{
+			var product = Rows("Equipment:Product", "ProductID", asset["ProductID"]).First();
+			var maker = Rows("Equipment:Manufacturer", "ManufacturerID", product["ManufacturerID"]).First();
+			var categories = Rows("Equipment:MasterCatToChainCat", "MasterCategoryID", product["MasterCategoryID"]).SelectMany(m => Rows("Equipment:Category", "CategoryID", m["CategoryID"]));
+			return Matches((string)maker["Name"] + ": " + (string)(product["WebModelNumber"] ?? product["ModelNumber"]), "MakeAndModel")
+				&& (_criteria.GetValueOrDefault("CategoryName") == null || categories.Any(c => Matches(c["Name"], "CategoryName")));
+		}
+
+		/// <summary>The attribute values of the products and assets in the reply, after the flag that asks the client to build them on assets.</summary>
+		private void AttributeValues(string flag)
+		{
+			if (flag != null)
+				Add(new[] { new JsonObject { ["__type"] = "String", ["Text"] = flag } });
+			Follow("Equipment:ProductAttribute.ProductID<-Equipment:Product.ProductID", "Equipment:AssetAttribute.AssetID<-Equipment:Asset.AssetID");
 		}
 
 		/// <summary>The first WindowSize rows with a sort order row each.</summary>
@@ -192,7 +228,10 @@ namespace Server
 				&& (Criteria("PriorityIDFilter") == null || Int(t["PriorityID"]) == Criteria("PriorityIDFilter"))
 				&& (Criteria("AssetID") == null || Int(t["AssetID"]) == Criteria("AssetID"))
 				&& (statusFilter == null || (statusFilter == 0 ? Int(t["StatusID"]) != 3 : statusFilter == 255 ? (bool)t["WasEverClosed"] && Int(t["StatusID"]) != 3 : Int(t["StatusID"]) == statusFilter))
+				&& (Criteria("CreatedWhoFilter") == null || Int(t["CreatedByPersonID"]) == Criteria("CreatedWhoFilter"))
 				&& Matches(t["RoomOrArea"], "ApartmentOrRoomNumberFilter") && Matches(t["Title"], "TitleFilter")
+				&& Matches(t["CustomCategoryName"] ?? Rows("WorkOrders:Category", "CategoryID", t["CategoryID"]).Select(c => c["Name"]).FirstOrDefault(), "CategoryDescriptionFilter")
+				&& Matches(t["CustomAssignedToName"] ?? (JsonNode)((string)t["AssignedToFirstName"] + " " + (string)t["AssignedToLastName"]), "AssignedToFilter")
 				&& InRange(t["DueDate"], "DueDate") && InRange(t["ClosedTimestampUTC"], "ClosedWhenUTC") && InRange(t["CreatedTimestampUTC"], "CreatedWhenUTC")).ToList();
 			// The numbering of SortField is not known here: the window is in work order order, turned round when not ascending.
 			IEnumerable<JsonObject> sorted = tickets.OrderBy(t => Int(t["TicketID"]));
@@ -201,7 +240,10 @@ namespace Server
 			var size = Criteria("WindowSize") ?? 0;
 			Add(sorted.Skip(Math.Max(0, (Criteria("WindowPosition") ?? 0) - 1)).Take(size == 0 ? int.MaxValue : size));
 			if (_criteria.GetValueOrDefault("IncludeDetailsAndHistory") == "True")
+			{
 				Follow(WorkOrders);
+				Versions();
+			}
 			_options["TotalCount"] = tickets.Count;
 		}
 
@@ -212,6 +254,13 @@ namespace Server
 			var hasBegin = DateTime.TryParse(_criteria.GetValueOrDefault(filter + "BeginFilter"), null, System.Globalization.DateTimeStyles.AdjustToUniversal, out begin);
 			var hasEnd = DateTime.TryParse(_criteria.GetValueOrDefault(filter + "EndFilter"), null, System.Globalization.DateTimeStyles.AdjustToUniversal, out end);
 			return (!hasBegin || when >= begin) && (!hasEnd || when <= end);
+		}
+
+		/// <summary>The stakeholders of a facility, kept as links (never sent) to stored stakeholders.</summary>
+		private IEnumerable<JsonObject> LocationStakeholders(int facility)
+		{
+			var ids = Rows(LocationStakeholder, "FacilityID", facility).Select(l => Text(l["StakeholderID"])).ToList();
+			return Rows("WorkOrders:Stakeholder", s => ids.Contains(Text(s["StakeholderID"])));
 		}
 
 		/// <summary>A person's e-mail preferences at a facility (person 0: the signed-in user), made on first use.</summary>

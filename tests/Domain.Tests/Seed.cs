@@ -109,7 +109,7 @@ namespace Domain.Tests
 				new L.Question { LogQuestionID = 721, ControlType = 1, QuestionText = "Reading" },
 				new L.Question { LogQuestionID = 722, ControlType = 9, QuestionText = "Value", IsOptional = true },
 				new L.Answer { TaskInstanceLogDetailID = 900, TaskInstanceID = DueTask, LogQuestionID = 701, LogTemplateRevisionQuestionID = 801, AnswerText = "saved" },
-				new L.Answer { TaskInstanceLogDetailID = 900, TaskInstanceID = DueTask, LogQuestionID = 707, LogTemplateRevisionQuestionID = 807, LogGridDimensionID = 1, LogGridSequenceID = 1, AnswerText = "r1" },
+				new L.Answer { TaskInstanceLogDetailID = 900, TaskInstanceID = DueTask, LogQuestionID = 721, LogTemplateRevisionQuestionID = 807, LogGridDimensionID = 1, LogGridSequenceID = 1, AnswerText = "r1" },
 
 				TicketRow(Ticket, 2, -1, reason: "Urgent"), TicketRow(501, 1, 5, 2, everClosed: true),
 				new W.TicketLogEntry(Ticket, Facility, 1, "Joe", 1.5m), new W.TicketMaterialCost(Ticket, Facility, 1, "Filter", 12.5m),

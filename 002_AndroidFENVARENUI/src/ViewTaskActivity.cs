@@ -347,7 +347,7 @@ namespace AndroidFENVAREN.UI
         public void OnNotesSet(string answer, TaskInstance.TaskInstanceCompletionStatus completionStatus)
         {
             //If the Task is skipped we require a reason, but it's ok to skip without completing
-            if (string.IsNullOrWhiteSpace(answer) && completionStatus != TaskInstance.TaskInstanceCompletionStatus.DoneLate)
+            if (string.IsNullOrWhiteSpace(answer) && completionStatus != TaskInstance.TaskInstanceCompletionStatus.All)
             {
                 SimpleAlertDialogFragment.Show(
                     manager: SupportFragmentManager,

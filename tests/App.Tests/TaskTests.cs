@@ -138,11 +138,15 @@ namespace App.Tests
 				phone.Do("type answerInput Unknown Outcome: no key", "button positive");
 				Assert.Equal("ViewTaskActivity", phone.Device.TopActivity);
 
-				// Skipping without a note is refused.
-				screen = phone.Do("menu mnuCompleteTask", "button positive", "button 1", "type answerInput", "button positive");
-				Assert.Contains("A note is required to skip a task.", screen);
+				// Skipping or completing late without a note is refused.
+				foreach (var option in new[] { "button 1", "button 0" })
+				{
+					screen = phone.Do("menu mnuCompleteTask", "button positive", option, "type answerInput", "button positive");
+					Assert.Contains("A note is required to skip a task.", screen);
+					phone.Do("button positive");
+				}
 
-				phone.Do("button positive", "menu mnuCompleteTask", "button positive", "button 0", "type answerInput Done a day late", "button positive");
+				phone.Do("menu mnuCompleteTask", "button positive", "button 0", "type answerInput Done a day late", "button positive");
 				Assert.Equal("ViewTasksActivity", phone.Device.TopActivity);
 
 				screen = Sync(phone);
@@ -200,6 +204,12 @@ namespace App.Tests
 				phone.Do("pick DashboardItems 1", "tap taskFilterGroupAnnualButton");
 				phone.Do("pick lstTaskList " + Row(phone.Do("screen"), "Due: " + System.DateTime.Today.AddDays(3).ToShortDateString()));
 				Assert.Contains("\"Chairs set out\"", phone.Do("menu mnuTaskNotes"));
+
+				// Once the earlier instance is done on time, the later one can be.
+				phone.Do("button negative", "back");
+				phone.Do("pick lstTaskList " + Row(phone.Do("screen"), "Due: " + System.DateTime.Today.AddDays(1).ToShortDateString()), "menu mnuCompleteTask", "button positive");
+				phone.Do("pick lstTaskList 1", "menu mnuCompleteTask", "button positive");
+				Assert.DoesNotContain("meeting", phone.Do("screen"));
 			}
 		}
 	}

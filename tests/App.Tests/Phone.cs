@@ -56,7 +56,10 @@ namespace App.Tests
 			// The app's process ends with the phone: its background saves stop, as they would on a phone.
 			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
 			Server.StopAsync().GetAwaiter().GetResult();
-			Directory.Delete(Data, true);
+			// The app's background saves may still be writing its files for a moment.
+			for (var i = 0; ; i++)
+				try { Directory.Delete(Data, true); break; }
+				catch (IOException) when (i < 10) { System.Threading.Thread.Sleep(200); }
 		}
 	}
 }

@@ -95,6 +95,8 @@ namespace App.Tests
 				Assert.Contains("2: \"Product:\"", screen);
 				screen = phone.Do("hold list 2", "menu remove");
 				Assert.DoesNotContain("2: ", screen.Substring(screen.LastIndexOf("Add new row")));
+				Assert.Contains("2: \"Quantity\" | \"4\"", phone.Do("pick list 1"));
+				phone.Do("back");
 
 				screen = phone.Do("back", "menu mnuCompleteTask", "button positive");
 				Assert.Equal("ViewTasksActivity", phone.Device.TopActivity);

@@ -53,6 +53,8 @@ namespace App.Tests
 		public void Dispose()
 		{
 			Device.Dispose();
+			// The app's process ends with the phone: its background saves stop, as they would on a phone.
+			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
 			Server.StopAsync().GetAwaiter().GetResult();
 			// The app's background saves may still be writing its files for a moment.
 			for (var i = 0; ; i++)

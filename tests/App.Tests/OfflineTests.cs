@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using System.Threading;
 using GALRALIX.LordaLin.SingleMalt.Containment;
 using PELRETO.FENVAREN.Customers;
@@ -19,11 +18,27 @@ namespace App.Tests
 			SynchronizedSingleton<LocationContext>.Reset();
 		}
 
-		/// <summary>Waits until the pass that tried the saves offline has collected its connection failure.</summary>
+		/// <summary>Waits until the pass that tried the save offline has failed to send it and then to reload.</summary>
 		private static void AwaitOfflinePass()
 		{
-			for (var i = 0; i < 1000 && !SynchronizationManager.RemoveExceptions().Any(); i++)
+			for (int i = 0, failures = 0; i < 1000 && failures < 2; i++)
+			{
+				failures += SynchronizationManager.RemoveExceptions().Count;
 				Thread.Sleep(10);
+			}
+		}
+
+		/// <summary>A file's text, or nothing while the app is writing it.</summary>
+		private static string Read(string file)
+		{
+			try
+			{
+				return File.ReadAllText(file);
+			}
+			catch (IOException)
+			{
+				return string.Empty;
+			}
 		}
 
 		[Fact]
@@ -31,12 +46,14 @@ namespace App.Tests
 		{
 			using (var phone = new Phone())
 			{
+				var files = Path.Combine(phone.Data, "device", "files");
 				phone.SignIn("bob", "bob-pass", true);
+				// The cache worker adds the session cookie to the file the load wrote.
+				Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(files, "FENVAREN.data")).Contains("FENVARENSession\""), 10000));
 				EndProcess();
 				phone.Device.Dispose();
 				using (var device = new Host.Device(Path.Combine(phone.Data, "device")))
 				{
-					var files = Path.Combine(phone.Data, "device", "files");
 					device.Do("network off");
 					device.Wait();
 					Assert.Equal("DashboardActivity", device.TopActivity);
@@ -54,8 +71,11 @@ namespace App.Tests
 						device.Do(command);
 					Assert.Equal("DashboardActivity", device.TopActivity);
 					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
-					Assert.Contains("Mezzanine", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
 					Assert.Empty(device.Crashes);
+					// The sync's cache worker replaces the cookies and codes stored after signing in, and rewrites the cache.
+					var log = Path.Combine(phone.Data, "device", "logcat.txt");
+					Assert.True(SpinWait.SpinUntil(() => Read(log).Split("DataManager: Save to device").Length == 3, 10000));
+					Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(files, "FENVAREN.data")).Contains("Mezzanine"), 10000));
 				}
 			}
 		}

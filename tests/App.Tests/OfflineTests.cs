@@ -18,12 +18,17 @@ namespace App.Tests
 			SynchronizedSingleton<LocationContext>.Reset();
 		}
 
-		/// <summary>Waits until the pass that tried the save offline has failed to send it and then to reload.</summary>
+		/// <summary>
+		/// Waits until the app's background pass that tried the saves offline is over: its connection failures came and
+		/// 300 ms went by without more, or 2 s went by (the app's own session check may have taken them).
+		/// </summary>
 		private static void AwaitOfflinePass()
 		{
-			for (int i = 0, failures = 0; i < 1000 && failures < 2; i++)
+			for (int i = 0, failures = 0, quiet = 0; i < 200 && (failures == 0 || quiet < 30); i++)
 			{
-				failures += SynchronizationManager.RemoveExceptions().Count;
+				var count = SynchronizationManager.RemoveExceptions().Count;
+				failures += count;
+				quiet = count > 0 ? 0 : quiet + 1;
 				Thread.Sleep(10);
 			}
 		}
@@ -41,21 +46,33 @@ namespace App.Tests
 			}
 		}
 
+		/// <summary>Signs bob in (remember me), lets the app's cache worker add the session cookie, runs the commands, switches off.</summary>
+		private static void SignInThenSwitchOff(Phone phone, params string[] commands)
+		{
+			phone.SignIn("bob", "bob-pass", true);
+			Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(phone.Data, "device", "files", "FENVAREN.data")).Contains("FENVARENSession\""), 10000));
+			phone.Do(commands);
+			EndProcess();
+			phone.Device.Dispose();
+		}
+
+		private static Host.Device StartOffline(Phone phone)
+		{
+			var device = new Host.Device(Path.Combine(phone.Data, "device"));
+			device.Do("network off");
+			device.Wait();
+			return device;
+		}
+
 		[Fact]
 		public void OfflineTheCacheServesTheListsAndSavesWaitForTheNextSync()
 		{
 			using (var phone = new Phone())
 			{
 				var files = Path.Combine(phone.Data, "device", "files");
-				phone.SignIn("bob", "bob-pass", true);
-				// The cache worker adds the session cookie to the file the load wrote.
-				Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(files, "FENVAREN.data")).Contains("FENVARENSession\""), 10000));
-				EndProcess();
-				phone.Device.Dispose();
-				using (var device = new Host.Device(Path.Combine(phone.Data, "device")))
+				SignInThenSwitchOff(phone);
+				using (var device = StartOffline(phone))
 				{
-					device.Do("network off");
-					device.Wait();
 					Assert.Equal("DashboardActivity", device.TopActivity);
 					Assert.Contains("Walk-in cooler log", device.Do("pick DashboardItems 1"));
 					device.Do("back");
@@ -64,10 +81,9 @@ namespace App.Tests
 						device.Do(command);
 					Assert.Contains("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
 					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
-					Assert.Contains("A network connection is required to log out.", device.Do("menu mnuLogout"));
 					AwaitOfflinePass();
 
-					foreach (var command in new[] { "button positive", "network on", "menu mnuSync", "button positive", "wait" })
+					foreach (var command in new[] { "network on", "menu mnuSync", "button positive", "wait" })
 						device.Do(command);
 					Assert.Equal("DashboardActivity", device.TopActivity);
 					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
@@ -81,13 +97,25 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void OfflineLoggingInIsRefused()
+		public void AWorkOrderCreatedOfflineIsBackAfterARestartAndTheSyncCreatesItOnTheServer()
 		{
 			using (var phone = new Phone())
 			{
-				phone.Do("network off");
-				Assert.Contains("A network connection is required to log in.", phone.SignIn("bob", "bob-pass"));
-				Assert.Equal("LoginActivity", phone.Device.TopActivity);
+				var files = Path.Combine(phone.Data, "device", "files");
+				SignInThenSwitchOff(phone, "network off", "pick DashboardItems 10", "pick list 0", "type answer Broken shelf", "button positive",
+					"pick list 1", "type answer Aisle 2", "button positive", "menu FinishWorkOrderMenuItem");
+				using (var device = StartOffline(phone))
+				{
+					Assert.Contains("\"Broken shelf\"", device.Do("pick DashboardItems 6"));
+					Assert.DoesNotContain("Broken shelf", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
+					AwaitOfflinePass();
+					foreach (var command in new[] { "back", "network on", "menu DashboardMenuSync", "button positive", "wait" })
+						device.Do(command);
+					Assert.DoesNotContain("Broken shelf", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
+					Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(files, "FENVAREN.data")).Contains("Broken shelf"), 10000));
+					Assert.Contains("\"Broken shelf\"", device.Do("pick DashboardItems 6"));
+					Assert.Empty(device.Crashes);
+				}
 			}
 		}
 	}

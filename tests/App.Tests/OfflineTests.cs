@@ -9,16 +9,6 @@ namespace App.Tests
 	public class OfflineTests
 	{
 		/// <summary>
-		/// The facility data leaves memory with the app's process when the phone is switched off (the tests share
-		/// one process, so the session state the app rebuilds on start stays).
-		/// </summary>
-		internal static void EndProcess()
-		{
-			SynchronizationManager.Shutdown();
-			SynchronizedSingleton<LocationContext>.Reset();
-		}
-
-		/// <summary>
 		/// Waits until the app's background pass that tried the saves offline is over: its connection failures came and
 		/// 300 ms went by without more, or 2 s went by (the app's own session check may have taken them).
 		/// </summary>
@@ -52,8 +42,8 @@ namespace App.Tests
 			phone.SignIn("bob", "bob-pass", true);
 			Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(phone.Data, "device", "files", "FENVAREN.data")).Contains("FENVARENSession\""), 10000));
 			phone.Do(commands);
-			EndProcess();
 			phone.Device.Dispose();
+			Phone.EndProcess();
 		}
 
 		private static Host.Device StartOffline(Phone phone)

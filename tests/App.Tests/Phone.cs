@@ -45,16 +45,30 @@ namespace App.Tests
 		public void Restart()
 		{
 			if (Device != null)
+			{
 				Device.Dispose();
+				EndProcess();
+			}
 			Device = new Host.Device(Path.Combine(Data, "device"));
 			Device.Wait();
+		}
+
+		/// <summary>
+		/// The app's process ends with the phone (the tests share one process): its background saves stop and the
+		/// facility data and the user's state leave memory.
+		/// </summary>
+		internal static void EndProcess()
+		{
+			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
+			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizedSingleton<PELRETO.FENVAREN.Customers.LocationContext>.Reset();
+			AndroidFENVAREN.Services.Utility.ApplicationState.ResetState();
+			typeof(AndroidFENVAREN.UI.FENVARENActivity).GetField("_doIsValidUserCheck", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		}
 
 		public void Dispose()
 		{
 			Device.Dispose();
-			// The app's process ends with the phone: its background saves stop, as they would on a phone.
-			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
+			EndProcess();
 			Server.StopAsync().GetAwaiter().GetResult();
 			// The app's background saves may still be writing its files for a moment.
 			for (var i = 0; ; i++)

@@ -42,8 +42,8 @@ namespace App.Tests
 			phone.SignIn("bob", "bob-pass", true);
 			Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(phone.Data, "device", "files", "FENVAREN.data")).Contains("FENVARENSession\""), 10000));
 			phone.Do(commands);
-			phone.Device.Dispose();
 			Phone.EndProcess();
+			phone.Device.Dispose();
 		}
 
 		private static Host.Device StartOffline(Phone phone)

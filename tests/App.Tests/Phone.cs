@@ -46,8 +46,8 @@ namespace App.Tests
 		{
 			if (Device != null)
 			{
-				Device.Dispose();
 				EndProcess();
+				Device.Dispose();
 			}
 			Device = new Host.Device(Path.Combine(Data, "device"));
 			Device.Wait();
@@ -67,8 +67,8 @@ namespace App.Tests
 
 		public void Dispose()
 		{
-			Device.Dispose();
 			EndProcess();
+			Device.Dispose();
 			Server.StopAsync().GetAwaiter().GetResult();
 			// The app's background saves may still be writing its files for a moment.
 			for (var i = 0; ; i++)

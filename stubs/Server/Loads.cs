@@ -74,7 +74,7 @@ namespace Server
 					{
 						Add(Rows("Equipment:Asset", a => Rows("Customers:Building", "FacilityID", id).Any(b => Text(b["BuildingID"]) == Text(a["BuildingID"]))));
 						Add(Rows("Scheduling:TaskInstance", "FacilityID", id));
-						Add(Rows("WorkOrders:Ticket", t => Int(t["FacilityID"]) == id && Int(t["StatusID"]) != 3));
+						Add(Rows("WorkOrders:Ticket", t => Int(t["FacilityID"]) == id));
 						Follow(Schedule);
 						Follow(Equipment);
 						Follow(WorkOrders);

@@ -112,7 +112,7 @@ namespace App.Tests
 		}
 
 		[Theory]
-		[InlineData("bob", "Portside Market", "\"Today\" | \"4\"|\"Overdue\" | \"1\"|\"Regulatory requirements\" | \"2\"|\"Completed\" | \"1\"|\"Work Orders\" | \"3\"|\"Overdue\" | \"1\"|\"Critical\" | \"1\"|\"New Work Order\"")]
+		[InlineData("bob", "Portside Market", "\"Today\" | \"4\"|\"Overdue\" | \"1\"|\"Regulatory requirements\" | \"2\"|\"Completed\" | \"1\"|\"Work Orders\" | \"3\"|\"Overdue\" | \"1\"|\"Critical\" | \"1\"|\"Completed\" | \"1\"|\"New Work Order\"")]
 		[InlineData("cara", "Riverside Market", "0: \"Work Orders\"|\"Work Orders\" | \"1\"|\"Critical\" | \"0\"|\"Completed\" | \"0\"|\"New Work Order\"")]
 		public void DashboardShowsTheFacilityAndItsCounts(string user, string facility, string rows)
 		{

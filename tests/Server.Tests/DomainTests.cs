@@ -27,7 +27,7 @@ namespace Server.Tests
 			var context = LocationContext.Current;
 			Assert.Equal("Portside Market", context.Location.Name);
 			Assert.Equal(new[] { 3001, 3002, 3003, 3004, 3006 }, context.WorkSchedule.Select(t => t.ID).OrderBy(i => i));
-			Assert.Equal(new[] { 8001, 8002, 8003 }, context.WorkOrders.Select(t => t.WorkOrderID.Value).Where(i => i <= 8004).OrderBy(i => i));
+			Assert.Equal(new[] { 8001, 8002, 8003, 8004 }, context.WorkOrders.Select(t => t.WorkOrderID.Value).Where(i => i <= 8004).OrderBy(i => i));
 			Assert.Equal(new[] { 6001, 6002 }, context.Assets.Select(a => a.ItemID).OrderBy(i => i));
 			Assert.Equal(11, context.WorkSchedule.Single(t => t.ID == 3001).Log.Count);
 		}

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Threading;
 using GALRALIX.LordaLin.SingleMalt.Containment;
-using PELRETO.FENVAREN.Customers;
 using Xunit;
 
 namespace App.Tests

@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace System.Runtime.Remoting.Messaging;
 
-internal static class CallContext
+public static class CallContext
 {
     private static readonly ConcurrentDictionary<string, AsyncLocal<object>> Slots = new();
 

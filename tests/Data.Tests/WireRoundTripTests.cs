@@ -59,5 +59,17 @@ namespace Data.Tests
 			Assert.IsType(sent.GetType(), received);
 			Assert.Equal(json, formatter.Serialize(new List<object> { received }));
 		}
+
+		[Fact]
+		public void XmlRoundTripKeepsTheDatesOfADataType()
+		{
+			var sent = SentObjects().Select(row => row[0]).OfType<WorkOrders.Ticket>().Single();
+			var xml = FormatterBase.Create(SerializationFormat.Xml);
+			var json = FormatterBase.Create(SerializationFormat.Json, true);
+
+			var received = xml.Deserialize<WorkOrders.Ticket>(xml.Serialize(sent));
+
+			Assert.Equal(json.Serialize(sent), json.Serialize(received));
+		}
 	}
 }

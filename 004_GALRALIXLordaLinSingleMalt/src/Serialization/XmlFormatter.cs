@@ -17,7 +17,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
     /// </para>
     /// <para>
     ///     <list type="bullet">
-    ///         <item><description>Properties of an object with primitive values are attributes; all other properties are child elements.</description></item>
+    ///         <item><description>Properties of an object with primitive values other than dates are attributes; all other properties are child elements.</description></item>
     ///         <item><description>Primtive types - string, number, boolean, DateTime - are plain text.</description></item>
     ///         <item><description>Arrays are a container element; container elements have no prefix - instead they are called &lt;list&gt;.</description></item>
     ///         <item><description>Custom types are also container elements; they get a prefix and they use the type's name.
@@ -195,8 +195,8 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
                     var node = BuildXmlNode(pair.Value);
                     // A primitive child becomes an attribute holding only its text, so its element
                     // name, and with it its type, is dropped; on reading, every attribute comes
-                    // back as a string.
-                    if (PrimitiveDeserializers.ContainsKey(node.Name))
+                    // back as a string. A date stays an element, so that it is read back as a date.
+                    if (PrimitiveDeserializers.ContainsKey(node.Name) && node.Name != PrimitiveNames[typeof(DateTime)])
                     {
                         result.SetAttribute(pair.Key, node.InnerText);
                     }

@@ -20,6 +20,14 @@ namespace Server
 
 		private const string TicketVersion = "ChangeTracking:Snapshot`1 WorkOrders:Ticket";
 
+		/// <summary>The tables of a work order's rows that have versions, each with the type of its versions.</summary>
+		private static readonly Dictionary<string, string> Versioned = new Dictionary<string, string>
+		{
+			{ "WorkOrders:Ticket", TicketVersion }, { "WorkOrders:TimeLog", "ChangeTracking:Snapshot`1 WorkOrders:TicketLogEntry" },
+			{ "WorkOrders:MaterialCost", "ChangeTracking:Snapshot`1 WorkOrders:TicketMaterialCost" },
+			{ "WorkOrders:TicketStakeholder", "ChangeTracking:Snapshot`1 WorkOrders:TicketStakeholder" }, { "WorkOrders:Stakeholder", "ChangeTracking:Snapshot`1 WorkOrders:Stakeholder" }
+		};
+
 		private static readonly string[] AnswerKey =
 			{ "TaskInstanceLogDetailID", "TaskInstanceID", "ItemID", "ProcedureID", "LogTemplateRevisionQuestionID", "LogGridDimensionID", "LogGridSequenceID" };
 
@@ -93,6 +101,7 @@ namespace Server
 				_store.Replacements[key] = online = Next(tickets, "TicketID");
 			else if (old == null)
 				throw new InvalidOperationException("There is no work order " + sent + " at facility " + facility + ".");
+			var before = Parts(facility, online);
 			var now = Wire.Date(DateTime.UtcNow);
 			var row = OfType(body, "WorkOrders:Ticket").First().DeepClone().AsObject();
 			row["FacilityID"] = facility;
@@ -115,7 +124,6 @@ namespace Server
 			row["AssignedToFirstName"] = assignee == null ? null : assignee[0];
 			row["AssignedToLastName"] = assignee == null || assignee.Length < 2 ? null : assignee[1];
 			Add(new[] { Store("WorkOrders:Ticket", old, Wire.Normalize(row)), Row("WorkOrders:Ticket.Identifier", "FacilityID", facility, "TicketID", online) });
-			Version(old, Replied("WorkOrders:Ticket").First());
 			Replaced("Ticket", sent, online);
 
 			SaveChildren(body, "WorkOrders:TimeLog", "TimeLogID", "TicketLogEntry", facility, online);
@@ -123,38 +131,70 @@ namespace Server
 			_store.Table("WorkOrders:TicketStakeholder").RemoveAll(l => Int(l["TicketID"]) == online);
 			foreach (var stakeholder in Stakeholders(body))
 				_store.Table("WorkOrders:TicketStakeholder").Add(Wire.Normalize(Row("WorkOrders:TicketStakeholder", "FacilityID", facility, "TicketID", online, "StakeholderID", Int(stakeholder["StakeholderID"]))));
+			Version(old, before, facility, online);
 			Follow(WorkOrders);
 			Versions();
 		}
 
 		/// <summary>
-		/// Retires the open version of a work order and records its new one, made by the signed-in user now; a work
-		/// order saved for the first time since the seed gets its seed row as a version first, made by its creator.
+		/// Retires the open versions of a work order's rows that a save changed or removed and records the rows it
+		/// changed or added, made by the signed-in user now; a work order saved for the first time since the seed gets
+		/// its seed rows (before: as they were) as versions first, made by its creator.
 		/// </summary>
-		private void Version(JsonObject old, JsonObject row)
+		private void Version(JsonObject old, List<JsonObject> before, int facility, int ticket)
 		{
-			var versions = _store.Table(TicketVersion);
-			var mine = versions.Where(v => Int(v["Entity"]["FacilityID"]) == Int(row["FacilityID"]) && Int(v["Entity"]["TicketID"]) == Int(row["TicketID"])).ToList();
-			var id = versions.Select(v => (long)v["CreatedTransaction"]["TransactionID"]).DefaultIfEmpty(0).Max();
+			var mine = Versions(facility, ticket);
+			var id = _store.Table(TicketVersion).Select(v => (long)v["CreatedTransaction"]["TransactionID"]).DefaultIfEmpty(0).Max();
 			if (old != null && mine.Count == 0)
-				mine.Add(Record(Transaction(++id, Wire.Date(old["CreatedTimestampUTC"]).Value, old, "CreatedBy"), old));
+			{
+				var seed = Transaction(++id, Wire.Date(old["CreatedTimestampUTC"]).Value, old, "CreatedBy");
+				mine.AddRange(before.Select(r => Record(seed, r)));
+			}
 			var now = Transaction(++id, DateTime.UtcNow, _user["Account"], null);
-			foreach (var open in mine.Where(v => (long)v["RetiredTransaction"]["TransactionID"] == 0))
-				open["RetiredTransaction"] = now.DeepClone();
-			Record(now, row);
+			var open = mine.Where(v => (long)v["RetiredTransaction"]["TransactionID"] == 0).ToList();
+			var after = Parts(facility, ticket);
+			foreach (var version in open.Where(v => !after.Any(r => JsonNode.DeepEquals(r, v["Entity"]))))
+				version["RetiredTransaction"] = now.DeepClone();
+			foreach (var row in after.Where(r => !open.Any(v => JsonNode.DeepEquals(r, v["Entity"]))))
+				Record(now, row);
+		}
+
+		/// <summary>A work order's stored rows that have versions: its own, its children's and the stakeholder of each link.</summary>
+		private List<JsonObject> Parts(int facility, int ticket)
+		{
+			var rows = Versioned.Keys.SelectMany(t => Rows(t, r => Int(r["FacilityID"]) == facility && Int(r["TicketID"]) == ticket)).ToList();
+			var linked = OfType(rows, "WorkOrders:TicketStakeholder").Select(l => Text(l["StakeholderID"])).ToList();
+			return rows.Concat(Rows("WorkOrders:Stakeholder", s => linked.Contains(Text(s["StakeholderID"])))).ToList();
+		}
+
+		/// <summary>
+		/// The versions of a work order's rows; a stakeholder's versions are made with (and retired with) the link's, as
+		/// the client pairs them by their created transaction.
+		/// </summary>
+		private List<JsonObject> Versions(int facility, int ticket)
+		{
+			var mine = Versioned.Values.SelectMany(t => Rows(t, v => Int(v["Entity"]["FacilityID"]) == facility && Int(v["Entity"]["TicketID"]) == ticket)).ToList();
+			var links = mine.Where(v => (string)v["__type"] == Versioned["WorkOrders:TicketStakeholder"]).Select(Link).ToList();
+			mine.AddRange(Rows(Versioned["WorkOrders:Stakeholder"], v => links.Contains(Link(v))));
+			return mine;
+		}
+
+		private static string Link(JsonObject version)
+		{
+			return Text(version["Entity"]["StakeholderID"]) + "/" + Text(version["CreatedTransaction"]["TransactionID"]);
 		}
 
 		/// <summary>Adds the versions of the work orders in the reply.</summary>
 		private void Versions()
 		{
-			var tickets = Replied("WorkOrders:Ticket").Select(t => Text(t["FacilityID"]) + "/" + Text(t["TicketID"])).ToList();
-			Add(Rows(TicketVersion, v => tickets.Contains(Text(v["Entity"]["FacilityID"]) + "/" + Text(v["Entity"]["TicketID"]))));
+			foreach (var ticket in Replied("WorkOrders:Ticket").ToList())
+				Add(Versions(Int(ticket["FacilityID"]).Value, Int(ticket["TicketID"]).Value));
 		}
 
 		private JsonObject Record(JsonObject created, JsonObject row)
 		{
-			var version = new JsonObject { ["__type"] = TicketVersion, ["CreatedTransaction"] = created, ["RetiredTransaction"] = Transaction(0, new DateTime(9999, 12, 31), null, null), ["Entity"] = row.DeepClone() };
-			_store.Table(TicketVersion).Add(version);
+			var version = new JsonObject { ["__type"] = Versioned[(string)row["__type"]], ["CreatedTransaction"] = created.DeepClone(), ["RetiredTransaction"] = Transaction(0, new DateTime(9999, 12, 31), null, null), ["Entity"] = row.DeepClone() };
+			_store.Table((string)version["__type"]).Add(version);
 			return version;
 		}
 

@@ -53,13 +53,14 @@ namespace Server.Tests
 			Assert.Equal(1, Ticket.GetOpenCount(1002));
 			var ticket = Ticket.Load(8005, 1002);
 			ticket.Title = "Parking lot sign bent";
+			ticket.Stakeholders.Add(new Stakeholder("owner@harbor.example"));
 			ticket.Save();
 			ticket.StatusID = 3;
 			ticket.Save();
 			Assert.Equal(0, Ticket.GetOpenCount(1002));
-			// The seed row, as made by its creator, then each save.
-			var history = Ticket.Load(8005, 1002).History.Select(c => c.Transaction.WhoID + ":" + string.Join(",", c.Changes.Select(f => f.Name + "=" + f.NewValue))).ToList();
-			Assert.Equal(new[] { "503:Status=Closed", "503:Title=Parking lot sign bent" }, history.Take(2));
+			// The seed row, as made by its creator, then each save with its child rows.
+			var history = Ticket.Load(8005, 1002).History.Select(c => c.Transaction.WhoID + ":" + string.Join(",", c.Changes.Select(f => f.Name + "=" + f.NewValue.ToString().Trim()))).ToList();
+			Assert.Equal(new[] { "503:Status=Closed", "503:Title=Parking lot sign bent,Stakeholders=owner@harbor.example" }, history.Take(2));
 			Assert.StartsWith("503:Title=Parking lot sign down,", history[2]);
 		}
 

@@ -201,10 +201,12 @@ namespace Server
 			return row;
 		}
 
-		/// <summary>A unit with its ancestry, the rows of every unit in it, its chain, and a facility's own rows.</summary>
+		/// <summary>A unit with its ancestry, the rows of every unit in it, its chain, and a facility's own rows (no rows for a unit not found).</summary>
 		private void UnitWithAncestry(int id)
 		{
 			var ancestry = Ancestry(id);
+			if (ancestry == null)
+				return;
 			Add(new[] { ancestry });
 			Add(Levels(ancestry).Select(Unit));
 			Add(Rows("Customers:Chain", "ChainID", Levels(ancestry)[0]));

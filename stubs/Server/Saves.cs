@@ -256,7 +256,12 @@ namespace Server
 			var id = Criteria("TaskInstanceID");
 			var old = Rows("Scheduling:TaskInstance", "TaskInstanceID", id).Single();
 			var row = OfType(body, "Scheduling:TaskInstance").Single().DeepClone().AsObject();
-			if (Int(row["StatusID"]) != Int(old["StatusID"]) && row["Who"] == null)
+			if (Int(row["StatusID"]) == Int(old["StatusID"]))
+			{
+				row["Who"] = old["Who"] == null ? null : old["Who"].DeepClone();
+				row["WhenStatus"] = old["WhenStatus"] == null ? null : old["WhenStatus"].DeepClone();
+			}
+			else if (row["Who"] == null)
 			{
 				row["Who"] = Person;
 				row["WhenStatus"] = Wire.Date(DateTime.UtcNow);

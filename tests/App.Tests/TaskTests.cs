@@ -123,7 +123,7 @@ namespace App.Tests
 				phone.SignIn("bob", "bob-pass");
 				var screen = Open(phone, 2, "Fire extinguisher inspection");
 				Assert.Contains("txtTaskDueDate TextView \"Overdue: ", screen);
-				Assert.Contains("1: \"Warehouse\" | \"Loading dock\" | \"Safeguard Fire Equipment: \" | \"Loading dock extinguisher\"", screen);
+				Assert.Contains("1: \"Warehouse\" | \"Loading dock\" | \"Safeguard Fire Equipment: ABC10\" | \"Loading dock extinguisher\"", screen);
 				Assert.Contains("3: \"Main Building\"", screen);
 
 				// Main Building, the loading dock extinguisher, then the Warehouse: a seal each and one table row each.

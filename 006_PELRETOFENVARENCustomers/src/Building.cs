@@ -19,7 +19,8 @@ namespace PELRETO.FENVAREN.Customers
             _parent = parent;
 
             // Registering here lets FromID find this instance on later calls instead of building
-            // another wrapper.
+            // another wrapper. One that FromID made without a location gives way to this one.
+            Repository<Building>.Remove(b => b.ID == fields.BuildingID && b.Location == null);
             Repository<Building>.Add(this);
         }
 

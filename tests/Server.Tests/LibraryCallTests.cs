@@ -3,6 +3,7 @@ using GALRALIX.LordaLin.SingleMalt.Containment;
 using PELRETO.FENVAREN.AccountInfo;
 using PELRETO.FENVAREN.Customers;
 using PELRETO.FENVAREN.Equipment;
+using PELRETO.FENVAREN.Scheduling;
 using PELRETO.FENVAREN.WorkOrders;
 using Xunit;
 
@@ -82,8 +83,13 @@ namespace Server.Tests
 		public void AssetsAndProductsAreSearchedCreatedAndTagged()
 		{
 			_server.SignIn("ann", "ann-pass");
-			// Assets are built on the buildings of loaded facilities.
-			Location.Load(1001);
+			// Assets are built on the buildings of loaded facilities, also where a task load met the buildings first.
+			Repository<Building>.Clear();
+			TaskInstance.Load(3001);
+			Assert.Empty(LocationContext.Refresh(1001));
+			Assert.Equal(2, LocationContext.Current.Assets.Count);
+			// The searches build their assets afresh, with their attributes.
+			Repository<Asset>.Clear();
 			Location.Load(1002);
 			Assert.Equal(new[] { "Coolers and Freezers", "Fire Extinguishers" }, PELRETO.FENVAREN.Equipment.Category.FromChain(100).Select(c => c.Name).OrderBy(n => n));
 			Assert.Equal(new[] { "6001:Refrigerant=R-448A", "6002:" }, Asset.Search(1001, 100, includeCustomAttributes: true).Select(a => a.ItemID + ":" + string.Join(",", a.CustomAttributes.Select(c => c.Name + "=" + c.Value))).OrderBy(i => i));

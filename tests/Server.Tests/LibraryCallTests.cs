@@ -3,6 +3,7 @@ using GALRALIX.LordaLin.SingleMalt.Containment;
 using PELRETO.FENVAREN.AccountInfo;
 using PELRETO.FENVAREN.Customers;
 using PELRETO.FENVAREN.Equipment;
+using PELRETO.FENVAREN.Scheduling;
 using PELRETO.FENVAREN.WorkOrders;
 using Xunit;
 
@@ -53,13 +54,14 @@ namespace Server.Tests
 			Assert.Equal(1, Ticket.GetOpenCount(1002));
 			var ticket = Ticket.Load(8005, 1002);
 			ticket.Title = "Parking lot sign bent";
+			ticket.Stakeholders.Add(new Stakeholder("owner@harbor.example"));
 			ticket.Save();
 			ticket.StatusID = 3;
 			ticket.Save();
 			Assert.Equal(0, Ticket.GetOpenCount(1002));
-			// The seed row, as made by its creator, then each save.
-			var history = Ticket.Load(8005, 1002).History.Select(c => c.Transaction.WhoID + ":" + string.Join(",", c.Changes.Select(f => f.Name + "=" + f.NewValue))).ToList();
-			Assert.Equal(new[] { "503:Status=Closed", "503:Title=Parking lot sign bent" }, history.Take(2));
+			// The seed row, as made by its creator, then each save with its child rows.
+			var history = Ticket.Load(8005, 1002).History.Select(c => c.Transaction.WhoID + ":" + string.Join(",", c.Changes.Select(f => f.Name + "=" + f.NewValue.ToString().Trim()))).ToList();
+			Assert.Equal(new[] { "503:Status=Closed", "503:Title=Parking lot sign bent,Stakeholders=owner@harbor.example" }, history.Take(2));
 			Assert.StartsWith("503:Title=Parking lot sign down,", history[2]);
 		}
 
@@ -81,8 +83,13 @@ namespace Server.Tests
 		public void AssetsAndProductsAreSearchedCreatedAndTagged()
 		{
 			_server.SignIn("ann", "ann-pass");
-			// Assets are built on the buildings of loaded facilities.
-			Location.Load(1001);
+			// Assets are built on the buildings of loaded facilities, also where a task load met the buildings first.
+			Repository<Building>.Clear();
+			TaskInstance.Load(3001);
+			Assert.Empty(LocationContext.Refresh(1001));
+			Assert.Equal(2, LocationContext.Current.Assets.Count);
+			// The searches build their assets afresh, with their attributes.
+			Repository<Asset>.Clear();
 			Location.Load(1002);
 			Assert.Equal(new[] { "Coolers and Freezers", "Fire Extinguishers" }, PELRETO.FENVAREN.Equipment.Category.FromChain(100).Select(c => c.Name).OrderBy(n => n));
 			Assert.Equal(new[] { "6001:Refrigerant=R-448A", "6002:" }, Asset.Search(1001, 100, includeCustomAttributes: true).Select(a => a.ItemID + ":" + string.Join(",", a.CustomAttributes.Select(c => c.Name + "=" + c.Value))).OrderBy(i => i));

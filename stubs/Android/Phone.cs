@@ -1,5 +1,6 @@
-// Stands in for the phone behind the Android framework: the main thread with its message queue, the activity
-// stack with its life cycle, open dialogs, toasts, notifications, broadcasts, network state and the data folder.
+// Stands in for the phone behind the Android framework: the main thread with its message queue and the app's work
+// off it, the activity stack with its life cycle, open dialogs, toasts, notifications, broadcasts, network state and
+// the data folder.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,12 +18,14 @@ namespace Android.Runtime
 {
     internal sealed class Phone : SynchronizationContext
     {
+        private static readonly AsyncLocal<Phone> app = new AsyncLocal<Phone>(Entered);
         private readonly object gate = new object();
         private readonly Queue<Action> queue = new Queue<Action>();
         private readonly List<KeyValuePair<DateTime, Action>> delayed = new List<KeyValuePair<DateTime, Action>>();
         private readonly Thread thread;
         private IWebProxy onlineProxy;
         private int operations;
+        private int running;
         private bool busy;
         private bool stopped;
 
@@ -82,6 +85,14 @@ namespace Android.Runtime
 
         internal void Stop()
         {
+            lock (gate)
+            {
+                // The app's work off the main thread is let end first, with the network as the app left it.
+                for (var end = DateTime.UtcNow.AddSeconds(60); Background && DateTime.UtcNow < end; )
+                {
+                    Monitor.Wait(gate, 50);
+                }
+            }
             if (!NetworkConnected)
             {
                 WebRequest.DefaultWebProxy = onlineProxy;
@@ -100,6 +111,7 @@ namespace Android.Runtime
         private void Loop()
         {
             SetSynchronizationContext(this);
+            app.Value = this;
             while (true)
             {
                 Action next;
@@ -230,8 +242,8 @@ namespace Android.Runtime
         }
 
         /// <summary>
-        /// Waits until the queue is empty; with <paramref name="settle"/> also until background operations have
-        /// completed, bringing delayed messages forward instead of waiting out their delay.
+        /// Waits until the queue is empty; with <paramref name="settle"/> also until the app's work off the main thread
+        /// has ended, bringing delayed messages forward instead of waiting out their delay.
         /// </summary>
         internal bool WaitIdle(TimeSpan timeout, bool settle)
         {
@@ -246,7 +258,7 @@ namespace Android.Runtime
                         {
                             return true;
                         }
-                        if (Volatile.Read(ref operations) == 0)
+                        if (!Background)
                         {
                             if (delayed.Count == 0)
                             {
@@ -262,6 +274,77 @@ namespace Android.Runtime
                         return false;
                     }
                     Monitor.Wait(gate, left < TimeSpan.FromMilliseconds(50) ? left : TimeSpan.FromMilliseconds(50));
+                }
+            }
+        }
+
+        private bool Background => Volatile.Read(ref operations) > 0 || running > 0;
+
+        /// <summary>
+        /// The app's work off the main thread carries the phone in its execution context: a pool thread running it
+        /// counts the background workers it starts as the phone's operations, and a thread the app starts itself
+        /// counts as running until it ends, except while it waits on a handle.
+        /// </summary>
+        private static void Entered(AsyncLocalValueChangedArgs<Phone> change)
+        {
+            if (!change.ThreadContextChanged)
+            {
+                return;
+            }
+            var own = !Thread.CurrentThread.IsThreadPoolThread;
+            if (change.CurrentValue != null)
+            {
+                SetSynchronizationContext(new OffMainThread(change.CurrentValue, own));
+            }
+            if (own)
+            {
+                (change.CurrentValue ?? change.PreviousValue).Running(change.CurrentValue != null ? 1 : -1);
+            }
+        }
+
+        private void Running(int change)
+        {
+            lock (gate)
+            {
+                running += change;
+                Monitor.PulseAll(gate);
+            }
+        }
+
+        /// <summary>The synchronization context of the app's work off the main thread; completions go to the pool.</summary>
+        private sealed class OffMainThread : SynchronizationContext
+        {
+            private readonly Phone phone;
+
+            internal OffMainThread(Phone phone, bool own)
+            {
+                this.phone = phone;
+                if (own)
+                {
+                    SetWaitNotificationRequired();
+                }
+            }
+
+            public override void OperationStarted()
+            {
+                phone.OperationStarted();
+            }
+
+            public override void OperationCompleted()
+            {
+                phone.OperationCompleted();
+            }
+
+            public override int Wait(IntPtr[] waitHandles, bool waitAll, int millisecondsTimeout)
+            {
+                phone.Running(-1);
+                try
+                {
+                    return base.Wait(waitHandles, waitAll, millisecondsTimeout);
+                }
+                finally
+                {
+                    phone.Running(1);
                 }
             }
         }

@@ -283,7 +283,7 @@ namespace Android.Runtime
         /// <summary>
         /// The app's work off the main thread carries the phone in its execution context: a pool thread running it
         /// counts the background workers it starts as the phone's operations, and a thread the app starts itself
-        /// counts as running until it ends, except while it waits on a handle.
+        /// counts as running until it ends, except while it rests in its loop.
         /// </summary>
         private static void Entered(AsyncLocalValueChangedArgs<Phone> change)
         {
@@ -337,6 +337,11 @@ namespace Android.Runtime
 
             public override int Wait(IntPtr[] waitHandles, bool waitAll, int millisecondsTimeout)
             {
+                // The thread rests only where its start method itself waits (its loop), not in a wait inside its work.
+                if (new System.Diagnostics.StackTrace(1).GetFrames().Count(f => f.GetMethod()?.DeclaringType?.Assembly != typeof(object).Assembly) != 1)
+                {
+                    return base.Wait(waitHandles, waitAll, millisecondsTimeout);
+                }
                 phone.Running(-1);
                 try
                 {

@@ -59,8 +59,8 @@ namespace App.Tests
 		/// </summary>
 		internal static void EndProcess()
 		{
-			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
 			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizedSingleton<PELRETO.FENVAREN.Customers.LocationContext>.Reset();
+			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
 			AndroidFENVAREN.Services.Utility.ApplicationState.ResetState();
 			typeof(AndroidFENVAREN.UI.FENVARENActivity).GetField("_doIsValidUserCheck", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		}

@@ -1,6 +1,8 @@
 using System.IO;
+using System.Linq;
 using System.Threading;
 using GALRALIX.LordaLin.SingleMalt.Containment;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace App.Tests
@@ -105,6 +107,30 @@ namespace App.Tests
 					Assert.Contains("\"Broken shelf\"", device.Do("pick DashboardItems 6"));
 					Assert.Empty(device.Crashes);
 				}
+			}
+		}
+
+		[Fact]
+		public void ASaveQueuedOfflineLeavesTheQueueOnceItReachesTheServerAndALaterChangeThereStays()
+		{
+			using (var phone = new Phone())
+			{
+				var store = phone.Server.Services.GetRequiredService<Server.Store>();
+				System.Text.Json.Nodes.JsonNode Cooler(string field)
+				{
+					lock (store)
+						return store.Table("WorkOrders:Ticket").Single(t => (int)t["TicketID"] == 8002)[field];
+				}
+				phone.SignIn("bob", "bob-pass");
+				phone.Do("network off", "pick DashboardItems 6", "pick viewWorkOrderListView 1", "menu mnuCompleteWO", "button positive", "wait");
+				phone.Restart();
+				Assert.True((bool)Cooler("IsClosed"));
+				Assert.DoesNotContain("8002", File.ReadAllText(Path.Combine(phone.Data, "device", "files", "SaveQueue.data")));
+				lock (store)
+					store.Table("WorkOrders:Ticket").Single(t => (int)t["TicketID"] == 8002)["Title"] = "Cooler fixed";
+				phone.Restart();
+				Assert.Equal("Cooler fixed", (string)Cooler("Title"));
+				Assert.Empty(phone.Device.Crashes);
 			}
 		}
 	}

@@ -56,6 +56,8 @@ namespace AndroidFENVAREN.Services.Cache
                         dataTimestamp);
 					
 					DataLoaded ();
+					// Queued saves go out once LocationContext is set, as their callbacks update it.
+					new SaveManager().SendQueuedSavesToSynchronizationManager(context);
 
                     return true;
                 }
@@ -130,9 +132,8 @@ namespace AndroidFENVAREN.Services.Cache
 
 			Log.Debug("DataManager", "Load Killed Saves");
             var saveManager = new SaveManager();
-            // Queued saves are handed to synchronization and then also read back, so the loaded
-            // data shows edits that have not reached the server yet.
-            saveManager.SendQueuedSavesToSynchronizationManager(context);
+            // Queued saves are read back, so the loaded data shows edits that have not reached the
+            // server yet.
             var saveCache = saveManager.GetQueuedSaves(context);
 
 			Log.Debug("DataManager", "Apply work order saves");

@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Threading;
-using GALRALIX.LordaLin.SingleMalt.Containment;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -9,39 +7,11 @@ namespace App.Tests
 {
 	public class OfflineTests
 	{
-		/// <summary>
-		/// Waits until the app's background pass that tried the saves offline is over: its connection failures came and
-		/// 300 ms went by without more, or 2 s went by (the app's own session check may have taken them).
-		/// </summary>
-		private static void AwaitOfflinePass()
-		{
-			for (int i = 0, failures = 0, quiet = 0; i < 200 && (failures == 0 || quiet < 30); i++)
-			{
-				var count = SynchronizationManager.RemoveExceptions().Count;
-				failures += count;
-				quiet = count > 0 ? 0 : quiet + 1;
-				Thread.Sleep(10);
-			}
-		}
-
-		/// <summary>A file's text, or nothing while the app is writing it.</summary>
-		private static string Read(string file)
-		{
-			try
-			{
-				return File.ReadAllText(file);
-			}
-			catch (IOException)
-			{
-				return string.Empty;
-			}
-		}
-
-		/// <summary>Signs bob in (remember me), lets the app's cache worker add the session cookie, runs the commands, switches off.</summary>
+		/// <summary>Signs bob in (remember me), sees the app's cache worker add the session cookie, runs the commands, switches off.</summary>
 		private static void SignInThenSwitchOff(Phone phone, params string[] commands)
 		{
 			phone.SignIn("bob", "bob-pass", true);
-			Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(phone.Data, "device", "files", "FENVAREN.data")).Contains("FENVARENSession\""), 10000));
+			Assert.Contains("FENVARENSession\"", File.ReadAllText(Path.Combine(phone.Data, "device", "files", "FENVAREN.data")));
 			phone.Do(commands);
 			Phone.EndProcess();
 			phone.Device.Dispose();
@@ -72,17 +42,16 @@ namespace App.Tests
 						device.Do(command);
 					Assert.Contains("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
 					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
-					AwaitOfflinePass();
 
-					foreach (var command in new[] { "network on", "menu mnuSync", "button positive", "wait" })
+					foreach (var command in new[] { "wait", "network on", "menu mnuSync", "button positive", "wait" })
 						device.Do(command);
 					Assert.Equal("DashboardActivity", device.TopActivity);
 					Assert.DoesNotContain("Mezzanine", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
 					Assert.Empty(device.Crashes);
 					// The sync's cache worker replaces the cookies and codes stored after signing in, and rewrites the cache.
 					var log = Path.Combine(phone.Data, "device", "logcat.txt");
-					Assert.True(SpinWait.SpinUntil(() => Read(log).Split("DataManager: Save to device").Length == 3, 10000));
-					Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(files, "FENVAREN.data")).Contains("Mezzanine"), 10000));
+					Assert.Equal(3, File.ReadAllText(log).Split("DataManager: Save to device").Length);
+					Assert.Contains("Mezzanine", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
 				}
 			}
 		}
@@ -99,11 +68,10 @@ namespace App.Tests
 				{
 					Assert.Contains("\"Broken shelf\"", device.Do("pick DashboardItems 6"));
 					Assert.DoesNotContain("Broken shelf", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
-					AwaitOfflinePass();
-					foreach (var command in new[] { "back", "network on", "menu DashboardMenuSync", "button positive", "wait" })
+					foreach (var command in new[] { "wait", "back", "network on", "menu DashboardMenuSync", "button positive", "wait" })
 						device.Do(command);
 					Assert.DoesNotContain("Broken shelf", File.ReadAllText(Path.Combine(files, "SaveQueue.data")));
-					Assert.True(SpinWait.SpinUntil(() => Read(Path.Combine(files, "FENVAREN.data")).Contains("Broken shelf"), 10000));
+					Assert.Contains("Broken shelf", File.ReadAllText(Path.Combine(files, "FENVAREN.data")));
 					Assert.Contains("\"Broken shelf\"", device.Do("pick DashboardItems 6"));
 					Assert.Empty(device.Crashes);
 				}

@@ -20,15 +20,10 @@ namespace App.Tests
 			return phone.Do("pick lstTaskList " + Row(screen, task));
 		}
 
-		/// <summary>
-		/// Syncs once the app's background thread has sent the queued saves (a user would wait a moment): the first
-		/// wait may end with a pass that began before the last saves were queued, the second runs a pass after them.
-		/// </summary>
+		/// <summary>Syncs once the app's background thread has sent the queued saves (a user would wait a moment).</summary>
 		private static string Sync(Phone phone)
 		{
-			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.WaitForPendingSaveOperations();
-			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.WaitForPendingSaveOperations();
-			return phone.Do("menu mnuSync", "button positive", "wait");
+			return phone.Do("wait", "menu mnuSync", "button positive", "wait");
 		}
 
 		[Fact]

@@ -124,6 +124,13 @@ namespace Android.Widget
         {
         }
 
+        internal override void Inflated(XElement element, ResourceTable resources)
+        {
+            base.Inflated(element, resources);
+            var source = ResourceTable.Attr(element, "src");
+            ImageResource = source == null ? 0 : resources.Id("drawable", source.Substring(source.IndexOf('/') + 1));
+        }
+
         public void SetImageResource(int resId)
         {
             ImageResource = resId;

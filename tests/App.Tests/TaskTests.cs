@@ -35,12 +35,12 @@ namespace App.Tests
 				var screen = phone.Do("pick DashboardItems 1");
 				Assert.Contains("\"Facility Maintenance - Warehouse\"", screen);
 				Assert.Contains("\"Food Safety - Main Building\"", screen);
-				Assert.Contains("\"Food Safety: Walk-in cooler log\" | \"Due: ", screen);
+				Assert.Matches("\"Food Safety: Walk-in cooler log\" \\| \"Due: [^\"]*\" \\| \\[Icon_Lock\\] \\| \\[LogbookIconTaskDetail\\]", screen);
 				Assert.Contains("\"Life Safety: Fire extinguisher inspection\" | \"Overdue: ", screen);
 				Assert.DoesNotContain("meeting", screen);
 
 				screen = phone.Do("tap taskFilterGroupAnnualButton");
-				Assert.Equal(2, Regex.Matches(screen, "Monthly safety meeting").Count);
+				Assert.Equal(2, Regex.Matches(screen, "Monthly safety meeting\" \\| \"Due: [^\"]*\" \\| \\[Icon_Flame\\]").Count);
 				Assert.DoesNotContain("cooler", screen);
 
 				screen = phone.Do("back", "pick DashboardItems 2");

@@ -48,16 +48,19 @@ namespace AndroidFENVAREN.UI.Fragments
         public void BindData()
         {
             int position = Position;
+            if (position < 0 && ListItemId == WorkOrderDetailItemIds.Hours)
+            {
+                ListAdapter = new WorkOrderHoursAdapter(Activity, workOrder.TimeLog);
+                return;
+            }
+            if (position < 0 && ListItemId == WorkOrderDetailItemIds.Material)
+            {
+                ListAdapter = new WorkOrderMaterialsAdapter(Activity, workOrder.MaterialCosts);
+                return;
+            }
+
             switch (ListItemId)
             {
-                case WorkOrderDetailItemIds.Hours when position < 0:
-                    ListAdapter = new WorkOrderHoursAdapter(Activity, workOrder.TimeLog);
-                    return;
-
-                case WorkOrderDetailItemIds.Material when position < 0:
-                    ListAdapter = new WorkOrderMaterialsAdapter(Activity, workOrder.MaterialCosts);
-                    return;
-
                 case WorkOrderDetailItemIds.Hours:
                 {
                     // Row 0 of the hours list stands for the entry it just added, the last one.

@@ -20,15 +20,10 @@ namespace App.Tests
 			return phone.Do("pick lstTaskList " + Row(screen, task));
 		}
 
-		/// <summary>
-		/// Syncs once the app's background thread has sent the queued saves (a user would wait a moment): the first
-		/// wait may end with a pass that began before the last saves were queued, the second runs a pass after them.
-		/// </summary>
+		/// <summary>Syncs once the app's background thread has sent the queued saves (a user would wait a moment).</summary>
 		private static string Sync(Phone phone)
 		{
-			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.WaitForPendingSaveOperations();
-			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.WaitForPendingSaveOperations();
-			return phone.Do("menu mnuSync", "button positive", "wait");
+			return phone.Do("wait", "menu mnuSync", "button positive", "wait");
 		}
 
 		[Fact]
@@ -40,12 +35,12 @@ namespace App.Tests
 				var screen = phone.Do("pick DashboardItems 1");
 				Assert.Contains("\"Facility Maintenance - Warehouse\"", screen);
 				Assert.Contains("\"Food Safety - Main Building\"", screen);
-				Assert.Contains("\"Food Safety: Walk-in cooler log\" | \"Due: ", screen);
+				Assert.Matches("\"Food Safety: Walk-in cooler log\" \\| \"Due: [^\"]*\" \\| \\[Icon_Lock\\] \\| \\[LogbookIconTaskDetail\\]", screen);
 				Assert.Contains("\"Life Safety: Fire extinguisher inspection\" | \"Overdue: ", screen);
 				Assert.DoesNotContain("meeting", screen);
 
 				screen = phone.Do("tap taskFilterGroupAnnualButton");
-				Assert.Equal(2, Regex.Matches(screen, "Monthly safety meeting").Count);
+				Assert.Equal(2, Regex.Matches(screen, "Monthly safety meeting\" \\| \"Due: [^\"]*\" \\| \\[Icon_Flame\\]").Count);
 				Assert.DoesNotContain("cooler", screen);
 
 				screen = phone.Do("back", "pick DashboardItems 2");

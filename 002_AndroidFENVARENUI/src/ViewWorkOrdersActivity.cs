@@ -194,8 +194,8 @@ namespace AndroidFENVAREN.UI
 			}
 
 			Log.Debug("PopulateWorkOrders", "Start");
-            // The filter comes from the starting intent; when none was passed, the Toal filter is
-            // used.
+            // The filter comes from the starting intent; when none was passed, the None filter, which
+            // accepts every work order, is used.
             var filterValue = (DashboardFilterType)Intent.GetLongExtra("WorkOrderFilter", (int)DashboardFilterType.None);
             Log.Debug("PopulateWorkOrders", "Get Filter");
             var filter = DashboardFilters.GetWorkOrderFilterForType(filterValue);

@@ -57,7 +57,7 @@ namespace AndroidFENVAREN.Services.Cache
 
 			try
 			{
-				// The binary formatter is given the file contents read as text, matching the
+				// The formatter is given the file contents read as text, matching the
 				// string overload of Deserialize.
 				using(var reader = new StreamReader(stream))
 				{

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Threading;
 using GALRALIX.LordaLin.SingleMalt.Containment;
+using GALRALIX.LordaLin.SingleMalt.Lifetime;
 
 namespace PELRETO.FENVAREN.Equipment
 {
@@ -12,9 +12,6 @@ namespace PELRETO.FENVAREN.Equipment
 	public sealed class Repair
 	{
 		private const byte ActiveStatus = 1;
-
-		/// <summary>Offline repair IDs count down from Int32.MaxValue, as asset IDs do.</summary>
-		private static int _offlineRepairID = Int32.MaxValue;
 
 		private readonly Data.Repair _fields;
 
@@ -36,7 +33,7 @@ namespace PELRETO.FENVAREN.Equipment
 		{
 			var asset = ((ParentBindingList<Asset, Repair>)sender).Parent;
 
-			e.NewObject = new Repair(new Data.Repair(0, Interlocked.Decrement(ref _offlineRepairID), asset.ItemID,
+			e.NewObject = new Repair(new Data.Repair(0, OfflineIdentifier.Next(), asset.ItemID,
 				DateTime.Now, String.Empty, null, String.Empty, String.Empty, String.Empty, ActiveStatus,
 				SessionContext.GetItem<int>("ctPersonID"), null, DateTime.Now, null, null));
 		}

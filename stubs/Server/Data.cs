@@ -188,8 +188,7 @@ namespace Server
 		private JsonObject Unit(int id)
 		{
 			var row = Rows("Customers:BusinessUnit", "BusinessUnitID", id).First();
-			object isMobile;
-			if (!_options.TryGetValue("IsMobile", out isMobile) || isMobile == null)
+			if (Option("IsMobile") == null)
 				return row;
 			var facilities = Rows("Customers:BusinessUnit", r => Int(r["BusinessUnitTypeID"]) == 11 && Within(Int(r["BusinessUnitID"]).Value, id)).Select(r => Text(r["BusinessUnitID"])).ToList();
 			var overdue = Rows("Scheduling:TaskInstance", t => facilities.Contains(Text(t["FacilityID"])) && Int(t["StatusID"]) == 1 && Wire.Date(t["DueDate"]) < DateTime.UtcNow.Date).ToList();

@@ -74,7 +74,7 @@ namespace Server
 					{
 						Add(Rows("Equipment:Asset", a => Rows("Customers:Building", "FacilityID", id).Any(b => Text(b["BuildingID"]) == Text(a["BuildingID"]))));
 						Add(Rows("Scheduling:TaskInstance", "FacilityID", id));
-						Add(Rows("WorkOrders:Ticket", t => Int(t["FacilityID"]) == id));
+						Add(Rows("WorkOrders:Ticket", "FacilityID", id));
 						Follow(Schedule);
 						Follow(Equipment);
 						Follow(WorkOrders);
@@ -206,7 +206,7 @@ namespace Server
 		private void AttributeValues(string flag)
 		{
 			if (flag != null)
-				Add(new[] { new JsonObject { ["__type"] = "String", ["Text"] = flag } });
+				Add(new[] { Row("String", "Text", flag) });
 			Follow("Equipment:ProductAttribute.ProductID<-Equipment:Product.ProductID", "Equipment:AssetAttribute.AssetID<-Equipment:Asset.AssetID");
 		}
 

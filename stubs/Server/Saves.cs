@@ -53,7 +53,7 @@ namespace Server
 					// The addresses are the facility's, kept as links of the facility to stored stakeholders.
 					var links = _store.Table(LocationStakeholder);
 					links.RemoveAll(l => Int(l["FacilityID"]) == Int(stored["FacilityID"]));
-					links.AddRange(Stakeholders(body).Select(h => new JsonObject { ["__type"] = LocationStakeholder, ["FacilityID"] = Int(stored["FacilityID"]), ["StakeholderID"] = Int(h["StakeholderID"]) }));
+					links.AddRange(Stakeholders(body).Select(h => Row(LocationStakeholder, "FacilityID", Int(stored["FacilityID"]), "StakeholderID", Int(h["StakeholderID"]))));
 					Add(LocationStakeholders(Int(stored["FacilityID"]).Value));
 					return true;
 			}

@@ -199,11 +199,6 @@ namespace Android.Runtime
             Run(() => d(state));
         }
 
-        public override SynchronizationContext CreateCopy()
-        {
-            return this;
-        }
-
         public override void OperationStarted()
         {
             Interlocked.Increment(ref operations);
@@ -377,16 +372,9 @@ namespace Android.Runtime
                 {
                     above.Finishing = true;
                 }
-                if (singleTop)
-                {
-                    Settle(existing);
-                    existing.NewIntent(intent);
-                    Settle(null);
-                    return;
-                }
-                existing.Finishing = true;
+                existing.Finishing = !singleTop;
             }
-            else if (singleTop && existing != null && existing == live.Last())
+            if (singleTop && existing != null && existing == Top)
             {
                 Settle(existing);
                 existing.NewIntent(intent);

@@ -172,32 +172,23 @@ namespace Android.Runtime
         /// <summary>A string, or any other value resource as text (a colour gives its "#AARRGGBB").</summary>
         internal string GetText(int id)
         {
-            var key = Key(id);
-            if (!values.TryGetValue(key, out var text))
-            {
-                throw new InvalidOperationException("Resource not found: " + key);
-            }
-            return Resolve(text);
+            return Resolve(Find(values, id));
         }
 
         internal string[] GetStringArray(int id)
         {
-            var key = Key(id);
-            if (!arrays.TryGetValue(key, out var items))
-            {
-                throw new InvalidOperationException("Resource not found: " + key);
-            }
-            return items.Select(Resolve).ToArray();
+            return Find(arrays, id).Select(Resolve).ToArray();
         }
 
         internal XElement Load(int id)
         {
+            return XElement.Load(Find(files, id));
+        }
+
+        private T Find<T>(Dictionary<string, T> table, int id)
+        {
             var key = Key(id);
-            if (!files.TryGetValue(key, out var path))
-            {
-                throw new InvalidOperationException("Resource not found: " + key);
-            }
-            return XElement.Load(path);
+            return table.TryGetValue(key, out var value) ? value : throw new InvalidOperationException("Resource not found: " + key);
         }
 
         /// <summary>An attribute value: a reference such as "@string/name" gives that value, plain text itself.</summary>

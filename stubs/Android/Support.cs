@@ -29,7 +29,6 @@ namespace Android.Support.V4.App
 
     public class Fragment : Java.Lang.Object
     {
-        internal string Tag;
         internal View View;
 
         public FragmentActivity Activity { get; internal set; }
@@ -258,7 +257,6 @@ namespace Android.Support.V4.App
             steps.Add(list =>
             {
                 fragment.Id = containerViewId;
-                fragment.Tag = tag;
                 list.Add(Tuple.Create(true, fragment));
             });
             return this;

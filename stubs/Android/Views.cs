@@ -202,13 +202,12 @@ namespace Android.Views
 
         private static XElement XElementOf(string reference)
         {
-            var resources = Phone.Current.Resources;
-            return resources.Load(resources.Id("layout", reference.Substring(reference.IndexOf('/') + 1)));
+            return Phone.Current.Resources.Load(IdOf(reference, "layout"));
         }
 
-        internal static int IdOf(string reference)
+        internal static int IdOf(string reference, string kind = "id")
         {
-            return Phone.Current.Resources.Id("id", reference.Substring(reference.IndexOf('/') + 1));
+            return Phone.Current.Resources.Id(kind, reference.Substring(reference.IndexOf('/') + 1));
         }
     }
 

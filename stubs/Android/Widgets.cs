@@ -128,7 +128,7 @@ namespace Android.Widget
         {
             base.Inflated(element, resources);
             var source = ResourceTable.Attr(element, "src");
-            ImageResource = source == null ? 0 : resources.Id("drawable", source.Substring(source.IndexOf('/') + 1));
+            ImageResource = source == null ? 0 : LayoutInflater.IdOf(source, "drawable");
         }
 
         public void SetImageResource(int resId)

@@ -17,7 +17,6 @@ namespace Host
 {
     public sealed class Device : IDisposable
     {
-        public const string AppAssemblyFile = "AndroidFENVAREN.UI.dll";
         private readonly Phone phone;
         private int toastsShown;
         private int crashesShown;
@@ -29,22 +28,10 @@ namespace Host
         /// </summary>
         public Device(string dataFolder = null, Assembly app = null)
         {
-            app = app ?? LoadApp();
+            app = app ?? typeof(AndroidFENVAREN.UI.FENVARENApplication).Assembly;
             dataFolder = dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "android-device");
             phone = Phone.Start(app, dataFolder);
             phone.WaitIdle(TimeSpan.FromSeconds(10), false);
-        }
-
-        private static Assembly LoadApp()
-        {
-            try
-            {
-                return Assembly.Load(Path.GetFileNameWithoutExtension(AppAssemblyFile));
-            }
-            catch (FileNotFoundException)
-            {
-                return Assembly.LoadFrom(Path.Combine(AppContext.BaseDirectory, AppAssemblyFile));
-            }
         }
 
         /// <summary>The class name of the activity on top, or null when the app has left the screen.</summary>
@@ -175,7 +162,7 @@ namespace Host
             return int.TryParse(text, out var row) ? row : throw new CommandException("not a number: " + text);
         }
 
-        private AlertDialog TopDialog => phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top) as AlertDialog;
+        private Dialog TopDialog => phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top);
 
         /// <summary>
         /// A shown view by its id name (the last drawn, as fragments reuse ids) or else its type: in the open dialog if
@@ -184,7 +171,7 @@ namespace Host
         private T Find<T>(string idName) where T : View
         {
             var id = phone.Resources.Id("id", idName);
-            var dialog = phone.Dialogs.LastOrDefault(d => d.Owner == phone.Top);
+            var dialog = TopDialog;
             var root = dialog == null ? phone.Top?.ContentView : (dialog as AlertDialog)?.View;
             var view = Shown(root).LastOrDefault(v => v.Id == id) ?? Shown(root).FirstOrDefault(v => string.Equals(v.Element, idName, StringComparison.OrdinalIgnoreCase));
             return view as T ?? throw new CommandException(string.Format("no {0} '{1}' on screen", typeof(T).Name, idName));
@@ -253,7 +240,7 @@ namespace Host
         private bool Menu(string item)
         {
             var context = phone.ContextMenu;
-            if (context == null && phone.Dialogs.Any(d => d.Owner == phone.Top))
+            if (context == null && TopDialog != null)
             {
                 throw new CommandException("a dialog is open");
             }
@@ -279,7 +266,7 @@ namespace Host
 
         private void Button(string which)
         {
-            var dialog = TopDialog ?? throw new CommandException("no dialog");
+            var dialog = TopDialog as AlertDialog ?? throw new CommandException("no dialog");
             var code = which == "positive" ? AlertDialog.Positive : which == "negative" ? AlertDialog.Negative : which == "neutral" ? AlertDialog.Neutral : Row(which);
             if (code < 0 ? !dialog.Buttons.ContainsKey(code) : dialog.Items == null || code >= dialog.Items.Length)
             {
@@ -446,25 +433,7 @@ namespace Host
 
         private string RowText(View row)
         {
-            var parts = new List<string>();
-            void Collect(View v)
-            {
-                if (v == null || v.Visibility != ViewStates.Visible)
-                {
-                    return;
-                }
-                var state = State(v).Trim();
-                if (state.Length > 0)
-                {
-                    parts.Add(state);
-                }
-                if (v is ViewGroup g)
-                {
-                    g.Children.ForEach(Collect);
-                }
-            }
-            Collect(row);
-            return string.Join(" | ", parts);
+            return string.Join(" | ", Shown(row).Select(v => State(v).Trim()).Where(state => state.Length > 0));
         }
 
         #endregion

@@ -243,6 +243,7 @@ namespace Android.Runtime
         internal bool WaitIdle(TimeSpan timeout, bool settle)
         {
             var end = DateTime.UtcNow + timeout;
+            DateTime? quiet = null;
             lock (gate)
             {
                 while (true)
@@ -257,12 +258,21 @@ namespace Android.Runtime
                         {
                             if (delayed.Count == 0)
                             {
-                                return true;
+                                // A thread the app has just started or woken counts as running only once it runs, so
+                                // the quiet has to last a moment.
+                                quiet = quiet ?? DateTime.UtcNow;
+                                if (DateTime.UtcNow - quiet >= TimeSpan.FromMilliseconds(50))
+                                {
+                                    return true;
+                                }
+                                Monitor.Wait(gate, 10);
+                                continue;
                             }
                             Promote();
                             Monitor.PulseAll(gate);
                         }
                     }
+                    quiet = null;
                     var left = end - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero)
                     {

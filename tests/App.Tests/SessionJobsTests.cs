@@ -203,8 +203,12 @@ namespace App.Tests
 				if (removed != null)
 					Store(phone).FindUser(user)["Account"][removed] = false;
 				Assert.Contains("-- dialog: " + title + " --", phone.SignIn(user, user + "-pass"));
-				phone.Do("button neutral");
-				Assert.Equal(target, phone.Device.TopActivity);
+				// The server holds facility select's data load meanwhile, so its forward to the only facility can't come first.
+				lock (Store(phone))
+				{
+					phone.Do("button neutral");
+					Assert.Equal(target, phone.Device.TopActivity);
+				}
 				phone.Do("wait");
 				Assert.Empty(phone.Device.Crashes);
 			}

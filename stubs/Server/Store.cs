@@ -61,7 +61,7 @@ namespace Server
 		/// <summary>The message of a 503 while the service is switched off; null while it runs.</summary>
 		public string Unavailable { get; set; }
 
-		public Version MinimumClientVersion { get; private set; }
+		public Version MinimumClientVersion { get; set; }
 
 		public JsonObject FindUser(string userName)
 		{

@@ -15,13 +15,15 @@ namespace App.Tests
 		public readonly WebApplication Server;
 		public Host.Device Device { get; private set; }
 
-		public Phone(params string[] settings)
+		public Phone()
 		{
-			Server = global::Server.StandIn.Start("http://127.0.0.1:0", settings.Concat(new[] { "--Errors", Path.Combine(Data, "errors") }).ToArray());
+			Server = global::Server.StandIn.Start("http://127.0.0.1:0", "--Errors", Path.Combine(Data, "errors"));
 			Restart();
 		}
 
 		public string Url { get { return Server.Urls.First() + "/"; } }
+
+		public global::Server.Store Store { get { return Microsoft.Extensions.DependencyInjection.ServiceProviderServiceExtensions.GetRequiredService<global::Server.Store>(Server.Services); } }
 
 		/// <summary>Runs the commands in turn and returns the screen after the last.</summary>
 		public string Do(params string[] commands)
@@ -30,6 +32,12 @@ namespace App.Tests
 			foreach (var command in commands)
 				screen = Device.Do(command);
 			return screen;
+		}
+
+		/// <summary>Syncs from a screen with the Sync menu item once the app's background work has ended (a user would wait a moment).</summary>
+		public string Sync()
+		{
+			return Do("wait", "menu Sync", "button positive", "wait");
 		}
 
 		/// <summary>Signs in from the login form, revealing the server field as LoginActivity does.</summary>
@@ -42,7 +50,7 @@ namespace App.Tests
 		}
 
 		/// <summary>Starts the device anew on the same data folder, as after switching the phone off and on.</summary>
-		public void Restart()
+		public void Restart(params string[] first)
 		{
 			if (Device != null)
 			{
@@ -50,6 +58,8 @@ namespace App.Tests
 				Device.Dispose();
 			}
 			Device = new Host.Device(Path.Combine(Data, "device"));
+			foreach (var command in first)
+				Device.Do(command);
 			Device.Wait();
 		}
 
@@ -57,11 +67,11 @@ namespace App.Tests
 		/// The app's process ends with the phone (the tests share one process): its background saves stop and the
 		/// facility data and the user's state leave memory.
 		/// </summary>
-		internal static void EndProcess()
+		private static void EndProcess()
 		{
 			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizedSingleton<PELRETO.FENVAREN.Customers.LocationContext>.Reset();
 			GALRALIX.LordaLin.SingleMalt.Containment.SynchronizationManager.Shutdown();
-			AndroidFENVAREN.Services.Utility.ApplicationState.ResetState();
+			typeof(AndroidFENVAREN.Services.Utility.ApplicationState).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			typeof(AndroidFENVAREN.UI.FENVARENActivity).GetField("_doIsValidUserCheck", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		}
 

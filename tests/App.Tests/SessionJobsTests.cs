@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace App.Tests
@@ -8,11 +6,6 @@ namespace App.Tests
 	/// <summary>Log in, forgot password, facility select, dashboard, sync, support, log out and the boot dialogs.</summary>
 	public class SessionJobsTests
 	{
-		private static Server.Store Store(Phone phone)
-		{
-			return phone.Server.Services.GetRequiredService<Server.Store>();
-		}
-
 		private static void Dashboard(string screen, string title)
 		{
 			Assert.Contains("(DashboardActivity) ==", screen);
@@ -52,33 +45,24 @@ namespace App.Tests
 		}
 
 		[Theory]
-		[InlineData("--Unavailable", "Closed for maintenance.", "FENVAREN Currently Unavailable", "Closed for maintenance.")]
-		[InlineData("--Seed", "9.0", "Unsupported Version", "Please update the app to version 9.0 or later.")]
-		public void LogInShowsTheServersRefusal(string setting, string value, string title, string message)
+		[InlineData("Closed for maintenance.", null, "FENVAREN Currently Unavailable", "Closed for maintenance.")]
+		[InlineData(null, "9.0", "Unsupported Version", "Please update the app to version 9.0 or later.")]
+		public void LogInShowsTheServersRefusal(string unavailable, string version, string title, string message)
 		{
-			var seed = Path.GetTempFileName();
-			try
+			using (var phone = new Phone())
 			{
-				var seedText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json"));
-				File.WriteAllText(seed, seedText.Replace("\"MinimumClientVersion\": \"1.0\"", "\"MinimumClientVersion\": \"" + value + "\""));
-				using (var phone = new Phone(setting, setting == "--Seed" ? seed : value))
-				{
-					var screen = phone.SignIn("bob", "bob-pass");
-					Assert.Contains("-- dialog: " + title + " --\n  " + message + "\n", screen.Replace("\r", ""));
-					Assert.Equal("LoginActivity", phone.Device.TopActivity);
-				}
-			}
-			finally
-			{
-				File.Delete(seed);
+				phone.Store.Unavailable = unavailable;
+				if (version != null)
+					phone.Store.MinimumClientVersion = Version.Parse(version);
+				var screen = phone.SignIn("bob", "bob-pass");
+				Assert.Contains("-- dialog: " + title + " --\n  " + message + "\n", screen.Replace("\r", ""));
+				Assert.Equal("LoginActivity", phone.Device.TopActivity);
 			}
 		}
 
 		[Fact]
 		public void ForgotPasswordResetsAKnownUserAndNamesAnUnknownOne()
 		{
-			// A new process holds no endpoints; those of an earlier test's server would be reused.
-			AndroidFENVAREN.Services.Utility.ApplicationState.Current.AuthenticationEndpoint = null;
 			using (var phone = new Phone())
 			{
 				var screen = phone.Do("type Password uuddlrlrba", "tap LoginButton", "type Server " + phone.Url, "tap ForgotPasswordButton",
@@ -148,7 +132,7 @@ namespace App.Tests
 			using (var phone = new Phone())
 			{
 				Assert.Contains("\"Work Orders\" | \"3\"", phone.SignIn("bob", "bob-pass"));
-				var store = Store(phone);
+				var store = phone.Store;
 				lock (store)
 					store.Table("WorkOrders:Ticket").RemoveAll(t => (int)t["TicketID"] == 8003);
 				Assert.Contains("-- dialog: Sync --", phone.Do("menu Sync"));
@@ -201,10 +185,10 @@ namespace App.Tests
 			using (var phone = new Phone())
 			{
 				if (removed != null)
-					Store(phone).FindUser(user)["Account"][removed] = false;
+					phone.Store.FindUser(user)["Account"][removed] = false;
 				Assert.Contains("-- dialog: " + title + " --", phone.SignIn(user, user + "-pass"));
 				// The server holds facility select's data load meanwhile, so its forward to the only facility can't come first.
-				lock (Store(phone))
+				lock (phone.Store)
 				{
 					phone.Do("button neutral");
 					Assert.Equal(target, phone.Device.TopActivity);
@@ -219,7 +203,7 @@ namespace App.Tests
 		{
 			using (var phone = new Phone())
 			{
-				Store(phone).FindUser("bob")["Account"]["HasWOAccess"] = false;
+				phone.Store.FindUser("bob")["Account"]["HasWOAccess"] = false;
 				var screen = phone.SignIn("bob", "bob-pass");
 				Assert.Contains("\"Work Orders\" | \"3\"", screen);
 				Assert.DoesNotContain("New Work Order", screen);
@@ -232,9 +216,8 @@ namespace App.Tests
 			using (var phone = new Phone())
 			{
 				Dashboard(phone.SignIn("bob", "bob-pass"), "Portside Market");
-				Store(phone).EndSessions("bob");
-				var screen = phone.Do("menu Sync", "button positive", "wait");
-				Assert.Contains("-- dialog: Session Timeout --", screen);
+				phone.Store.EndSessions("bob");
+				Assert.Contains("-- dialog: Session Timeout --", phone.Sync());
 				phone.Do("button neutral", "wait");
 				Assert.Equal("LoginActivity", phone.Device.TopActivity);
 				Assert.Empty(phone.Device.Crashes);

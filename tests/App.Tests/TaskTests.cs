@@ -20,12 +20,6 @@ namespace App.Tests
 			return phone.Do("pick lstTaskList " + Row(screen, task));
 		}
 
-		/// <summary>Syncs once the app's background thread has sent the queued saves (a user would wait a moment).</summary>
-		private static string Sync(Phone phone)
-		{
-			return phone.Do("wait", "menu mnuSync", "button positive", "wait");
-		}
-
 		[Fact]
 		public void TaskListsFollowTheDashboardFilterGroupedByProgramAndBuildingWeeklyOrAnnual()
 		{
@@ -97,7 +91,7 @@ namespace App.Tests
 				Assert.Equal("ViewTasksActivity", phone.Device.TopActivity);
 				Assert.DoesNotContain("cooler", screen);
 
-				screen = Sync(phone);
+				screen = phone.Sync();
 				Assert.Contains("\"Completed\" | \"2\"", screen);
 				screen = Open(phone, 4, "Walk-in cooler log");
 				foreach (var answer in new[] { "\"Temperature\" | \"38\"", "[x]", "\"Evaporator\" | \"Frosted\"", "\"Shelves\" | \"6\"",
@@ -146,7 +140,7 @@ namespace App.Tests
 				phone.Do("menu mnuCompleteTask", "button positive", "button 0", "type answerInput Done a day late", "button positive");
 				Assert.Equal("ViewTasksActivity", phone.Device.TopActivity);
 
-				screen = Sync(phone);
+				screen = phone.Sync();
 				Assert.Contains("\"Overdue\" | \"0\"", screen);
 				Assert.Contains("\"Completed\" | \"2\"", screen);
 				Open(phone, 4, "Fire extinguisher inspection");
@@ -176,7 +170,7 @@ namespace App.Tests
 				Assert.Equal("ViewTasksActivity", phone.Device.TopActivity);
 				Assert.DoesNotContain("inspection", screen);
 
-				screen = Sync(phone);
+				screen = phone.Sync();
 				Assert.Contains("\"Overdue\" | \"0\"", screen);
 				Assert.Contains("\"Completed\" | \"1\"", screen);
 			}
@@ -187,9 +181,9 @@ namespace App.Tests
 		{
 			using (var phone = new Phone())
 			{
+				string OpenLater() => phone.Do("pick lstTaskList " + Row(phone.Do("pick DashboardItems 1", "tap taskFilterGroupAnnualButton"), "Due: " + System.DateTime.Today.AddDays(3).ToShortDateString()));
 				phone.SignIn("bob", "bob-pass");
-				phone.Do("pick DashboardItems 1", "tap taskFilterGroupAnnualButton");
-				var screen = phone.Do("pick lstTaskList " + Row(phone.Do("screen"), "Due: " + System.DateTime.Today.AddDays(3).ToShortDateString()));
+				var screen = OpenLater();
 				Assert.Contains("priorityMarker", screen);
 				screen = phone.Do("menu mnuCompleteTask");
 				Assert.Contains("This task cannot be completed until its dependent tasks are completed.", screen);
@@ -197,16 +191,13 @@ namespace App.Tests
 				phone.Do("button positive", "menu mnuTaskNotes", "type answerInput Chairs set out", "button positive");
 				Assert.Equal("ViewTaskActivity", phone.Device.TopActivity);
 				phone.Do("back");
-				Sync(phone);
-				phone.Do("pick DashboardItems 1", "tap taskFilterGroupAnnualButton");
-				phone.Do("pick lstTaskList " + Row(phone.Do("screen"), "Due: " + System.DateTime.Today.AddDays(3).ToShortDateString()));
+				phone.Sync();
+				OpenLater();
 				Assert.Contains("\"Chairs set out\"", phone.Do("menu mnuTaskNotes"));
 
 				// Once the earlier instance is done on time, the later one can be.
-				phone.Do("button negative", "back");
-				phone.Do("pick lstTaskList " + Row(phone.Do("screen"), "Due: " + System.DateTime.Today.AddDays(1).ToShortDateString()), "menu mnuCompleteTask", "button positive");
-				phone.Do("pick lstTaskList 1", "menu mnuCompleteTask", "button positive");
-				Assert.DoesNotContain("meeting", phone.Do("screen"));
+				phone.Do("pick lstTaskList " + Row(phone.Do("button negative", "back"), "Due: " + System.DateTime.Today.AddDays(1).ToShortDateString()), "menu mnuCompleteTask", "button positive");
+				Assert.DoesNotContain("meeting", phone.Do("pick lstTaskList 1", "menu mnuCompleteTask", "button positive"));
 			}
 		}
 	}

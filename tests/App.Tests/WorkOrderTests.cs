@@ -9,12 +9,12 @@ namespace App.Tests
 		// Dashboard rows of bob's facility.
 		const string WorkOrders = "6", Overdue = "7", Critical = "8", NewWorkOrder = "10";
 
-		/// <summary>Goes back to the dashboard and syncs, which waits for the queued saves.</summary>
+		/// <summary>Goes back to the dashboard, so that the edit form pausing saves it, and syncs from there.</summary>
 		static string Sync(Phone phone)
 		{
 			while (phone.Device.TopActivity != "DashboardActivity")
 				phone.Do("back");
-			return phone.Do("menu DashboardMenuSync", "button positive", "wait");
+			return phone.Sync();
 		}
 
 		/// <summary>Opens a work order of the open list in the edit form.</summary>

@@ -55,8 +55,8 @@ namespace App.Tests
 				phone.SignIn("bob", "bob-pass");
 				var screen = Open(phone, 1, "Walk-in cooler log");
 				Assert.Contains("txtTaskDescription TextView \"Food Safety: Walk-in cooler log\"", screen);
-				Assert.Contains("requirementMarker", screen);
-				Assert.Contains("logMarker", screen);
+				Assert.Contains("requirementMarker ImageView [Icon_Lock]", screen);
+				Assert.Contains("logMarker ImageView [LogbookIconTaskDetail]", screen);
 				Assert.DoesNotContain("priorityMarker", screen);
 
 				screen = phone.Do("menu mnuTaskInstructions");
@@ -184,7 +184,7 @@ namespace App.Tests
 				string OpenLater() => phone.Do("pick lstTaskList " + Row(phone.Do("pick DashboardItems 1", "tap taskFilterGroupAnnualButton"), "Due: " + System.DateTime.Today.AddDays(3).ToShortDateString()));
 				phone.SignIn("bob", "bob-pass");
 				var screen = OpenLater();
-				Assert.Contains("priorityMarker", screen);
+				Assert.Contains("priorityMarker ImageView [Icon_Flame]", screen);
 				screen = phone.Do("menu mnuCompleteTask");
 				Assert.Contains("This task cannot be completed until its dependent tasks are completed.", screen);
 

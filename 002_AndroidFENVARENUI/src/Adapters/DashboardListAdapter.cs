@@ -67,11 +67,12 @@ namespace AndroidFENVAREN.UI.Adapters
 			if (item.Count >= 0)
 			{
 				countLabel.Text = item.Count.ToString();
+				countLabel.Visibility = ViewStates.Visible;
 			}
 			else
 			{
-				// Once hidden, the label is never made visible again here, so a recycled row that
-				// later holds a count keeps it hidden.
+				// Hidden here; the branch above makes it visible again when a recycled row
+				// later holds a count.
 				countLabel.Visibility = ViewStates.Gone;;
 			}
 

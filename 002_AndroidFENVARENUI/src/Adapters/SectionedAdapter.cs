@@ -54,9 +54,9 @@ namespace AndroidFENVAREN.UI.Adapters
 		    foreach (var section in Sections) {
 				var adapter = section.Adapter as BaseAdapter<TItemType>;
 				
-				// Caption rows, and sections whose adapter is not of the requested item type, give
-				// the default value.
-				if (position == 0 || adapter == null) {
+				// Caption rows, and rows of sections whose adapter is not of the requested item type,
+				// give the default value.
+				if (position == 0) {
 					return default(TItemType);
 				}
 				
@@ -64,7 +64,7 @@ namespace AndroidFENVAREN.UI.Adapters
 				
 				if (position < size) {
 					// Position 1 inside a section is its first item, hence the minus one.
-					return adapter[position -1];
+					return adapter == null ? default(TItemType) : adapter[position -1];
 				}
 				
 				position -= size;

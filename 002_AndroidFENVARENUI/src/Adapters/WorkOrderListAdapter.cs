@@ -70,8 +70,8 @@ namespace AndroidFENVAREN.UI.Adapters
 			status.Visibility = workOrder.IsInProgress ? ViewStates.Visible : ViewStates.Gone;
 			
 			var dueDate = view.FindViewById<TextView>(Resource.Id.task_due_date);
-			// The due date label is shown only when a date exists, but it is never made visible
-			// again here, so a recycled row can keep it hidden.
+			// The due date label is shown only when a date exists, and its visibility is set on
+			// every bind, so a recycled row stays correct.
 			if (workOrder.DueDate != null)
 			{
 				var labelText = workOrder.IsOverdue
@@ -79,6 +79,7 @@ namespace AndroidFENVAREN.UI.Adapters
 								: context.GetString(Resource.String.task_due_label);
 
 				dueDate.Text = string.Format("{0}: {1}", labelText, workOrder.DueDate.Value.ToShortDateString());
+				dueDate.Visibility = ViewStates.Visible;
 			}
 			else
 			{

@@ -46,10 +46,12 @@ namespace AndroidFENVAREN.UI.Fragments
             var taskInstance = LocationContext.Current.WorkSchedule.SingleOrDefault(ti => ti.ID == taskInstanceId);
             if (taskInstance == null)
             {
-                SimpleAlertDialogFragment.Show(FragmentManager, GetString(Resource.String.taskNotFoundOnListTitle),
-                                               GetString(Resource.String.taskNotFoundOnList));
-                // A missing task shows an alert and returns a null dialog.
-                return null;
+                var notFoundBuilder = new AlertDialog.Builder(Activity);
+                notFoundBuilder.SetTitle(Resource.String.taskNotFoundOnListTitle);
+                notFoundBuilder.SetMessage(Resource.String.taskNotFoundOnList);
+                notFoundBuilder.SetPositiveButton(Resource.String.okay, (s, e) => { });
+                // A missing task shows an alert as this fragment's dialog.
+                return notFoundBuilder.Create();
             }
 
             var builder = new AlertDialog.Builder(Activity);

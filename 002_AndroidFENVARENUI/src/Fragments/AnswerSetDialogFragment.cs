@@ -1,5 +1,6 @@
 using Android.App;
 using Android.Support.V4.App;
+using DialogFragment = Android.Support.V4.App.DialogFragment;
 using AndroidFENVAREN.Services.Tasks;
 
 namespace AndroidFENVAREN.UI.Fragments

@@ -2,6 +2,7 @@ using System;
 using Android.App;
 using Android.OS;
 using Android.Support.V4.App;
+using DialogFragment = Android.Support.V4.App.DialogFragment;
 using Android.Views;
 
 namespace AndroidFENVAREN.UI.Fragments

@@ -7,6 +7,7 @@ using AndroidFENVAREN.Services.Cache;
 using PELRETO.FENVAREN.Customers;
 using PELRETO.FENVAREN.Scheduling;
 using Android.Support.V4.App;
+using DialogFragment = Android.Support.V4.App.DialogFragment;
 
 using Environment = Android.OS.Environment;
 

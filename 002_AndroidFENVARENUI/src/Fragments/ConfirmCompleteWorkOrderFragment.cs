@@ -4,6 +4,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Android.Support.V4.App;
+using DialogFragment = Android.Support.V4.App.DialogFragment;
 using AndroidFENVAREN.Services.Cache;
 using PELRETO.FENVAREN.Customers;
 

@@ -6,6 +6,7 @@ using Android.App;
 using Android.Graphics;
 using Android.OS;
 using Android.Support.V4.App;
+using ListFragment = Android.Support.V4.App.ListFragment;
 using Android.Text.Format;
 using Android.Views;
 using Android.Widget;

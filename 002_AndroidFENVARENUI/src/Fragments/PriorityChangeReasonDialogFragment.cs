@@ -9,7 +9,7 @@ using Android.Widget;
 
 namespace AndroidFENVAREN.UI.Fragments
 {
-    public class PriorityChangeReasonDialogFragment : DialogFragment
+    public class PriorityChangeReasonDialogFragment : Android.Support.V4.App.DialogFragment
     {
         #region Interface 
 

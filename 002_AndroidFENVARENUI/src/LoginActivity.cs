@@ -195,11 +195,17 @@ namespace AndroidFENVAREN.UI
 			backgroundTask.RunWorkerCompleted += (s, e) =>
 			{
 				progressDialog.Cancel();
-                var loginResult = (LoginResults) e.Result;
-
                 // If the worker threw, e.Result is not usable, so the error check must come before
                 // reading loginResult.
-                if (e.Error != null || loginResult.State != LoginState.Success)
+                if (e.Error != null)
+                {
+                    SimpleAlertDialogFragment.Show(SupportFragmentManager, GetString(Resource.String.Error), e.Error.Message);
+                    return;
+                }
+
+                var loginResult = (LoginResults) e.Result;
+
+                if (loginResult.State != LoginState.Success)
                 {
                     SimpleAlertDialogFragment.Show(SupportFragmentManager, loginResult.ErrorTitle, loginResult.ErrorMessage);
                     return;

@@ -84,8 +84,8 @@ namespace AndroidFENVAREN.UI.Utility
                                              LockScreenUtility.Unlock(context);
 
                                              // The result must be a bool; an exception thrown in
-                                             // DoWork makes reading Result throw here.
-                                             if (!(bool)e.Result)
+                                             // DoWork is checked before reading Result.
+                                             if (e.Error != null || !(bool)e.Result)
                                              {
                                                  SimpleAlertDialogFragment.Show(context.SupportFragmentManager,
                                                      context.GetString(Resource.String.text_error),

@@ -35,8 +35,8 @@ namespace AndroidFENVAREN.UI
         ConfirmCompleteTaskFragment.IOnTaskInstanceSaved
     {
         /// <summary>
-        /// Stays null when the ID is not found in the work schedule. OnPause checks for null, but
-        /// the menu and dialog callbacks use it without a check.
+        /// Stays null when the ID is not found in the work schedule. OnPause and menu preparation
+        /// check for null, but the dialog callbacks use it without a check.
         /// </summary>
         private TaskInstance _taskInstance;
 
@@ -60,6 +60,10 @@ namespace AndroidFENVAREN.UI
         /// <returns></returns>
         public override bool OnPrepareOptionsMenu(IMenu menu)
         {
+            // Without a task instance the menu is not shown.
+            if (_taskInstance == null)
+                return false;
+
             #region Determine available menu items
             // A completed task keeps the Complete item visible but disabled. Other statuses leave
             // the inflated menu as it is.
@@ -165,7 +169,7 @@ namespace AndroidFENVAREN.UI
             if (_taskInstance == null)
             {
                 // The error is shown but the activity stays open with an empty layout. The menu
-                // callbacks that read _taskInstance run without a null check.
+                // is not shown while _taskInstance is null.
                 SimpleAlertDialogFragment.Show(
                     manager: SupportFragmentManager, 
                     message: GetString(Resource.String.CompositionErrorMessage),

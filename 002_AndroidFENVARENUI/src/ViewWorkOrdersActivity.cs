@@ -321,9 +321,9 @@ namespace AndroidFENVAREN.UI
                 stackBuilder.AddNextIntent(new Intent(context, typeof (LoginActivity)));
             }
 
-            // Request code is always 0, so with UpdateCurrent a newer notification's intent
-            // replaces the extras of any earlier pending one.
-            var resultPendingIntent = stackBuilder.GetPendingIntent(0, (int)PendingIntentFlags.UpdateCurrent); 
+            // The work order id is the request code, so each work order keeps its own pending
+            // intent and UpdateCurrent only refreshes the extras for the same order.
+            var resultPendingIntent = stackBuilder.GetPendingIntent(workOrderId, (int)PendingIntentFlags.UpdateCurrent); 
             mBuilder.SetContentIntent(resultPendingIntent);
 
             var notificationManager = (NotificationManager)context.GetSystemService(Context.NotificationService);

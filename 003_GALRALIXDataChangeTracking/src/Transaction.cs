@@ -83,9 +83,9 @@ namespace GALRALIX.Data.ChangeTracking {
             return Equals(obj as Transaction);
         }
         public bool Equals(Transaction other) {
-            // Two transactions are equal when either their numbers or their timestamps match, so
-            // any transaction with number 0 or the 9999-12-31 timestamp equals Never.
-            return !object.ReferenceEquals(other, null) && ((other._transactionID == _transactionID) || (other._whenUtc == _whenUtc));
+            // Two transactions are equal when both their numbers and their timestamps match, so
+            // any transaction with number 0 and the 9999-12-31 timestamp equals Never.
+            return !object.ReferenceEquals(other, null) && ((other._transactionID == _transactionID) && (other._whenUtc == _whenUtc));
         }
 
         public static bool operator ==(Transaction lhs, Transaction rhs) {

@@ -302,6 +302,14 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
         private static readonly IDictionary<IntPtr, Action<object>> AddMap = new Dictionary<IntPtr, Action<object>>();
         private static readonly IDictionary<IntPtr, Action> ClearMap = new Dictionary<IntPtr, Action>();
 
+        private static bool TryGetAddMethod(IntPtr handle, out Action<object> addMethod)
+        {
+            lock (AddMap)
+            {
+                return AddMap.TryGetValue(handle, out addMethod);
+            }
+        }
+
         internal static void RegisterType<T>(Action<object> addMethod, Action clearMethod)
         {
             if (addMethod == null)
@@ -318,8 +326,11 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
             // never under a base type or interface.
             var handle = typeof(T).TypeHandle.Value;
 
-            AddMap[handle] = addMethod;
-            ClearMap[handle] = clearMethod;
+            lock (AddMap)
+            {
+                AddMap[handle] = addMethod;
+                ClearMap[handle] = clearMethod;
+            }
         }
 
         public static void Add(object item)
@@ -337,7 +348,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
             // An unseen type is registered by invoking Repository<T>.Clear through reflection;
             // that call runs the static constructor, which fills AddMap. For a non-persistent type
             // it also empties the calling thread's new list.
-            if (!AddMap.TryGetValue(handle, out addMethod))
+            if (!TryGetAddMethod(handle, out addMethod))
             {
                 // Register the type
                 var genericType = typeof(Repository<>).MakeGenericType(itemType);
@@ -352,7 +363,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
 
                 // Still missing after the static constructor ran means the type did not register
                 // itself, so adding cannot continue.
-                if (!AddMap.TryGetValue(handle, out addMethod))
+                if (!TryGetAddMethod(handle, out addMethod))
                 {
                     // type registration has failed
                     throw new InvalidOperationException("The type did not register itself.").Annotate("genericType", genericType);
@@ -375,7 +386,13 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
         /// </summary>
         public static void Clear()
         {
-            foreach (var removerPair in ClearMap)
+            KeyValuePair<IntPtr, Action>[] removers;
+            lock (AddMap)
+            {
+                removers = ClearMap.ToArray();
+            }
+
+            foreach (var removerPair in removers)
             {
                 var remover = removerPair.Value;
 

@@ -19,12 +19,12 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
             {
                 object result;
                 // A missing key reads as null instead of throwing.
-                Dictionary.TryGetValue(key, out result);
+                lock (Dictionary) Dictionary.TryGetValue(key, out result);
                 return result;
             }
             set
             {
-                Dictionary[key] = value;
+                lock (Dictionary) Dictionary[key] = value;
             }
         }
     }

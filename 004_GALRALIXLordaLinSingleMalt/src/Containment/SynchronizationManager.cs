@@ -172,8 +172,14 @@ public sealed partial class SynchronizationManager : IDisposable
 
         lock (Lock)
         {
-            _loadTasks?.Clear();
-            _saveQueued?.Clear();
+            lock (_loadTasks)
+            {
+                _loadTasks.Clear();
+            }
+            lock (_saveQueued)
+            {
+                _saveQueued.Clear();
+            }
 
             // release unmanaged resources
             _forceReload?.Close();
@@ -283,7 +289,7 @@ public sealed partial class SynchronizationManager : IDisposable
             // from stale server data get discarded.
             if (_fireSaveQueueEvents)
             {
-                foreach (var action in _saveQueued)
+                foreach (var action in SaveQueuedSnapshot())
                 {
                     action.Invoke();
                 }
@@ -297,13 +303,21 @@ public sealed partial class SynchronizationManager : IDisposable
 
     internal event Action LoadTasks
     {
-        add => _loadTasks.Add(value);
-        remove => _loadTasks.Remove(value);
+        add { lock (_loadTasks) { _loadTasks.Add(value); } }
+        remove { lock (_loadTasks) { _loadTasks.Remove(value); } }
+    }
+
+    private Action[] LoadTasksSnapshot()
+    {
+        lock (_loadTasks)
+        {
+            return _loadTasks.ToArray();
+        }
     }
 
     private void Reload()
     {
-        foreach (var loadTask in _loadTasks)
+        foreach (var loadTask in LoadTasksSnapshot())
         {
             var success = NetworkFaultIsolation.TryCommunicate(loadTask, out var ex, out var isNetworkFault);
             if (!success)
@@ -336,8 +350,16 @@ public sealed partial class SynchronizationManager : IDisposable
 
     internal event Action SaveQueued
     {
-        add => _saveQueued.Add(value);
-        remove => _saveQueued.Remove(value);
+        add { lock (_saveQueued) { _saveQueued.Add(value); } }
+        remove { lock (_saveQueued) { _saveQueued.Remove(value); } }
+    }
+
+    private Action[] SaveQueuedSnapshot()
+    {
+        lock (_saveQueued)
+        {
+            return _saveQueued.ToArray();
+        }
     }
 
     private void QueueSave<TIdentifier>(ISaver<TIdentifier> provider, TIdentifier identifier, ICollection<object> data, PersistenceOptions options, SaveEventHandler callback)
@@ -348,7 +370,7 @@ public sealed partial class SynchronizationManager : IDisposable
         lock (_additionalSaveOperations)
         {
             _additionalSaveOperations.Enqueue(SaveOperation.Create(provider, identifier, data, options, callback));
-            foreach (var action in _saveQueued)
+            foreach (var action in SaveQueuedSnapshot())
             {
                 action.Invoke();
             }

@@ -294,7 +294,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
                 distilled.Add(f.Name, Distill(f.GetValue(value), postFilter));
             }
 
-            foreach (var p in type.GetProperties(instancePublicFlags))
+            foreach (var p in type.GetProperties(instancePublicFlags).Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null))
             {
                 distilled.Add(p.Name, Distill(p.GetGetMethod().Invoke(value, null), postFilter));
             }
@@ -322,7 +322,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
                 f.SetValue(value, CoerceValue(map[f.Name], f.FieldType));
             }
 
-            foreach (var p in type.GetProperties(instancePublicFlags))
+            foreach (var p in type.GetProperties(instancePublicFlags).Where(p => p.GetIndexParameters().Length == 0 && p.GetGetMethod() != null && p.GetSetMethod() != null))
             {
                 p.GetSetMethod().Invoke(value, new[] { CoerceValue(map[p.Name], p.PropertyType) });
             }
@@ -343,7 +343,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
             }
 
             var distilled = DistilledObject.Create(type);
-            const BindingFlags anyInstanceFlags = BindingFlags.Instance | BindingFlags.NonPublic;
+            const BindingFlags anyInstanceFlags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
             foreach (var f in type.GetFields(anyInstanceFlags).Where(f => !f.IsNotSerialized))
             {
                 distilled.Add(f.Name, Distill(f.GetValue(value), postFilter));
@@ -365,7 +365,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
             }
 
             var value = FormatterServices.GetUninitializedObject(type);
-            const BindingFlags anyInstanceFlags = BindingFlags.Instance | BindingFlags.NonPublic;
+            const BindingFlags anyInstanceFlags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
             foreach (var f in type.GetFields(anyInstanceFlags).Where(f => !f.IsNotSerialized))
             {
                 f.SetValue(value, CoerceValue(map[f.Name], f.FieldType));

@@ -32,6 +32,7 @@ namespace Framework.Tests
 				Snapshot.Create(Mappings.Transaction(4, 0), Transaction.Never, Sample),
 				new ReplacementIdentifier<Sample>(2147483646, 17),
 				new[] { 1.5m, 2m },
+				"Shelf A\\/B",
 			};
 			var stream = new MemoryStream();
 
@@ -50,6 +51,7 @@ namespace Framework.Tests
 			var replacement = (ReplacementIdentifier<Sample>)result[2];
 			Assert.Equal((2147483646, 17), (replacement.OfflineID, replacement.OnlineID));
 			Assert.Equal(new object[] { 1.5m, 2 }, (object[])result[3]);
+			Assert.Equal("Shelf A\\/B", result[4]);
 		}
 
 		[Fact]

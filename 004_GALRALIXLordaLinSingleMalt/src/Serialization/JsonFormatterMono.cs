@@ -270,7 +270,21 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
       if (jsonText == null)
         throw new ArgumentNullException("jsonText");
 
-      return jsonText.Replace(@"\/", SubstituteForwardSlash);
+      var replaced = new StringBuilder(jsonText.Length);
+      for (var i = 0; i < jsonText.Length; i++)
+      {
+        if (jsonText[i] == '\\' && i + 1 < jsonText.Length)
+        {
+          var next = jsonText[++i];
+          if (next == '/')
+            replaced.Append(SubstituteForwardSlash);
+          else
+            replaced.Append('\\').Append(next);
+        }
+        else
+          replaced.Append(jsonText[i]);
+      }
+      return replaced.ToString();
     }
 
     private static string RestoreEscapedForwardSlashes(string jsonText)

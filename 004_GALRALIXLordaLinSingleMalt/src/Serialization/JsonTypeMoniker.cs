@@ -87,7 +87,13 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
                 }
 
                 var typeNames = typeName.Split(TypeDelimiter);
-                var components = typeNames[0].Split(NamespaceDelimiter);
+                var index = 0;
+                return Parse(typeName, typeNames, ref index);
+            }
+
+            static Type Parse(string typeName, string[] typeNames, ref int index)
+            {
+                var components = typeNames[index++].Split(NamespaceDelimiter);
                 
                 if (components.Length != 2)
                 {
@@ -98,9 +104,14 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
 
                 var type = TypeMoniker.FromComponents(components[0], components[1]);
 
-                if (typeNames.Length > 1)
+                if (type.IsGenericTypeDefinition)
                 {
-                    type = type.MakeGenericType(typeNames.Skip(1).Select(Parse).ToArray());
+                    var args = new Type[type.GetGenericArguments().Length];
+                    for (var i = 0; i < args.Length; i++)
+                    {
+                        args[i] = Parse(typeName, typeNames, ref index);
+                    }
+                    type = type.MakeGenericType(args);
                 }
 
                 return type;

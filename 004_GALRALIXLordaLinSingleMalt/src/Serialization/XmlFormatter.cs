@@ -89,7 +89,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
             { "double", x => Double.Parse(x, CultureInfo.InvariantCulture) },
             { "string", x => x },
             { "dateTime", x => DateTime.Parse(x, CultureInfo.InvariantCulture) },
-            { "anyURI", x => new Uri(x) },
+            { "anyURI", x => new Uri(x, UriKind.RelativeOrAbsolute) },
         };
     
         private static readonly IDictionary<Type, Func<object, string>> PrimitiveFormatters
@@ -292,7 +292,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
                         // Each property element wraps exactly one value element; an empty property
                         // element has no FirstChild, and the recursive call then throws
                         // ArgumentNullException.
-                        result.Add(childElement.Name, ParseXmlElement((XmlElement)childElement.FirstChild));
+                        result.Add(childElement.Name, ParseXmlElement(childElement.ChildNodes.OfType<XmlElement>().FirstOrDefault()));
                     }
 
                     return result;
@@ -309,12 +309,17 @@ namespace GALRALIX.LordaLin.SingleMalt.Serialization
                     XmlConvert.DecodeName(element.LocalName)));
             foreach (XmlAttribute attribute in element.Attributes)
             {
+                if (attribute.Name == "xmlns" || attribute.Prefix == "xmlns")
+                {
+                    continue;
+                }
+
                 resultMap.Add(attribute.Name, attribute.Value);
             }
 
             foreach (var childElement in element.ChildNodes.OfType<XmlElement>())
             {
-                resultMap.Add(childElement.Name, ParseXmlElement((XmlElement)childElement.FirstChild));
+                resultMap.Add(childElement.Name, ParseXmlElement(childElement.ChildNodes.OfType<XmlElement>().FirstOrDefault()));
             }
 
             return resultMap;

@@ -41,14 +41,14 @@ namespace GALRALIX.Web.Security
 		{
 			if (address == null) throw new ArgumentNullException("address");
 
-			// The values are escaped before the collection is cleared. The collection is then
-			// filled again under escaped keys, so a second request from the same client escapes
-			// them once more.
+			// The keys and values are escaped before the collection is cleared. The collection is
+			// then filled again with the unescaped originals, so a second request from the same
+			// client escapes them only once.
 			var queryStringCache = QueryString.Cast<String>()
-				.ToDictionary(key => key, key => EscapeDataString(QueryString[key] ?? String.Empty));
+				.ToDictionary(key => EscapeDataString(key), key => EscapeDataString(QueryString[key] ?? String.Empty));
 			QueryString.Clear();
 			foreach (var kv in queryStringCache)
-				QueryString[EscapeDataString(kv.Key)] = kv.Value;
+				QueryString[UnescapeDataString(kv.Key)] = UnescapeDataString(kv.Value);
 
 			// The rebuilt query replaces any query in the address, so parameters passed in the
 			// address itself are dropped.

@@ -327,7 +327,7 @@ namespace PELRETO.FENVAREN.Customers
 		/// </summary>
 		private static string TypeNameImpl(Chain chain, Type_Code type)
 		{
-			if (chain == null)
+			if (chain == null && (type == Type_Code.Division || type == Type_Code.Region))
 			{
 				throw new ArgumentNullException("chain");
 			}
@@ -474,11 +474,11 @@ namespace PELRETO.FENVAREN.Customers
 						{
 							// Levels a chain does not use are skipped, so a chain without
 							// divisions goes straight to locations.
-							return Chain.HasDivisions ? Type_Code.Division : Type_Code.Location;
+							return (Chain != null && Chain.HasDivisions) ? Type_Code.Division : Type_Code.Location;
 						}
 					case Type_Code.Division:
 						{
-							return Chain.HasRegions ? Type_Code.Region : Type_Code.Location;
+							return (Chain != null && Chain.HasRegions) ? Type_Code.Region : Type_Code.Location;
 						}
 					case Type_Code.Region:
 						{
@@ -812,6 +812,7 @@ namespace PELRETO.FENVAREN.Customers
 		/// <summary>
 		///   Raised when a property value changes.
 		/// </summary>
+		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		/// <summary>

@@ -473,14 +473,13 @@ namespace PELRETO.FENVAREN.Customers
       /// <returns>
       /// <c>true</c> if the method is valid; otherwise, <c>false</c>.
       /// </returns>
-      /// <remarks>If the dashboard data is loaded, exactly one of
-      /// <see cref="LastSignInName"/> or
-      /// <see cref="LastSignInTimestamp"/> may be <b>null</b>.</remarks>
+      /// <remarks>If the dashboard data is loaded, the last sign-in names and
+      /// <see cref="LastSignInTimestamp"/> must both be populated or both be <b>null</b>.</remarks>
       private Boolean LastSignInIsConsistent()
       {
-         // LastSignInName is never null, so the left-hand side is always false. This rule
-         // therefore passes only when the timestamp has a value.
-         return !IsDashboardDataLoaded || (LastSignInName == null ^ !LastSignInTimestamp.HasValue);
+         // LastSignInName is never null, so the underlying first and last names are checked
+         // against the timestamp instead.
+         return !IsDashboardDataLoaded || ((LastSignInFirstName == null && LastSignInLastName == null) == !LastSignInTimestamp.HasValue);
       }
       #endregion Rules
       #endregion IValidating Members

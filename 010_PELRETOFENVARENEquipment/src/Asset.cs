@@ -304,9 +304,9 @@ namespace PELRETO.FENVAREN.Equipment
 
 			var criteria = new Data.Asset.FacilitySearchCriteria(facilityID, description, buildingID, whereLocated,
 				categoryName, makeAndModel, serialNumber, idTagNumber, includeRetired, includeCustomAttributes, includeRepairs,
-				sortColumn, sortReverse, windowSize);
+				sortColumn, sortReverse, windowOffset + windowSize);
 
-			return PersistenceManager<Asset>.LoadSet(criteria, null).ToList();
+			return PersistenceManager<Asset>.LoadSet(criteria, null).Skip(windowOffset).ToList();
 		}
 
 		/// <summary>
@@ -1001,7 +1001,7 @@ namespace PELRETO.FENVAREN.Equipment
 							// For existing assets the old value is applied to _oldFields as well,
 							// so the next read of State compares against the server's view and
 							// does not report this incoming change again.
-							mutator(ref _oldFields, change.OldValue);
+							mutator(ref _oldFields, change.NewValue);
 						}
 
 						mutator(ref _fields, change.NewValue);

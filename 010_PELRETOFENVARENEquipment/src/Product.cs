@@ -117,7 +117,7 @@ namespace PELRETO.FENVAREN.Equipment
 				modelNumber,
 				sortField,
 				sortInDescendingOrder,
-				windowSize
+				windowOffset + windowSize
 			);
 			PersistenceOptions options = new PersistenceOptions
 			{
@@ -125,7 +125,7 @@ namespace PELRETO.FENVAREN.Equipment
 				{ "IncludeCustomAttributes", includeCustomAttributes }
 			};
 
-			return PersistenceManager<Product>.LoadSet(criteria, options).ToList();
+			return PersistenceManager<Product>.LoadSet(criteria, options).Skip(windowOffset).ToList();
 		}
 		#endregion Static
 

@@ -93,7 +93,7 @@ namespace Server.Tests
 			Location.Load(1002);
 			Assert.Equal(new[] { "Coolers and Freezers", "Fire Extinguishers" }, PELRETO.FENVAREN.Equipment.Category.FromChain(100).Select(c => c.Name).OrderBy(n => n));
 			Assert.Equal(new[] { "6001:Refrigerant=R-448A", "6002:" }, Asset.Search(1001, 100, includeCustomAttributes: true).Select(a => a.ItemID + ":" + string.Join(",", a.CustomAttributes.Select(c => c.Name + "=" + c.Value))).OrderBy(i => i));
-			Assert.Single(Asset.Search(1001, 100, windowSize: 1));
+			Assert.Equal(new[] { 6001, 6002 }, new[] { 0, 1 }.Select(offset => Asset.Search(1001, 100, windowOffset: offset, windowSize: 1).Single().ItemID).OrderBy(i => i));
 			Assert.Equal(6002, Asset.Search(1001, 100, categoryName: "extinguish", makeAndModel: "safeguard").Single().ItemID);
 			var product = Product.Search(100, categoryName: "cooler", includeCustomAttributes: true).Single();
 			Assert.Equal(5301, product.ID);

@@ -122,7 +122,7 @@ namespace PELRETO.FENVAREN.Equipment
         /// </summary>
         private static T Coerce<T>(object value)
         {
-            return (T) Convert.ChangeType(value, typeof (T), CultureInfo.InvariantCulture);
+            return value == null ? default(T) : (T) Convert.ChangeType(value, typeof (T), CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -70,9 +70,19 @@ namespace PELRETO.FENVAREN.Equipment.Data
 		private MasterCatToChainCat(SerializationInfo info, StreamingContext context)
 		{
 			if (info == null) throw new ArgumentNullException("info");
-			_masterCategoryID = info.GetInt32("MasterCategoryID");
-			_categoryID = info.GetInt32("CategoryID");
-			_status = info.GetByte("Status");
+			// Keys must match the corresponding branch of GetObjectData.
+			if (Versioning.IsServing2011Interface)
+			{
+				_masterCategoryID = info.GetInt32("_masterCategoryID");
+				_categoryID = info.GetInt32("_categoryID");
+				_status = info.GetByte("_status");
+			}
+			else
+			{
+				_masterCategoryID = info.GetInt32("MasterCategoryID");
+				_categoryID = info.GetInt32("CategoryID");
+				_status = info.GetByte("Status");
+			}
 		}
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

@@ -98,15 +98,28 @@ namespace PELRETO.FENVAREN.Equipment.Data
 		private MasterCategory(SerializationInfo info, StreamingContext context)
 		{
 			if (info == null) throw new ArgumentNullException("info");
-			// Keys use the upper-case LOTO spelling and must match the else branch of
-			// GetObjectData exactly, since GetBoolean and GetByte throw on a missing entry.
-			_masterCategoryID = info.GetInt32("MasterCategoryID");
-			_categoryType = info.GetByte("CategoryType");
-			_status = info.GetByte("Status");
-			_name = info.GetString("Name");
-			_lotoEnabled = info.GetBoolean("LOTOEnabled");
-			_lotoDisplayFlag = info.GetByte("LOTODisplayFlag");
-			_lotoEnergySource = info.GetString("LOTOEnergySource");
+			// Keys must match the corresponding branch of GetObjectData exactly, since
+			// GetBoolean and GetByte throw on a missing entry.
+			if (Versioning.IsServing2011Interface)
+			{
+				_masterCategoryID = info.GetInt32("_masterCategoryID");
+				_categoryType = info.GetByte("_categoryType");
+				_status = info.GetByte("_status");
+				_name = info.GetString("_name");
+				_lotoEnabled = info.GetBoolean("_lotoEnabled");
+				_lotoDisplayFlag = info.GetByte("_lotoDisplayFlag");
+				_lotoEnergySource = info.GetString("_lotoEnergySource");
+			}
+			else
+			{
+				_masterCategoryID = info.GetInt32("MasterCategoryID");
+				_categoryType = info.GetByte("CategoryType");
+				_status = info.GetByte("Status");
+				_name = info.GetString("Name");
+				_lotoEnabled = info.GetBoolean("LOTOEnabled");
+				_lotoDisplayFlag = info.GetByte("LOTODisplayFlag");
+				_lotoEnergySource = info.GetString("LOTOEnergySource");
+			}
 		}
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

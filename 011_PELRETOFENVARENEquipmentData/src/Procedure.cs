@@ -19,8 +19,7 @@ namespace PELRETO.FENVAREN.Equipment.Data
 		/// </summary>
 		private readonly int _procedureID;
 		/// <summary>
-		/// Null both when the procedure belongs to no schedule and after any read under the 2011
-		/// interface.
+		/// Null when the procedure belongs to no schedule.
 		/// </summary>
 		private readonly int? _scheduleID;
 		private readonly int _buildingID;
@@ -218,9 +217,8 @@ namespace PELRETO.FENVAREN.Equipment.Data
 			{
 				// Identity
 				_procedureID	= info.GetInt32("ProcedureID");
-				// The 2011 writer emits the schedule as "LocationItemScheduleGroupID", but this
-				// branch doesn't read it. A round trip through that interface yields null.
-				_scheduleID		= null;
+				// The 2011 writer emits the schedule as "LocationItemScheduleGroupID".
+				_scheduleID		= info.GetNullableInt32("LocationItemScheduleGroupID");
 				// Collections
 				_buildingID		= info.GetInt32("BuildingID");
 				// Status

@@ -24,7 +24,7 @@ namespace PELRETO.FENVAREN.Logbook
 				double dblValue;
 
 				// Unparseable or empty text reads as 0.
-				if (!double.TryParse(Text, out dblValue))
+				if (!double.TryParse(Text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dblValue))
 					dblValue = 0;
 				
 				return dblValue;

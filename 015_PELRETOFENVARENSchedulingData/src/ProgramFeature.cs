@@ -102,7 +102,7 @@ namespace PELRETO.FENVAREN.Scheduling.Data
 				if (ReferenceEquals(info, null))
 					throw new ArgumentNullException("info");
 
-				this._dummy = default(int);
+				this._dummy = info.GetInt32("Dummy");
 			}
 
 			void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

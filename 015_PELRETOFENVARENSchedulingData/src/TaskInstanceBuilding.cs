@@ -83,8 +83,8 @@ namespace PELRETO.FENVAREN.Scheduling.Data
 			{
 				_taskInstanceID = info.GetInt32("TaskInstanceID");
 				_procedureID = info.GetInt32("ProcedureID");
-				// The 2011 format has no building, so it reads back as zero.
-				_buildingID = 0;
+				// The 2011 format has no building, so it reads back as zero; clones store it.
+				_buildingID = context.State == StreamingContextStates.Clone ? info.GetInt32("BuildingID") : 0;
 			}
 			else
 			{

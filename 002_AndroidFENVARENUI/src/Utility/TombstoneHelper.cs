@@ -53,11 +53,11 @@ namespace AndroidFENVAREN.UI.Utility
         public static bool AttemptRelogin(Activity context)
         {
             // Grab user credentials
-            string userName;
-            string accountNumber, password;
+            string server;
+            string username, password;
             var loginHelper = new LoginHelper();
-            bool stored = loginHelper.GetStoredCredentials(context, out userName, out accountNumber, out password);
-            LoginResults results = loginHelper.InitializeAndLogin(context, userName, accountNumber, password, stored);
+            bool stored = loginHelper.GetStoredCredentials(context, out server, out username, out password);
+            LoginResults results = loginHelper.InitializeAndLogin(context, server, username, password, stored);
             return results.State == LoginState.Success;
         }
 

@@ -314,7 +314,7 @@ namespace AndroidFENVAREN.UI
                         int newValue = userOptions.Keys.ToArray()[answerIndex];
                         // The 9999999 option asks for a free-text name. The answer comes back into
                         // this method as AssignedToOther.
-                        if (newValue == 9999999)
+                        if (newValue == Contact.OtherPersonID)
                         {
                             var otherBundle = new Bundle();
                             otherBundle.PutString("QuestionText", GetString(Resource.String.WhoProblemAssignedOtherQuestion));
@@ -339,7 +339,7 @@ namespace AndroidFENVAREN.UI
                         break;
                     case WorkOrderDetailItemIds.AssignedToOther:
                         // A free-text name always pairs with the 9999999 assignee.
-                        WorkOrder.AssignedTo = 9999999; //Assigned To is always set to A Colleague.
+                        WorkOrder.AssignedTo = Contact.OtherPersonID; //Assigned To is always set to A Colleague.
                         WorkOrder.AssignedToOther = answer;
                         break;
                     case WorkOrderDetailItemIds.Status:
@@ -418,7 +418,7 @@ namespace AndroidFENVAREN.UI
                         var timeLogEntryWho = WorkOrder.TimeLog[timeLogIdx];
                         // The 9999999 option asks for a free-text person, prefilled with the
                         // entry's current Who. The reply comes back as HoursPersonOther.
-                        if (personId == 9999999)
+                        if (personId == Contact.OtherPersonID)
                         {
                             var personOtherBundle = new Bundle();
                             personOtherBundle.PutString("QuestionText", GetString(Resource.String.HoursPersonOtherQuestion));

@@ -1,4 +1,5 @@
 using PELRETO.FENVAREN.AccountInfo;
+using PELRETO.FENVAREN.Customers;
 using PELRETO.FENVAREN.WorkOrders;
 using System.Globalization;
 
@@ -32,7 +33,7 @@ namespace AndroidFENVAREN.Services.Utility
 
 				// 9999999 is the "Other" entry from GetUsersForAssignment; its name comes from
 				// free text, and blank text yields an empty string.
-				if (assignedTo == 9999999)
+				if (assignedTo == Contact.OtherPersonID)
 				{
 					return (string.IsNullOrWhiteSpace(t.AssignedToOther)
 						? string.Empty

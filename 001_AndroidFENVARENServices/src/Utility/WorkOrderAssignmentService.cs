@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using PELRETO.FENVAREN.AccountInfo;
+using PELRETO.FENVAREN.Customers;
 
 namespace AndroidFENVAREN.Services.Utility
 {
@@ -29,7 +30,7 @@ namespace AndroidFENVAREN.Services.Utility
 				validUsers.Add(fc.PersonID, fc.PersonName);
 			}
 
-			validUsers.Add(9999999, "Other");
+			validUsers.Add(Contact.OtherPersonID, "Other");
 
 			return validUsers;
 		}

@@ -1273,7 +1273,7 @@ namespace PELRETO.FENVAREN.WorkOrders
         {
             get
             {
-                return this.AssignedTo == 9999999;
+                return this.AssignedTo == Customers.Contact.OtherPersonID;
             }
         }
         #endregion

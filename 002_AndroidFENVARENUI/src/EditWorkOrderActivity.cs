@@ -394,7 +394,7 @@ namespace AndroidFENVAREN.UI
                         var hoursHour = 0;
                         // Hours of 214748 or more are ignored, as is text that is not a whole
                         // number.
-                        if (!int.TryParse(answer, out hoursHour) || (hoursHour >= 214748))
+                        if (!int.TryParse(answer, out hoursHour) || (hoursHour >= LogEntry.MaxValueForHoursField))
                             return;
                         var timeLogEntryHours = WorkOrder.TimeLog[timeLogIdx];
                         timeLogEntryHours.HoursComponent = hoursHour;
@@ -406,7 +406,7 @@ namespace AndroidFENVAREN.UI
                         var timeLogEntryMinutes = WorkOrder.TimeLog[timeLogIdx];
                         // Minutes count toward the same limit as whole hours by integer division.
                         // With 214747 hours, 59 minutes pass but 60 minutes are ignored.
-                        if (!int.TryParse(answer, out hoursMinute) || ((timeLogEntryMinutes.HoursComponent + (hoursMinute / 60)) >= 214748))
+                        if (!int.TryParse(answer, out hoursMinute) || ((timeLogEntryMinutes.HoursComponent + (hoursMinute / 60)) >= LogEntry.MaxValueForHoursField))
                             return;
                         timeLogEntryMinutes.MinutesComponent = hoursMinute;
                         Log.Debug("EditWorkOrderActivity", "Updated minutes to {0}", hoursMinute);

@@ -72,7 +72,7 @@ namespace PELRETO.FENVAREN.Equipment
         {
             // Assumes the current location is a business unit; any other location makes the cast
             // throw.
-            return FromChain(((BusinessUnit) Location.Current).ChainBusinessUnit.BusinessUnitID);
+            return FromChain(Location.Current.ChainBusinessUnit.BusinessUnitID);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace PELRETO.FENVAREN.Equipment
         /// </remarks>
         public static IEnumerable<Category> FromCurrentChain(CategoryType typeFilter)
         {
-            return FromChain(((BusinessUnit) Location.Current).ChainBusinessUnit.BusinessUnitID, typeFilter);
+            return FromChain(Location.Current.ChainBusinessUnit.BusinessUnitID, typeFilter);
         }
     }
 }

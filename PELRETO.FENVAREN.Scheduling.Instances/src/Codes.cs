@@ -12,7 +12,7 @@ namespace PELRETO.FENVAREN.Scheduling
 		{
 			// Loaded once on first access and cached for the process lifetime; ToDictionary throws
 			// if two features share a ProgramID.
-			get { return (IDictionary<int, string>) _programs ??
+			get { return _programs ??
 				(_programs = PersistenceManager.LoadData<ProgramFeature.Identifier>()
 				.OfType<ProgramFeature>()
 				.ToDictionary(s => s.ProgramID, s => s.Name)); }

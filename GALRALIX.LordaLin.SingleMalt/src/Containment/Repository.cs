@@ -13,7 +13,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
         /// a type that inherits the attribute is shared yet still cleared.
         /// </summary>
         private static readonly bool IsPersistent =
-            ((MemberInfo)typeof(T)).GetCustomAttributes(true).OfType<PersistentAttribute>().Any();
+            typeof(T).GetCustomAttributes(true).OfType<PersistentAttribute>().Any();
 
         private static readonly List<T> SharedEntities;
 

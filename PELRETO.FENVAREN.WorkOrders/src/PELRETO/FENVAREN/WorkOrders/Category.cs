@@ -77,7 +77,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 			{
 				// Inactive categories are listed only when already chosen, so an existing ticket
 				// keeps its value selectable.
-				return All.Where(p => p.IsActive || (Category) p == existing).OrderBy(p => p.Description).Cast<Category>();
+				return All.Where(p => p.IsActive || p == existing).OrderBy(p => p.Description).Cast<Category>();
 			}
 
 			public override string Selection

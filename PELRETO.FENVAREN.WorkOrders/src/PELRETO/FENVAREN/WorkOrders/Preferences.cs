@@ -74,7 +74,7 @@ namespace PELRETO.FENVAREN.WorkOrders
 					_locationStakeholders.Clear();
 					_locationStakeholders.AddRange(Repository<Data.Stakeholder>.Select(s => new Stakeholder(s.EmailAddress)));
 
-					_history = ChangesetCollection.Create(Repository<Snapshot<Data.Stakeholder>>.Select(s => Snapshot.Create(s, e => new Stakeholder((String) e.EmailAddress))));
+					_history = ChangesetCollection.Create(Repository<Snapshot<Data.Stakeholder>>.Select(s => Snapshot.Create(s, e => new Stakeholder(e.EmailAddress))));
 
 					// Runs last, so a row with a zero person or facility ID fails the whole load.
 					Validate();

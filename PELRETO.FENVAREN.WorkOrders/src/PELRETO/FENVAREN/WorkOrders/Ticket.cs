@@ -110,9 +110,9 @@ namespace PELRETO.FENVAREN.WorkOrders
         private Ticket(Data.Ticket fields, DescriptiveList<Stakeholder> stakeholders, DescriptiveList<LogEntry> timeLog, DescriptiveList<MaterialCost> materialCosts, ChangeTracking.ChangesetCollection history, IEnumerable<PriorityChangeReason> priorityChangeReasons)
         {
             _fields = fields;
-            _stakeholders.InsertRange(0, (IEnumerable<Stakeholder>)stakeholders.Clone());
-            _timeLog.InsertRange(0, (IEnumerable<LogEntry>)timeLog.Clone());
-            _materialCosts.InsertRange(0, (IEnumerable<MaterialCost>)materialCosts.Clone());
+            _stakeholders.InsertRange(0, stakeholders.Clone());
+            _timeLog.InsertRange(0, timeLog.Clone());
+            _materialCosts.InsertRange(0, materialCosts.Clone());
             _history = history != null ? history.Clone() : null;
             _priorityChangeReasons = new List<PriorityChangeReason>(priorityChangeReasons);
             _isLoaded = true;
@@ -153,9 +153,9 @@ namespace PELRETO.FENVAREN.WorkOrders
                 // entry, material cost and stakeholder, then the kept replacement identifiers.
                 // Replacement records are carried along so they persist together with the ticket.
                 return new object[] { this._fields, Identifier }
-                    .Concat(this.TimeLog.Cast<IStateful>().SelectMany(le => (IEnumerable<object>)le.State))
-                    .Concat(this.MaterialCosts.Cast<IStateful>().SelectMany(mc => (IEnumerable<object>)mc.State))
-                    .Concat(this.Stakeholders.Cast<IStateful>().SelectMany(s => (IEnumerable<object>)s.State))
+                    .Concat(this.TimeLog.Cast<IStateful>().SelectMany(le => le.State))
+                    .Concat(this.MaterialCosts.Cast<IStateful>().SelectMany(mc => mc.State))
+                    .Concat(this.Stakeholders.Cast<IStateful>().SelectMany(s => s.State))
                     .Concat(_replacementIdentifiers);
             }
 

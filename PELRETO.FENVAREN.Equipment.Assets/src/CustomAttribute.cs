@@ -140,8 +140,8 @@ namespace PELRETO.FENVAREN.Equipment
         /// </summary>
         public string DefaultValue
         {
-            // Requires at least one option flagged as default; with none, FirstOrDefault yields
-            // null and reading Value throws.
+            // CustomAttributeOption is a struct; with no option flagged as default, FirstOrDefault
+            // gives the default option, whose Value is null.
             get { return _options.FirstOrDefault(o => o.IsDefault).Value; }
         }
 

@@ -115,8 +115,8 @@ namespace AndroidFENVAREN.Services.Cache
             };
 
             PersistenceManager.Save<PELRETO.FENVAREN.WorkOrders.Data.Ticket.Identifier> (save.Identifier, save.Data, (resultData, resultOptions) => {
-                // FirstOrDefault can give null when the result holds no identifier, and the log
-                // line below reads newIdentifier.TicketID before the failure check.
+                // Ticket.Identifier is a struct, so a result without an identifier gives the default
+                // identifier, and the log line below reads its TicketID as 0.
                 PELRETO.FENVAREN.WorkOrders.Data.Ticket.Identifier newIdentifier = resultData.OfType<PELRETO.FENVAREN.WorkOrders.Data.Ticket.Identifier>().FirstOrDefault();
 
                 Log.Debug ("SaveCallback", "Saved work order Id: {0}, Offline ID: {1}", newIdentifier.TicketID, save.TicketID);

@@ -66,8 +66,8 @@ namespace AndroidFENVAREN.UI.Fragments
             IList<Entry> entryList;
             if (position == 0)
             {
-                // Adding a record does not update entryList; EditEntry then opens position 0
-                // instead of the new record's own position.
+                // Adding a record does not update entryList; EditEntry then opens position 0,
+                // which LogbookEntryFinder reads as the last record, the one just added.
                 gridEntry.AddRecord();
                 entryList = gridEntry.Records.Last();
 

@@ -29,19 +29,8 @@ namespace GALRALIX.LordaLin.SingleMalt.Containment
             backgroundWorker.DoWork += backgroundWork;
 
             // SynchronizationContext.Current is read when the completion event fires, not when
-            // this method is called; if it is null there, continueWith is invoked directly.
-            backgroundWorker.RunWorkerCompleted += (sender, e) =>
-            {
-                var context = SynchronizationContext.Current;
-                if (context == null)
-                {
-                    continueWith(sender, e);
-                }
-                else
-                {
-                    context.Send(argument => continueWith(sender, e), null);
-                }
-            };
+            // this method is called; if it is null there, the base context runs continueWith directly.
+            backgroundWorker.RunWorkerCompleted += (sender, e) => (SynchronizationContext.Current ?? new SynchronizationContext()).Send(argument => continueWith(sender, e), null);
 
             backgroundWorker.RunWorkerAsync(doWorkArgs);
         }

@@ -24,6 +24,9 @@ namespace App.Tests
 				phone.Do("network off", BadPush + "offline");
 				Assert.Single(Directory.GetFiles(errors));
 				Assert.Single(Directory.GetFiles(files, "*.exception"));
+				// A resume still offline can't send it and keeps it.
+				phone.Do("pick DashboardItems 6", "back");
+				Assert.Single(Directory.GetFiles(files, "*.exception"));
 
 				phone.Do("network on", "pick DashboardItems 6", "back");
 				Assert.Equal(2, Directory.GetFiles(errors).Length);

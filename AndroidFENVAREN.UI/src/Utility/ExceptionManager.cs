@@ -82,9 +82,6 @@ namespace AndroidFENVAREN.UI.Utility
             try
             {
                 var exceptions = ExceptionStorage.LoadAll(context);
-                // Files are deleted before sending, so a report that fails to send here is neither
-                // kept nor saved again.
-                ExceptionStorage.PurgeAll(context);
 
                 foreach (var exception in exceptions)
                 {
@@ -93,8 +90,12 @@ namespace AndroidFENVAREN.UI.Utility
                     SubmitReport(exception, VersionHelper.Version((Activity)context));
                 }
 
+                // Files are deleted only once every report was sent, so a failure keeps them all for
+                // the next try.
+                ExceptionStorage.PurgeAll(context);
+
                 // The files were already purged above, so this second purge only removes exception
-                // files written while the reports were being sent.
+                // files written since.
                 if (purgeRemaining)
                 {
                     ExceptionStorage.PurgeAll(context);
@@ -102,8 +103,7 @@ namespace AndroidFENVAREN.UI.Utility
             }
             catch (Exception e)
             {
-                // Every failure here is swallowed, so the caller never learns whether the pending
-                // reports were sent.
+                // Every failure here is swallowed; the unsent reports stay stored for the next try.
                 e.GetType();
             }
         }

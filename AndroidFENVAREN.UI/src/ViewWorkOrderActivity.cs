@@ -33,8 +33,8 @@ namespace AndroidFENVAREN.UI
     public class ViewWorkOrderActivity : FENVARENActivity, ConfirmCompleteWorkOrderFragment.IOnWorkOrderSaved
     {
         /// <summary>
-        /// Stays null if the lookup fails. OnPrepareOptionsMenu and OnActivityResult then use it
-        /// without a check.
+        /// Stays null if the lookup fails; OnPrepareOptionsMenu then disables completing and
+        /// editing.
         /// </summary>
         private Ticket workOrder;
 
@@ -51,15 +51,15 @@ namespace AndroidFENVAREN.UI
         public override bool OnPrepareOptionsMenu(IMenu menu)
         {
             #region Determine available menu items
-            if (workOrder.IsClosed)
+            if (workOrder == null || workOrder.IsClosed)
             {
                 IMenuItem completeMenuItem = menu.FindItem(Resource.Id.mnuCompleteWO);
                 completeMenuItem.SetEnabled(false);
             }
 
-            // Editing is enabled only for the Full access level. Every other level disables the
-            // item.
-            if (ApplicationState.Current.WorkOrderAccessLevel != WorkOrderAccess.ReadWriteEdit)
+            // Editing is enabled only for a found work order at the Full access level. Every other
+            // level disables the item.
+            if (workOrder == null || ApplicationState.Current.WorkOrderAccessLevel != WorkOrderAccess.ReadWriteEdit)
             {
                 IMenuItem editMenuItem = menu.FindItem(Resource.Id.mnuEditWO);
                 editMenuItem.SetEnabled(false);

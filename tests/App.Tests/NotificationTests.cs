@@ -18,6 +18,14 @@ namespace App.Tests
 				Assert.DoesNotContain("notification 8002", phone.Do());
 				phone.Do("back");
 				Assert.Equal("DashboardActivity", phone.Device.TopActivity);
+				// A work order gone by the time its notification is opened: the error, then a menu without completing or editing.
+				phone.Do(Assigned + "8002}");
+				lock (phone.Store)
+					phone.Store.Table("WorkOrders:Ticket").RemoveAll(t => (int)t["TicketID"] == 8002);
+				phone.Sync();
+				Assert.Contains("The selected item could not be found.", phone.Do("open 8002"));
+				Assert.Contains("mnuCompleteWO \"Complete Work Order\" (disabled) mnuEditWO \"Edit\" (disabled) mnuSync", phone.Do("button positive", "menu"));
+				Assert.Empty(phone.Device.Crashes);
 			}
 		}
 

@@ -31,6 +31,8 @@ namespace GALRALIX.LordaLin.SingleMalt.Persistence.Remoting {
 
 		protected static FormatterBase Formatter { get; private set; }
 
+		protected static GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat Format { get; private set; }
+
 		public static void ClearCookies() {
 			PersisterProxy.CookieContainer = new CookieContainer();
 		}
@@ -51,6 +53,7 @@ namespace GALRALIX.LordaLin.SingleMalt.Persistence.Remoting {
 			PersisterProxy.ClearCookies();
 			PersisterProxy.UserAgent = userAgent;
 			PersisterProxy.Formatter = FormatterBase.Create(format, true);
+			PersisterProxy.Format = format;
 			PersisterProxy.IsEnabled = true;
 		}
 

@@ -20,9 +20,8 @@ namespace GALRALIX.LordaLin.SingleMalt.Persistence.Remoting {
 			}
 			using (WebClient client = new WebClient()) {
 				client.BaseAddress = PersisterProxy.RemoteAddress;
-				// The request is always labelled as JSON, whatever format was chosen in
-				// Initialize.
-				client.Headers[System.Net.HttpRequestHeader.ContentType] = ContentType.Format(GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
+				// The request is labelled with the format chosen in Initialize.
+				client.Headers[System.Net.HttpRequestHeader.ContentType] = ContentType.Format(PersisterProxy.Format);
 				client.Headers[System.Net.HttpRequestHeader.UserAgent] = PersisterProxy.UserAgent;
 				// Sharing one container keeps session cookies alive across requests.
 				client.CookieContainer = PersisterProxy.CookieContainer;

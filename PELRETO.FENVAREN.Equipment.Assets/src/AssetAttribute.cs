@@ -45,8 +45,10 @@ namespace PELRETO.FENVAREN.Equipment
                 throw new ArgumentNullException("asset");
 
             // Uses the product attribute's ID, inherited from the definition, as the custom
-            // attribute ID of the new record.
-            return new AssetAttribute(new AssetAttributeData(asset.ID, @base.ID, @base.DefaultValue), @base);
+            // attribute ID of the new record. Nothing is saved yet, so the old fields stay empty.
+            var attribute = new AssetAttribute(new AssetAttributeData(asset.ID, @base.ID, @base.DefaultValue), @base);
+            attribute._oldFields = default(AssetAttributeData);
+            return attribute;
         }
 
         /// <summary>
@@ -126,12 +128,12 @@ namespace PELRETO.FENVAREN.Equipment
         }
 
         /// <summary>
-        /// This ID is the custom attribute ID of the asset record, used by the state to choose
-        /// between an insert and a modification.
+        /// This ID is the custom attribute ID of the saved asset record, used by the state to
+        /// choose between an insert and a modification.
         /// </summary>
         private int ID
         {
-            get { return _fields.CustomAttributeID; }
+            get { return _oldFields.CustomAttributeID; }
         }
 
         /// <summary>

@@ -61,5 +61,16 @@ namespace Domain.Tests
 			Assert.Equal("230", asset.CustomAttributes.Single().Value);
 			Assert.Throws<InvalidOperationException>(() => stateful.State = new object[] { FieldChange.CreateForModification("BuildingID", 100, 101) });
 		}
+
+		[Fact]
+		public void ANewAssetInsertsItsAttributesOnce()
+		{
+			var existing = Seed.Context().Assets.Single();
+			IStateful asset = PELRETO.FENVAREN.Equipment.Asset.Create(existing.Manufacturer, existing.Product, existing.Building);
+
+			var attributes = asset.State.OfType<FieldChange>().Where(c => c.IsChild).Select(c => c.Name + ":" + c.OldValue + ">" + c.NewValue);
+			Assert.Equal(new[] { "Attributes$0$CustomSpecID:>60", "Attributes$0$Value:>110" }, attributes);
+			Assert.Empty(asset.State.OfType<FieldChange>().Where(c => c.IsChild));
+		}
 	}
 }

@@ -83,5 +83,30 @@ namespace App.Tests
 				Assert.Empty(phone.Device.Crashes);
 			}
 		}
+
+		[Fact]
+		public void AnEditMadeWhileTheLastSaveIsOnItsWayStaysQueuedUntilItReachesTheServer()
+		{
+			using (var phone = new Phone())
+			{
+				var store = phone.Store;
+				phone.SignIn("bob", "bob-pass");
+				phone.Do("pick DashboardItems 6", "pick viewWorkOrderListView 1");
+				lock (store)
+				{
+					// The first save waits at the server while the second edit is made; then the server goes down.
+					phone.Do("menu mnuEditWO", "pick list 1", "type answer Mezzanine", "button positive", "back");
+					System.Threading.Thread.Sleep(1000);
+					phone.Do("menu mnuEditWO", "pick list 1", "type answer Loft", "button positive", "back");
+					store.Unavailable = "Down for maintenance";
+				}
+				phone.Do("wait");
+				Assert.Contains("Loft", File.ReadAllText(Path.Combine(phone.Data, "device", "files", "SaveQueue.data")));
+				store.Unavailable = null;
+				phone.Restart();
+				lock (store)
+					Assert.Equal("Loft", (string)store.Table("WorkOrders:Ticket").Single(t => (int)t["TicketID"] == 8002)["RoomOrArea"]);
+			}
+		}
 	}
 }

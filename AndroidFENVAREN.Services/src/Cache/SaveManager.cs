@@ -113,6 +113,9 @@ namespace AndroidFENVAREN.Services.Cache
             PersistenceOptions options = new PersistenceOptions () {
                 {"IsNew", save.IsNewID}
             };
+            // The data is kept as sent, before the identifiers in it are replaced, so the callback
+            // dequeues only this save and not a newer edit of the same work order.
+            string sentData = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json).Serialize (save.Data);
 
             PersistenceManager.Save<PELRETO.FENVAREN.WorkOrders.Data.Ticket.Identifier> (save.Identifier, save.Data, (resultData, resultOptions) => {
                 // Ticket.Identifier is a struct, so a result without an identifier gives the default
@@ -141,12 +144,13 @@ namespace AndroidFENVAREN.Services.Cache
                 }
 
                 Log.Debug ("SaveCallback", "Dequeue work order {0}", save.TicketID);
-                DequeueSave (context, save);
+                DequeueSave (context, save, sentData);
             }, options);
         }
 
         void SendToSynchronizationManager (Context context, TaskSave save)
         {
+            string sentData = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json).Serialize (save.Data);
             PersistenceManager.Save<PELRETO.FENVAREN.Scheduling.Data.TaskInstance.Identifier> (save.Identifier, save.Data, (resultData, resultOptions) => {
                 Log.Debug ("SaveCallback", "Saved task instance Id: {0}", save.Identifier.TaskInstanceID);
                 if (resultOptions == null) {
@@ -155,21 +159,22 @@ namespace AndroidFENVAREN.Services.Cache
                 }
 
                 Log.Debug ("SaveCallback", "Dequeue task instance {0}", save.Identifier.TaskInstanceID);
-                DequeueSave (context, save);
+                DequeueSave (context, save, sentData);
             });
         }
 
         /// <summary>
-        /// Removes every entry with this TicketID, including one queued after this send began, so a
-        /// later edit may be dropped before it is confirmed.
+        /// Removes the entries with this TicketID and the data that was sent; one queued after this
+        /// send began stays until its own send is confirmed.
         /// </summary>
-        void DequeueSave (Context context, WorkOrderSave save)
+        void DequeueSave (Context context, WorkOrderSave save, string sentData)
         {
             Log.Debug ("SaveManager", "Load work order queue");
             SaveCache saveCache = saveCacheSerializer.RetrieveData (context, SaveQueueFile);
+            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
 
-            //Remove all duplicates
-            List<WorkOrderSave> duplicates = saveCache.WorkOrderSaves.Where (s => s.TicketID == save.TicketID).ToList();
+            //Remove the save that was sent
+            List<WorkOrderSave> duplicates = saveCache.WorkOrderSaves.Where (s => s.TicketID == save.TicketID && formatter.Serialize (s.Data) == sentData).ToList();
             foreach (WorkOrderSave duplicate in duplicates) {
                 Log.Debug ("SaveManager", "Remove queued save [{0}:{1}]", save.TicketID, duplicate.TicketID);
                 saveCache.WorkOrderSaves.Remove (duplicate);
@@ -179,13 +184,14 @@ namespace AndroidFENVAREN.Services.Cache
             Log.Debug ("SaveManager", "Save work order queue");
         }
 
-        void DequeueSave (Context context, TaskSave save)
+        void DequeueSave (Context context, TaskSave save, string sentData)
         {
             Log.Debug ("SaveManager", "Load task queue");
             SaveCache saveCache = saveCacheSerializer.RetrieveData (context, SaveQueueFile);
+            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
 
-            //Remove all duplicates
-            List<TaskSave> duplicates = saveCache.TaskSaves.Where (s => s.Identifier == save.Identifier).ToList();
+            //Remove the save that was sent
+            List<TaskSave> duplicates = saveCache.TaskSaves.Where (s => s.Identifier == save.Identifier && formatter.Serialize (s.Data) == sentData).ToList();
 
             foreach (TaskSave duplicate in duplicates) {
                 Log.Debug ("SaveManager", "Remove queued save: {0}", save.Identifier.TaskInstanceID);

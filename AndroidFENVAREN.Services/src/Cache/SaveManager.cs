@@ -113,9 +113,7 @@ namespace AndroidFENVAREN.Services.Cache
             PersistenceOptions options = new PersistenceOptions () {
                 {"IsNew", save.IsNewID}
             };
-            // The data is kept as sent, before the identifiers in it are replaced, so the callback
-            // dequeues only this save and not a newer edit of the same work order.
-            string sentData = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json).Serialize (save.Data);
+            string sentData = SentForm (save.Data);
 
             PersistenceManager.Save<PELRETO.FENVAREN.WorkOrders.Data.Ticket.Identifier> (save.Identifier, save.Data, (resultData, resultOptions) => {
                 // Ticket.Identifier is a struct, so a result without an identifier gives the default
@@ -150,7 +148,7 @@ namespace AndroidFENVAREN.Services.Cache
 
         void SendToSynchronizationManager (Context context, TaskSave save)
         {
-            string sentData = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json).Serialize (save.Data);
+            string sentData = SentForm (save.Data);
             PersistenceManager.Save<PELRETO.FENVAREN.Scheduling.Data.TaskInstance.Identifier> (save.Identifier, save.Data, (resultData, resultOptions) => {
                 Log.Debug ("SaveCallback", "Saved task instance Id: {0}", save.Identifier.TaskInstanceID);
                 if (resultOptions == null) {
@@ -164,6 +162,15 @@ namespace AndroidFENVAREN.Services.Cache
         }
 
         /// <summary>
+        /// The data as text, taken when a save is sent and before the identifiers in it are
+        /// replaced, so its callback dequeues only that save and not a newer edit of the same item.
+        /// </summary>
+        static string SentForm (List<object> data)
+        {
+            return FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json).Serialize (data);
+        }
+
+        /// <summary>
         /// Removes the entries with this TicketID and the data that was sent; one queued after this
         /// send began stays until its own send is confirmed.
         /// </summary>
@@ -171,10 +178,9 @@ namespace AndroidFENVAREN.Services.Cache
         {
             Log.Debug ("SaveManager", "Load work order queue");
             SaveCache saveCache = saveCacheSerializer.RetrieveData (context, SaveQueueFile);
-            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
 
             //Remove the save that was sent
-            List<WorkOrderSave> duplicates = saveCache.WorkOrderSaves.Where (s => s.TicketID == save.TicketID && formatter.Serialize (s.Data) == sentData).ToList();
+            List<WorkOrderSave> duplicates = saveCache.WorkOrderSaves.Where (s => s.TicketID == save.TicketID && SentForm (s.Data) == sentData).ToList();
             foreach (WorkOrderSave duplicate in duplicates) {
                 Log.Debug ("SaveManager", "Remove queued save [{0}:{1}]", save.TicketID, duplicate.TicketID);
                 saveCache.WorkOrderSaves.Remove (duplicate);
@@ -188,10 +194,9 @@ namespace AndroidFENVAREN.Services.Cache
         {
             Log.Debug ("SaveManager", "Load task queue");
             SaveCache saveCache = saveCacheSerializer.RetrieveData (context, SaveQueueFile);
-            FormatterBase formatter = FormatterBase.Create (GALRALIX.LordaLin.SingleMalt.Serialization.SerializationFormat.Json);
 
             //Remove the save that was sent
-            List<TaskSave> duplicates = saveCache.TaskSaves.Where (s => s.Identifier == save.Identifier && formatter.Serialize (s.Data) == sentData).ToList();
+            List<TaskSave> duplicates = saveCache.TaskSaves.Where (s => s.Identifier == save.Identifier && SentForm (s.Data) == sentData).ToList();
 
             foreach (TaskSave duplicate in duplicates) {
                 Log.Debug ("SaveManager", "Remove queued save: {0}", save.Identifier.TaskInstanceID);
